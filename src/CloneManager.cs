@@ -1,0 +1,73 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class CloneManager : MonoBehaviour { 
+	public static CloneManager instance;
+
+	/// <summary>
+	/// May hold entries for clones that were destroyed; GetNearestClone prunes them while it
+	/// searches.
+	/// </summary>
+	internal List<CloneController> clones;
+
+	// Use this for initialization
+	void Start () {
+		instance = this;
+		clones = new List<CloneController> ();
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+
+	public void AddClone (CloneController newClone) {
+		clones.Add (newClone);
+	}
+		
+	/// <summary>
+	/// Returns null when there are no clones. Entries from index 1 on that have been destroyed are
+	/// removed as the list is walked.
+	/// </summary>
+	public CloneController GetNearestClone (Vector3 position) {
+		if (clones.Count <= 0) {
+			return null;
+		} else {
+			CloneController tempClone = clones [0];
+			for (int i = 1; i < clones.Count; i++) {
+				if (clones [i] == null) {
+					clones.RemoveAt (i); 
+					// Steps back so the element that shifted into the removed slot is not skipped.
+					i--;
+				} else if (Vector3.Distance (position, tempClone.transform.position) > Vector3.Distance (position, clones [i].transform.position)) {
+					tempClone = clones [i];
+				}
+			}
+			return tempClone;
+		}
+	}
+
+	public void Remove (CloneController clone) {
+		clones.Remove (clone);
+	}
+
+	public void Dodge () {
+		foreach (CloneController _clone in clones) {
+			_clone.Dodge ();
+		}
+	}
+
+	/// <summary>
+	/// Always removes index 0 and steps back, so the loop ends once the list is empty.
+	/// </summary>
+	public void ClearAllClones () {
+		CloneController tempClone;
+		for (int i = 0; i < clones.Count; i++) {
+			tempClone = clones [i];
+			clones.RemoveAt (i);
+			Destroy (tempClone.gameObject);
+			i--;
+		}
+	}
+
+}

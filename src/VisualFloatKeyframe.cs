@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Base for keyframes that carry a float.
+/// </summary>
+public abstract class VisualFloatKeyframe : VisualKeyframe<float>
+{
+}

@@ -1,0 +1,103 @@
+using System;
+using Tween.Timeline;
+using UnityEngine;
+
+/// <summary>
+/// Class to visualize a time line composed of <see cref="VisualKeyframe{T}"/>s.
+/// </summary>
+/// <typeparam name="T">
+/// Type of the value of this timeline.
+/// </typeparam>
+public abstract class VisualTimeline<T> : MonoBehaviour
+{
+	// Properties
+
+	/// <summary>
+	/// The root timeline of the <see cref="VisualTimeline{T}"/>.
+	/// </summary>
+	public StaticTimeline<T> Timeline { get; protected set; }
+
+	public VisualKeyframe<T>[] VisualKeyframes { get; protected set; }
+	public int VisualKeyframesLength { get; protected set; }
+
+	// Options
+
+	/// <summary>
+	/// If set, the <see cref="VisualKeyframe{T}"/>s are observed every frame
+	/// for changes (to update the property label e.g. in the editor) and
+	/// dragged along in the editor.
+	/// </summary>
+	public bool UpdateKeyframes = true;
+
+	// MonoBehaviour Methods
+
+	public void Awake()
+	{
+		// Gathers keyframes from this object and all its children; the array is then sorted and
+		// compacted in place.
+		VisualKeyframes = gameObject.GetComponentsInChildren<VisualKeyframe<T>>();
+		// With no keyframes there is nothing to build, so Timeline stays null and
+		// VisualKeyframesLength stays 0, which keeps Update's loop from running.
+		if (VisualKeyframes.Length == 0)
+		{
+			Timeline = null;
+			return;
+		}
+		// Sorts by Time in ascending order so that neighbouring duplicates can be merged below.
+		Array.Sort(VisualKeyframes, delegate(VisualKeyframe<T> a, VisualKeyframe<T> b)
+		{
+			if (a.Time < b.Time)
+			{
+				return -1;
+			}
+			if (a.Time > b.Time)
+			{
+				return 1;
+			}
+			return 0;
+		});
+		VisualKeyframesLength = VisualKeyframes.Length;
+		// Walks backwards so that a later keyframe with an equal time overwrites the earlier one.
+		// For example, times 0, 1, 1 leave the second 1 at index 1, a null at index 2, and a
+		// length of 2.
+		for (int i = VisualKeyframes.Length - 1; i > 0; --i)
+		{
+			VisualKeyframe<T> VisualKeyframe = VisualKeyframes[i];
+			if (VisualKeyframe.Time == VisualKeyframes[i - 1].Time)
+			{
+				VisualKeyframes[i - 1] = VisualKeyframe;
+				VisualKeyframes[i] = null;
+				--VisualKeyframesLength; 
+			}
+		}
+		// The first keyframe is always moved to time zero, so the timeline starts at 0 whatever
+		// time the first child had.
+		VisualKeyframe<T> VisualZeroKeyframe = VisualKeyframes[0];
+		if (VisualZeroKeyframe.Time != 0.0f)
+		{
+			VisualZeroKeyframe.Time = 0.0f;
+		}
+
+		// Only the first VisualKeyframesLength entries are used; the nulled slots after them are
+		// skipped.
+		Keyframe<T>[] keyframes = new Keyframe<T>[VisualKeyframesLength];
+		for (int i = 0; i < VisualKeyframesLength; ++i)
+		{
+			keyframes[i] = VisualKeyframes[i].ToKeyframe();
+		}
+		Timeline = new StaticTimeline<T>(keyframes);
+	}
+
+	public void Update()
+	{
+		if (UpdateKeyframes)
+		{
+			// Copies each keyframe's current Content into the timeline by index, so the indices
+			// must still match the order sorted in Awake.
+			for (int i = 0; i < VisualKeyframesLength; ++i)
+			{
+				Timeline.SetKeyframeByIndex(i, VisualKeyframes[i].Content);
+			}
+		}
+	}
+}
