@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Tween.Event;
 using UnityEngine;
 
 namespace Tween {
