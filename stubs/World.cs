@@ -141,10 +141,15 @@ namespace UnityEngine
 			return !mb.destroyed && mb.enabledFlag && mb.gameObject.InScene && mb.gameObject.activeInHierarchy;
 		}
 
+		// The behaviours live when the loop begins; one enabled while it runs gets the message from
+		// the next frame on.
 		static void Broadcast(string message)
 		{
-			foreach (Component c in components.ToArray())
-				if (c is MonoBehaviour mb && mb.started && Live(mb)) Notify(mb, message);
+			List<MonoBehaviour> live = new List<MonoBehaviour>();
+			foreach (Component c in components)
+				if (c is MonoBehaviour mb && mb.started && Live(mb)) live.Add(mb);
+			foreach (MonoBehaviour mb in live)
+				if (Live(mb)) Notify(mb, message);
 		}
 
 		internal static IEnumerable<GameObject> Hierarchy(GameObject root)
