@@ -16,8 +16,7 @@ public class CreditsScreen : UIScreen {
 	{
 		if (Input.GetButtonDown ("Cancel")) {
 			ScreenManager.instance.Show(typeof(MenuScreen));
-		}
-		if (finalImage.transform.position.y < Screen.height / 2) {
+		} else if (finalImage.transform.position.y < Screen.height / 2) {
 			Vector2 newPosition = rect.anchoredPosition;
 			// Scaled by deltaTime, so the scroll runs at creditsSpeed units per second on any
 			// frame rate.
