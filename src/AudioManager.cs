@@ -78,11 +78,11 @@ public class AudioManager : MonoBehaviour
 	{
 		yield return new WaitForSeconds (audioDelay);
 
-		GameManager.instance.player.playerAudio.clip = axeWhooshSounds [Random.Range (0, axeWhooshSounds.Length)];
-		GameManager.instance.player.playerAudio.loop = false;
 		// A whoosh never restarts a busy source and is skipped when the timber beast clip is the
 		// loaded clip.
 		if (!GameManager.instance.player.playerAudio.isPlaying && GameManager.instance.player.playerAudio.clip != timberBeastClip) {
+			GameManager.instance.player.playerAudio.clip = axeWhooshSounds [Random.Range (0, axeWhooshSounds.Length)];
+			GameManager.instance.player.playerAudio.loop = false;
 			GameManager.instance.player.playerAudio.Play ();
 		}
 	}
