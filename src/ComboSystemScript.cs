@@ -96,14 +96,14 @@ public class ComboSystemScript : MonoBehaviour {
         if (attackList.Count == 1)
         {
             lastAnimation = "LightAttack1";
-            player.RotateTowardTarget();
+            if (player != null) player.RotateTowardTarget();
             animator.Play("LightAttack1", -1, 0);
         } else if (attackList.Count == 2)
         {
             if (attackList[0] == AttackType.Light)
             {
                 lastAnimation = "LightAttack1";
-                player.RotateTowardTarget();
+                if (player != null) player.RotateTowardTarget();
                 animator.Play("LightAttack2");
             }
         } else if (attackList.Count == 3)
@@ -113,7 +113,7 @@ public class ComboSystemScript : MonoBehaviour {
                 if (attackList[1] == AttackType.Light)
                 {
                     lastAnimation = "LightAttack1";
-                    player.RotateTowardTarget();
+                    if (player != null) player.RotateTowardTarget();
                     animator.Play("LightAttack1", -1, 0);
                 } else
                 {
