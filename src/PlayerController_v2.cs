@@ -192,10 +192,13 @@ public class PlayerController_v2 : MonoBehaviour
 			playerAudio.loop = false;
 			playerAudio.Play();
 		}
-		// The hurt clip replaces the clip, but it plays only when nothing is playing and the
-		// player is alive, so the death clip is not cut off.
-		playerAudio.clip = AudioManager.instance.playerHurtSounds[UnityEngine.Random.Range(0, AudioManager.instance.playerHurtSounds.Length)];
-		playerAudio.loop = false;
+		// The hurt clip replaces the clip only while the player is alive, and it plays only when
+		// nothing is playing, so the death clip is not cut off.
+		if (currentState != PlayerStates.DeadState)
+		{
+			playerAudio.clip = AudioManager.instance.playerHurtSounds[UnityEngine.Random.Range(0, AudioManager.instance.playerHurtSounds.Length)];
+			playerAudio.loop = false;
+		}
 		if (playerAudio.isPlaying == false && currentState != PlayerStates.DeadState)
 		{
 			playerAudio.Play();
@@ -416,6 +419,7 @@ public class PlayerController_v2 : MonoBehaviour
         Physics.IgnoreLayerCollision(9, 10, true);
         dashCurveDelta = 0;
 
+		GameManager.instance.mainCamera.SetState(CameraController.CameraState.Dash);
 		//Get on the Motion Blur before dashing
 		Camera.main.GetComponent<UnityStandardAssets.ImageEffects.CameraMotionBlur> ().enabled = true;
 		Camera.main.GetComponent<UnityStandardAssets.ImageEffects.VignetteAndChromaticAberration>().chromaticAberration = 25f;
