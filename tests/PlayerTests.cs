@@ -322,12 +322,14 @@ public class PlayerTests
 		VignetteAndChromaticAberration vignette = Camera.main.GetComponent<VignetteAndChromaticAberration>();
 		float baseVignette = vignette.intensity;
 		vignette.intensity = 5f;
+		vignette.chromaticAberration = 25f;
 		Camera.main.GetComponent<CameraMotionBlur>().enabled = true;
 		level.player.TakeDamage(80, bee.gameObject);
 		Assert.Equal("Death", State());
 		Assert.Equal(level.audioManager.playerDeathClip, level.player.playerAudio.clip);
 		Assert.True(level.player.playerAudio.isPlaying);
 		Assert.Equal(baseVignette, vignette.intensity);
+		Assert.Equal(0.2f, vignette.chromaticAberration);
 		Assert.False(Camera.main.GetComponent<CameraMotionBlur>().enabled);
 
 		Host.Run(4.9f);
@@ -406,6 +408,10 @@ public class PlayerTests
 		Object.Destroy(holder);
 		Host.Run(0.1f);
 		Assert.True(level.player.GetComponent<Collider>().enabled);
+		Host.SetAxis("Vertical", 1f);
+		Host.Frame();
+		Host.SetAxis("Vertical", 0f);
+		Assert.Equal("Run", State());
 
 		level.player.SetStateToFlying(new Vector3(0f, 300f, 300f));
 		Host.Frame();
