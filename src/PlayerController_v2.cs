@@ -192,15 +192,12 @@ public class PlayerController_v2 : MonoBehaviour
 			playerAudio.loop = false;
 			playerAudio.Play();
 		}
-		// The hurt clip replaces the clip only while the player is alive, and it plays only when
-		// nothing is playing, so the death clip is not cut off.
-		if (currentState != PlayerStates.DeadState)
+		// The hurt clip is put in and played only when nothing is playing and the player is
+		// alive, so the death clip is not cut off.
+		if (playerAudio.isPlaying == false && currentState != PlayerStates.DeadState)
 		{
 			playerAudio.clip = AudioManager.instance.playerHurtSounds[UnityEngine.Random.Range(0, AudioManager.instance.playerHurtSounds.Length)];
 			playerAudio.loop = false;
-		}
-		if (playerAudio.isPlaying == false && currentState != PlayerStates.DeadState)
-		{
 			playerAudio.Play();
 		}
 
