@@ -118,8 +118,8 @@ public class EnemyHiveScript : EnemyBaseScript
         enemyAudio.loop = true;
         enemyAudio.Play();
 
-        // The check uses <=, so up to maxBugs + 1 bugs can spawn. bugCount updates only in Update.
-        while (bugCount <= maxBugs)
+        // bugCount updates only in Update.
+        while (bugCount < maxBugs)
         {
             if (Vector3.Distance(transform.position, player.transform.position) > detectionRange)
             {
