@@ -41,7 +41,7 @@ public class EnemyBaseScript : MonoBehaviour
         // Play hit flash if this object has one
         if (GetComponent<HitFlash>() != null)
         {
-            StartCoroutine(GetComponent<HitFlash>().Flash());
+            GetComponent<HitFlash>().StartCoroutine(GetComponent<HitFlash>().Flash());
         }
 
         // Instantiate all hit sparks passed in
