@@ -20,6 +20,7 @@ public class LogBreakScript : EnemyBaseScript { //enemy that is used in the fina
         if (health <= 0) { //break after 2 hits
             AudioManager.instance.PlayClipAt(logBreakClip, transform.position);
             Instantiate(logBreakParticle, transform.position, logBreakParticle.transform.rotation);
+            EnemyManager.instance.RemoveEnemy(this);
             Destroy(this.gameObject);
         }
     }
