@@ -295,4 +295,340 @@ public class EnemyTests
 		Assert.Empty(EnemyManager.instance.levelEnemies);
 		Assert.Equal(2, level.stats.mosquitosKilled);
 	}
+
+	static ParticleSystem[] Set(GameObject owner, string name) { return new[] { Level.Child(owner, name, Vector3.zero).AddComponent<ParticleSystem>() }; }
+
+	static EnemyScorpionScript Scorpion(Vector3 at)
+	{
+		EnemyScorpionScript scorpion = Level.Enemy<EnemyScorpionScript>("Scorpion", at);
+		scorpion.health = 500;
+		scorpion.deadPrefab = Level.DeadPrefab("DeadScorpion");
+		scorpion.groundPoundParticle = Level.Particle("Pound").gameObject;
+		scorpion.grabClip = Level.Clip("Grab");
+		scorpion.groundPoundClip = Level.Clip("Pound");
+		scorpion.basicParticles = Set(scorpion.gameObject, "Basic");
+		scorpion.hurtParticles = Set(scorpion.gameObject, "Hurt");
+		scorpion.darkSmokeParticles = Set(scorpion.gameObject, "Smoke");
+		scorpion.fireHurtParticles = Set(scorpion.gameObject, "Fire");
+		scorpion.claw = Level.Child(scorpion.gameObject, "Claw", new Vector3(0f, 4f, 2f));
+		BoxCollider box = Level.Child(scorpion.gameObject, "GrabBox", new Vector3(0f, 0f, 1.5f)).AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = new Vector3(2f, 2f, 2f);
+		box.gameObject.AddComponent<EnemyScorpionTriggerBox>();
+		Clips(scorpion, Level.Anim("Idle", 1f, true), Level.Anim("Run", 1f, true),
+			Level.Anim("Grab", 1f, false, Level.Event(0.3f, "BeginGrab"), Level.Event(0.8f, "EndGrab")),
+			Level.Anim("GroundPound", 0.5f, false, Level.Event(0.2f, "GroundPount")));
+		scorpion.GetComponentInChildren<Animator>().gameObject.AddComponent<EnemyScorpionAnimatorWrapper>();
+		return scorpion;
+	}
+
+	[Fact]
+	public void E6_ScorpionGrab()
+	{
+		Level level = Level.Build(Vector3.up);
+		EnemyScorpionScript scorpion = Scorpion(new Vector3(0f, 1f, 30f));
+		NavMeshAgent agent = scorpion.GetComponent<NavMeshAgent>();
+		Host.Run(0.5f);
+		Assert.Equal(new Vector3(0f, 1f, 30f), scorpion.transform.position);
+
+		scorpion.transform.position = new Vector3(0f, 1f, 16f);
+		Host.Run(0.5f);
+		Assert.True(Is(scorpion, "Run") && agent.destination == Vector3.up && scorpion.transform.position.z < 16f);
+		Until(() => Is(scorpion, "Grab"));
+		Vector3 stopped = scorpion.transform.position;
+		Collider body = level.player.GetComponent<Collider>();
+		Until(() => !body.enabled);
+		Assert.Same(scorpion.grabClip, scorpion.GetComponent<AudioSource>().clip);
+		Host.Frame();
+		Assert.Equal(scorpion.claw.transform.position + Vector3.down * 1.5f, level.player.transform.position);
+		Until(() => level.player.currentHealth < 100);
+		Assert.Equal(90, level.player.currentHealth);
+		Vector3 thrown = level.player.GetComponent<Rigidbody>().velocity;
+		Assert.True(thrown.y > 100f && thrown.z < -100f);
+		Host.Run(1.9f);
+		Assert.True(body.enabled);
+		Assert.Equal(stopped, scorpion.transform.position);
+		Host.Run(0.3f);
+		Assert.True(Is(scorpion, "Run") && scorpion.transform.position.z < stopped.z);
+	}
+
+	[Fact]
+	public void E6_ScorpionGroundPoundAndDeath()
+	{
+		Level level = Level.Build(Vector3.up);
+		Host.Frame();
+		CloneController[] clones = { Clone(level, new Vector3(1.5f, 1f, 0f)), Clone(level, new Vector3(-1.5f, 1f, 0f)) };
+		EnemyScorpionScript scorpion = Scorpion(new Vector3(0f, 1f, 16f));
+		Until(() => Is(scorpion, "Idle"));
+		Vector3 stopped = scorpion.transform.position;
+		Assert.True(stopped.z > 4f);
+		Until(() => level.player.currentHealth < 100);
+		Assert.Equal(stopped, scorpion.transform.position);
+		Assert.True(Is(scorpion, "GroundPound") && scorpion.GetComponent<AudioSource>().clip == scorpion.groundPoundClip);
+		Assert.Equal(new[] { 90, 90, 90 }, new[] { level.player.currentHealth, clones[0].currentHealth, clones[1].currentHealth });
+		Assert.NotNull(Named<ParticleSystem>("Pound(Clone)"));
+
+		// The particle sets follow the health thresholds; at 0 a dead prefab plays Death.
+		ParticleSystem basic = scorpion.basicParticles[0], hurt = scorpion.hurtParticles[0], smoke = scorpion.darkSmokeParticles[0], fire = scorpion.fireHurtParticles[0];
+		scorpion.TakeDamage(100);
+		Assert.True(!basic.enableEmission && hurt.enableEmission && !smoke.enableEmission);
+		scorpion.TakeDamage(100);
+		Assert.True(!hurt.enableEmission && smoke.enableEmission && !fire.enableEmission);
+		scorpion.TakeDamage(100);
+		Assert.True(!smoke.enableEmission && fire.enableEmission);
+		scorpion.TakeDamage(200);
+		Host.Frame();
+		Assert.True(scorpion == null);
+		Assert.True(Is(Named<Rigidbody>("DeadScorpion(Clone)"), "Death"));
+		Assert.Equal(1, level.stats.scorpionsKilled);
+		Assert.Empty(EnemyManager.instance.levelEnemies);
+	}
+
+	static GameObject Part(GameObject owner, string name, Vector3 at)
+	{
+		GameObject part = Level.Child(owner, name, at);
+		part.AddComponent<Rigidbody>().isKinematic = true;
+		part.GetComponent<Rigidbody>().useGravity = false;
+		part.AddComponent<BoxCollider>().isTrigger = true;
+		return part;
+	}
+
+	[Fact]
+	public void E7_Spider()
+	{
+		Level level = Level.Build(Vector3.up);
+		EnemySpiderScript spider = Level.Enemy<EnemySpiderScript>("Spider", new Vector3(0f, 1f, 30f));
+		spider.health = 100;
+		spider.damage = 20;
+		spider.loseArmorThreshold = 60f;
+		spider.loseBladesThreshold = 30f;
+		spider.attackAccel = 40f;
+		spider.turnTime = 0.5f;
+		spider.cooldownTime = 1f;
+		spider.chargeClip = Level.Clip("Charge");
+		spider.bombClip = Level.Clip("Bomb");
+		spider.explosionClip = Level.Clip("Boom", 2f);
+		spider.explosion = Level.Particle("Explosion").gameObject;
+		ParticleSystem dust = Set(spider.gameObject, "Dust")[0];
+		spider.dustParticles = new[] { dust };
+		spider.rightArmor = Part(spider.gameObject, "RightArmor", Vector3.right);
+		spider.leftArmor = Part(spider.gameObject, "LeftArmor", Vector3.left);
+		spider.blades = Part(spider.gameObject, "Blades", Vector3.forward);
+		spider.damageCollider = Part(spider.gameObject, "Sting", Vector3.zero).GetComponent<Collider>();
+		spider.damageCollider.gameObject.AddComponent<DamagePoint>();
+		spider.bladeHolder = Part(spider.gameObject, "BladeHolder", Vector3.forward * 0.5f);
+		NavMeshAgent agent = spider.GetComponent<NavMeshAgent>();
+		AudioSource sound = spider.GetComponent<AudioSource>();
+		Animator animator = spider.GetComponentInChildren<Animator>();
+		int enemies = LayerMask.NameToLayer("Enemies"), players = LayerMask.NameToLayer("Player"), trash = LayerMask.NameToLayer("Trash");
+		Host.Run(0.5f);
+		Assert.True(spider.transform.position.z == 30f && !agent.enabled && !dust.enableEmission);
+
+		spider.transform.position = new Vector3(0f, 1f, 16f);
+		Host.Run(0.3f);
+		Assert.True(agent.enabled && spider.transform.position.z < 16f);
+		Until(() => !agent.enabled);
+		Assert.InRange(spider.transform.position.z, 9.9f, 10f);
+		Assert.True(dust.enableEmission && Is(spider, "Turn Lift"));
+		Until(() => sound.clip == spider.chargeClip);
+		Host.Run(0.3f);
+		Assert.True(animator.speed > 3f && spider.transform.position.z > 9.9f);
+		Until(() => spider.gameObject.layer == players);
+		Assert.True(spider.damageCollider.gameObject.layer == enemies && spider.GetComponentInChildren<WeakPoint>().gameObject.layer == LayerMask.NameToLayer("Weakpoint"));
+		Until(() => level.player.currentHealth < 100, 2f);
+		Assert.Equal(80, level.player.currentHealth);
+		Assert.True(spider.GetComponent<Rigidbody>().velocity.z < -10f);
+		Until(() => spider.gameObject.layer == enemies);
+		Until(() => agent.enabled, 1.5f);
+
+		// Armor falls off at loseArmorThreshold; blades at loseBladesThreshold, and the bomb starts.
+		spider.TakeDamage(45);
+		Rigidbody plate = spider.rightArmor.GetComponent<Rigidbody>();
+		Assert.True(plate.transform.parent == null && spider.rightArmor.layer == trash && !plate.isKinematic && plate.velocity.y > 5f);
+		Assert.True(spider.leftArmor.transform.parent == null && spider.leftArmor.layer == trash);
+		Assert.True(spider.blades.transform.parent != null);
+		spider.TakeDamage(30);
+		Assert.True(spider.blades.transform.parent == null && spider.blades.layer == trash && spider.bladeHolder.transform.parent == null);
+		Assert.True(sound.isPlaying && sound.loop && sound.clip == spider.bombClip);
+		Host.Run(spider.bombLifetime - 0.2f);
+		Assert.True(spider != null && agent.enabled);
+		Assert.True(Vector3.Distance(spider.transform.position, level.player.transform.position) < 2f);
+		int health = level.player.currentHealth;
+		Until(() => spider == null, 2f);
+		Assert.Equal(health - spider.bombDamage, level.player.currentHealth);
+		Assert.NotNull(Named<ParticleSystem>("Explosion(Clone)"));
+		Assert.Same(spider.explosionClip, Named<AudioSource>("One shot audio").clip);
+		Assert.Equal(1, level.stats.spidersKilled);
+		Assert.Empty(EnemyManager.instance.levelEnemies);
+	}
+
+	[Fact]
+	public void E8_BreakablesAndHazards()
+	{
+		Level level = Level.Build(Vector3.up);
+		FallenLogScript log = Level.Enemy<FallenLogScript>("FallenLog", new Vector3(0f, 1f, 5f));
+		log.health = 20;
+		log.axeHits = new[] { Level.Clip("Chop1"), Level.Clip("Chop2") };
+		log.emissionPoints = new[] { Level.Child(log.gameObject, "End1", Vector3.left * 2f).transform, Level.Child(log.gameObject, "End2", Vector3.right * 2f).transform };
+		LogBreakScript wood = Level.Enemy<LogBreakScript>("Wood", new Vector3(0f, 1f, 10f));
+		wood.health = 20;
+		wood.woodHitsClips = new[] { Level.Clip("Knock") };
+		AudioClip breakClip = wood.logBreakClip = Level.Clip("Break", 1f);
+		wood.splintersParticle = Level.Particle("Splinters").gameObject;
+		wood.logBreakParticle = Level.Particle("LogBreak").gameObject;
+		Host.Frame();
+
+		log.TakeDamage(10);
+		Assert.Equal(new[] { -2f, 2f }, All<ParticleSystem>().Where(p => p.name == "HitSparks(Clone)").Select(p => p.transform.position.x).OrderBy(x => x));
+		AudioSource logAudio = log.GetComponent<AudioSource>();
+		Assert.True(logAudio.isPlaying && log.axeHits.Contains(logAudio.clip));
+		log.TakeDamage(10);
+		Host.Frame();
+		Assert.True(log == null);
+		Assert.Same(wood, EnemyManager.instance.levelEnemies.Single());
+
+		wood.TakeDamage(10);
+		Assert.Same(wood.woodHitsClips[0], wood.GetComponent<AudioSource>().clip);
+		Assert.Equal(wood.emissionPoint.transform.position, Named<ParticleSystem>("Splinters(Clone)").transform.position);
+		wood.TakeDamage(10);
+		Host.Frame();
+		Assert.True(wood == null);
+		Assert.Empty(EnemyManager.instance.levelEnemies);
+		Assert.Same(breakClip, Named<AudioSource>("TempAudio").clip);
+		Assert.NotNull(Named<ParticleSystem>("LogBreak(Clone)"));
+		Assert.Equal(2, level.stats.enemiesKilled);
+
+		// DamagePoint: on an enemy, the enemy's damage at each entry; alone, fireDamage once per stay.
+		EnemyBaseScript stinger = Level.Enemy<EnemyBaseScript>("Stinger", new Vector3(20f, 1f, 0f));
+		stinger.damage = 7;
+		BoxCollider sting = Level.Child(stinger.gameObject, "Sting", Vector3.zero).AddComponent<BoxCollider>();
+		sting.isTrigger = true;
+		sting.gameObject.AddComponent<DamagePoint>();
+		Level.Trigger<DamagePoint>("Fire", new Vector3(-20f, 1f, 0f), new Vector3(3f, 2f, 3f));
+		Host.Frame();
+		int[] health = new int[4];
+		for (int i = 0; i < 4; i++)
+		{
+			level.player.transform.position = new Vector3(i % 2 == 0 ? 20f : -20f, 1f, 0f);
+			Host.Run(0.5f);
+			level.player.transform.position = Vector3.up;
+			Host.Run(0.1f);
+			health[i] = level.player.currentHealth;
+		}
+		Assert.Equal(new[] { 93, 92, 85, 84 }, health);
+	}
+
+	[Fact]
+	public void C1_CloneLife()
+	{
+		Level level = Level.Build(Vector3.up);
+		level.player.walkMovementSpeed = 9f;
+		Host.Frame();
+		CloneController clone = Clone(level, new Vector3(6f, 1f, 0f));
+		FallenLogScript log = Level.Enemy<FallenLogScript>("Log", new Vector3(20f, 1f, 0f));
+		log.health = 1000;
+		log.axeHits = new[] { Level.Clip("Chop") };
+		Host.Frame();
+		Host.Frame();
+		Assert.Equal(1, level.stats.clonesSummoned);
+		Assert.Equal(new[] { clone }, CloneManager.instance.clones);
+		Assert.True(clone.movementSpeed == 9f && clone.dodgeRollCurve == level.player.dodgeRollCurve && clone.rampSpeed == level.player.rampSpeed);
+		LineRenderer bolt = Named<LineRenderer>("LightningTrail(Clone)");
+		Assert.True(Vector3.Distance(bolt.GetPosition(bolt.positionCount - 1), clone.transform.position) < 0.5f);
+		AudioSource sound = clone.GetComponent<AudioSource>();
+		Assert.True(sound.isPlaying && level.audioManager.cloneSounds.Contains(sound.clip));
+		Assert.True(Is(clone, "Run") && clone.GetComponent<NavMeshAgent>().destination == Vector3.up);
+		Until(() => Is(clone, "Idle"));
+		Assert.InRange(clone.transform.position.x, 2.8f, 3f);
+
+		// An enemy within targetAcquisitionRange: chased, hit three times, then the cooldown.
+		log.transform.position = new Vector3(7f, 1f, 0f);
+		Until(() => log.health < 1000);
+		Assert.True(Is(clone, "LightAttack1") && Vector3.Distance(clone.transform.position, log.transform.position) < 3f);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(new Vector3(0f, 11f, -12f), level.cameraController.transform.position);
+		Host.Run(1.05f);
+		Assert.Equal(970, log.health);
+		Host.Run(0.8f);
+		Assert.Equal(970, log.health);
+		Until(() => log.health < 970, 0.5f);
+	}
+
+	[Fact]
+	public void C2_CloneStatesAndDeath()
+	{
+		Level level = Level.Build(Vector3.up);
+		Host.Frame();
+		CloneController clone = Clone(level, new Vector3(2f, 1f, 0f));
+		NavMeshAgent agent = clone.GetComponent<NavMeshAgent>();
+		Rigidbody body = clone.GetComponent<Rigidbody>();
+		Host.Run(0.2f);
+		CloneManager.instance.Dodge();
+		Host.Run(0.15f);
+		Assert.True(agent.enabled);
+		Until(() => !agent.enabled, 0.4f);
+		Host.Frame();
+		Assert.True(Is(clone, "Dodge") && body.velocity.z > 5f && Mathf.Abs(body.velocity.x) < 0.01f);
+		Until(() => agent.enabled && body.isKinematic, 0.5f);
+
+		clone.SetStateToSummoning();
+		Assert.True(!agent.enabled && !body.isKinematic);
+		clone.SetStateToIdle();
+		Host.Frame();
+		Assert.True(agent.enabled && body.isKinematic);
+
+		// Held 1.5 below the holder with its collider off, until the holder is gone.
+		GameObject claw = new GameObject("Claw");
+		claw.transform.position = new Vector3(2f, 5f, 2f);
+		clone.SetStateToGrabbed(claw);
+		Host.Run(0.2f);
+		Assert.False(clone.GetComponent<Collider>().enabled);
+		Assert.True(Vector3.Distance(new Vector3(2f, 3.5f, 2f), clone.transform.position) < 0.1f);
+		Object.Destroy(claw);
+		Host.Run(0.1f);
+		Assert.True(clone.GetComponent<Collider>().enabled);
+		clone.transform.position = new Vector3(2f, 6f, 2f);
+		clone.SetStateToFlying(new Vector3(0f, 0f, 500f));
+		Host.Frame();
+		Assert.True(!agent.enabled && body.velocity.z > 5f);
+		Until(() => agent.enabled, 2f);
+		Assert.True(clone.transform.position.z > 5f);
+
+		// At 0 health: out of CloneManager, a ragdoll pushed from the killer (harder and up from a spider).
+		CloneController other = Clone(level, new Vector3(-2f, 1f, 0f));
+		EnemySpiderScript spider = Level.Enemy<EnemySpiderScript>("Spider", new Vector3(40f, 1f, 5f));
+		Host.Frame();
+		other.TakeDamage(100, null);
+		clone.TakeDamage(60, spider.gameObject);
+		Assert.Same(clone, CloneManager.instance.clones.Single());
+		clone.TakeDamage(40, spider.gameObject);
+		Assert.Empty(CloneManager.instance.clones);
+		Host.Frame();
+		Assert.True(clone == null && other == null);
+		Vector3[] pushed = All<Rigidbody>().Where(b => b.name == "Ragdoll(Clone)").Select(b => b.velocity).OrderBy(v => v.x).ToArray();
+		Assert.True(pushed[0].x < -35f && pushed[0].y > 20f);
+		Assert.True(Mathf.Abs(pushed[1].x + 20f) < 0.5f && pushed[1].y < 0f);
+	}
+
+	[Fact]
+	public void C3_CloneManager()
+	{
+		Level level = Level.Build(Vector3.up);
+		Host.Frame();
+		CloneManager manager = CloneManager.instance;
+		Assert.Null(manager.GetNearestClone(Vector3.zero));
+		CloneController a = Clone(level, new Vector3(10f, 1f, 0f)), b = Clone(level, new Vector3(20f, 1f, 0f)), c = Clone(level, new Vector3(30f, 1f, 0f));
+		Host.Frame();
+		Assert.Same(c, manager.GetNearestClone(new Vector3(40f, 1f, 0f)));
+		Object.Destroy(b.gameObject);
+		Host.Frame();
+		Assert.Same(a, manager.GetNearestClone(new Vector3(14f, 1f, 0f)));
+		Assert.Equal(new[] { a, c }, manager.clones);
+		manager.Remove(a);
+		Assert.Same(c, manager.GetNearestClone(Vector3.zero));
+		manager.ClearAllClones();
+		Host.Frame();
+		Assert.Empty(manager.clones);
+		Assert.True(c == null && a != null);
+	}
 }
