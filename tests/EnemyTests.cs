@@ -91,7 +91,12 @@ public class EnemyTests
 		Assert.Equal(new Vector3(0f, 1f, 20f), bee.transform.position);
 		Assert.True(sound.isPlaying && sound.loop && sound.clip == bee.idleClip);
 
+		// With every slot held it stays 5 away; a freed slot is taken.
+		foreach (TargetPoint t in Slots(level)) t.SetTarget(bee);
 		bee.transform.position = new Vector3(0f, 1f, 16f);
+		Host.Run(2.5f);
+		Assert.Equal(new Vector3(0f, 1f, 5f), bee.transform.position);
+		foreach (TargetPoint t in Slots(level)) t.ReleaseTarget();
 		Host.Run(0.2f);
 		Assert.Equal(new Vector3(0f, 1f, 1.5f), agent.destination);
 		Until(() => level.player.currentHealth < 100);
@@ -236,14 +241,26 @@ public class EnemyTests
 		Host.Run(3f);
 		Assert.Equal(2, hive.GetComponentsInChildren<EnemyMiniBeeScript>().Length);
 
+		first.TakeDamage(10);
+		Host.Run(0.3f);
+		Assert.False(first.GetComponent<NavMeshAgent>().enabled);
+		Assert.DoesNotContain(Slots(level), t => t.enemy == first);
+		Host.Run(0.45f);
+		Assert.True(first.GetComponent<NavMeshAgent>().enabled);
+		first.TakeDamage(40);
+		Host.Frame();
+		Assert.True(first == null);
+		Assert.Equal(1, level.stats.lightningbugsKilled);
+		Host.Run(0.1f);
+		Assert.Equal(2, hive.GetComponentsInChildren<EnemyMiniBeeScript>().Length);
 		hive.TakeDamage(50);
 		Host.Frame();
-		Assert.True(hive == null && first == null);
+		Assert.True(hive == null);
 		Assert.Empty(EnemyManager.instance.levelEnemies);
-		Assert.Equal(2, All<Rigidbody>().Count(b => b.name == "DeadMiniBee(Clone)"));
+		Assert.Equal(3, All<Rigidbody>().Count(b => b.name == "DeadMiniBee(Clone)"));
 		Assert.True(All<Animator>().Single(a => a.transform.root.name == "DeadHive(Clone)").GetBool("Dead"));
 		Assert.Equal(1, level.stats.hivesKilled);
-		Assert.Equal(2, level.stats.lightningbugsKilled);
+		Assert.Equal(3, level.stats.lightningbugsKilled);
 	}
 
 	static EnemyMosquitoScript Mosquito(Vector3 at)
