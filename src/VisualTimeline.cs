@@ -58,15 +58,16 @@ public abstract class VisualTimeline<T> : MonoBehaviour
 		});
 		VisualKeyframesLength = VisualKeyframes.Length;
 		// Walks backwards so that a later keyframe with an equal time overwrites the earlier one.
-		// For example, times 0, 1, 1 leave the second 1 at index 1, a null at index 2, and a
-		// length of 2.
+		// For example, times 0, 1, 1, 2 leave the second 1 at index 1, the 2 at index 2, a null at
+		// index 3, and a length of 3.
 		for (int i = VisualKeyframes.Length - 1; i > 0; --i)
 		{
 			VisualKeyframe<T> VisualKeyframe = VisualKeyframes[i];
 			if (VisualKeyframe.Time == VisualKeyframes[i - 1].Time)
 			{
 				VisualKeyframes[i - 1] = VisualKeyframe;
-				VisualKeyframes[i] = null;
+				Array.Copy(VisualKeyframes, i + 1, VisualKeyframes, i, VisualKeyframes.Length - i - 1);
+				VisualKeyframes[VisualKeyframes.Length - 1] = null;
 				--VisualKeyframesLength; 
 			}
 		}
