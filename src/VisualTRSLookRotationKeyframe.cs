@@ -15,7 +15,7 @@ public class VisualTRSLookRotationKeyframe : VisualTRSKeyframe
 
             return new TRS(this.LocalPosition ? this.transform.localPosition : this.transform.position, 
                            Quaternion.LookRotation(this.To.position - this.From.position), 
-                           this.LocalScale ? this.transform.localScale : this.transform.localScale);
+                           this.LocalScale ? this.transform.localScale : this.transform.lossyScale);
         }
     }
 }
