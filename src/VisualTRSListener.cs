@@ -38,8 +38,7 @@ public class VisualTRSListener : VisualListener<TRS>
                 else
                 {
                     Debug.LogWarning("World scale was not implemented!");
-                    // Writes the listener's own transform, not Transform, and uses local scale.
-                    this.transform.localScale = value.Scale;
+                    this.Transform.localScale = value.Scale;
                 }
             }
         }
