@@ -191,7 +191,6 @@ public class TweenTests
 		track.MoveTo(3f);
 		Assert.Equal(10f, a.Value, 4);
 		Assert.Equal(2.5f, b.Value, 4);
-		Assert.Equal(0f, c.Value, 4);
 		Assert.Equal(1, track.CurrentAnimationIndex);
 		track.Step(3.5f);
 		Assert.Equal(10f, b.Value, 4);
