@@ -1,0 +1,378 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStandardAssets.ImageEffects;
+using Xunit;
+
+public class LevelTests
+{
+	static LevelTests() { var w = new System.IO.StreamWriter("/tmp/levellog.txt", true) { AutoFlush = true }; System.Console.SetOut(w); } // DEV
+
+	static Level Start()
+	{
+		Level level = Level.Build(new Vector3(0f, 1f, 0f));
+		Host.Run(0.1f);
+		return level;
+	}
+
+	static void Place(Level level, Vector3 position)
+	{
+		level.player.transform.position = position;
+		Host.Frame();
+	}
+
+	static SpawnTrigger Spawner(Vector3 position)
+	{
+		SpawnTrigger spawner = Level.Trigger<SpawnTrigger>("SpawnTrigger", position, new Vector3(4f, 4f, 4f));
+		GameObject bug = Host.Prefab("Bug");
+		bug.AddComponent<BoxCollider>();
+		spawner.spawnPoints = new SpawnPoint[2];
+		for (int i = 0; i < 2; i++)
+		{
+			spawner.spawnPoints[i] = Level.Child(spawner.gameObject, "SpawnPoint", new Vector3(i * 3f, 0f, 5f)).AddComponent<SpawnPoint>();
+			spawner.spawnPoints[i].enemyType = bug;
+		}
+		return spawner;
+	}
+
+	static Material TrashPiece(Vector3 position)
+	{
+		GameObject piece = new GameObject("Trash");
+		piece.transform.position = position;
+		piece.AddComponent<MeshRenderer>().sharedMaterials = new[] { Level.Tinted("Plate") };
+		piece.AddComponent<Trash>();
+		return piece.GetComponent<MeshRenderer>().materials[0];
+	}
+
+	[Fact]
+	public void L1_Checkpoint()
+	{
+		Level level = Level.Build(new Vector3(0f, 1f, 0f));
+		CheckpointScript checkpoint = Level.Trigger<CheckpointScript>("Checkpoint", new Vector3(0f, 1f, 10f), new Vector3(4f, 4f, 4f));
+		checkpoint.checkPointPanel = new GameObject("CheckpointPanel");
+		SpawnTrigger spawner = Spawner(new Vector3(20f, 1f, 0f));
+		checkpoint.spawners = new[] { spawner };
+		Material trash = TrashPiece(new Vector3(5f, 0.5f, 5f));
+		Host.Run(0.1f);
+		Assert.False(checkpoint.checkPointPanel.activeSelf);
+		Place(level, new Vector3(20f, 1f, 0f));
+		Assert.True(spawner.hasSpawned);
+		Place(level, new Vector3(0f, 1f, 10f));
+		Assert.Same(checkpoint, level.player.currentCheckpoint);
+		Assert.True(checkpoint.checkPointPanel.activeSelf);
+		Host.Run(2.9f);
+		Assert.True(checkpoint.checkPointPanel.activeSelf);
+		Host.Run(0.2f);
+		Assert.False(checkpoint.checkPointPanel.activeSelf);
+
+		CloneController clone = Object.Instantiate(level.gameManager.cloneNoCombo, new Vector3(3f, 1f, 3f), Quaternion.identity).GetComponent<CloneController>();
+		Host.Run(0.1f);
+		checkpoint.ReloadCheckpoint();
+		Host.Run(0.5f);
+		Assert.False(spawner.hasSpawned);
+		Assert.True(clone == null);
+		Assert.True(trash.GetColor("_Tint").a < 1f);
+	}
+
+	[Fact]
+	public void L2_SpawnAndTrash()
+	{
+		System.Console.WriteLine("=== L2");
+		Level level = Start();
+		SpawnTrigger spawner = Spawner(new Vector3(0f, 1f, 10f));
+		Material trash = TrashPiece(new Vector3(5f, 0.5f, 5f));
+		GameObject rock = new GameObject("Rock");
+		rock.transform.position = new Vector3(0f, 5f, 10f);
+		rock.AddComponent<Rigidbody>().useGravity = false;
+		rock.AddComponent<BoxCollider>();
+		Host.Run(0.1f);
+		Assert.Empty(spawner.spawnedEnemies);
+		Place(level, new Vector3(0f, 1f, 10f));
+		Assert.Equal(2, spawner.spawnedEnemies.Count);
+		Assert.Equal(new Vector3(3f, 1f, 15f), spawner.spawnedEnemies[1].transform.position);
+		Place(level, new Vector3(0f, 1f, 30f));
+		Place(level, new Vector3(0f, 1f, 10f));
+		Assert.Equal(2, Object.FindObjectsOfType<BoxCollider>().Length - 4);
+		GameObject first = spawner.spawnedEnemies[0];
+		spawner.ReloadSpawnTrigger();
+		Host.Frame();
+		Assert.True(first == null);
+		Assert.False(spawner.hasSpawned);
+		Assert.Empty(spawner.spawnedEnemies);
+
+		TrashManager.instance.ClearAllTrash();
+		Host.Run(0.5f);
+		Assert.Equal(0f, trash.GetColor("_Tint").a, 3);
+		Assert.NotNull(Object.FindObjectOfType<Trash>());
+		Host.Run(2.6f);
+		Assert.Null(Object.FindObjectOfType<Trash>());
+	}
+
+	static T AsPrefab<T>(T part) where T : Component
+	{
+		part.transform.SetParent(Host.Prefab("Prefabs").transform);
+		return part;
+	}
+
+	static EnemyBaseScript Grunt(string name)
+	{
+		GameObject grunt = Host.Prefab(name);
+		grunt.AddComponent<BoxCollider>();
+		return grunt.AddComponent<EnemyBaseScript>();
+	}
+
+	static int Count(string name)
+	{
+		return System.Array.FindAll(Object.FindObjectsOfType<EnemyBaseScript>(), e => e.name == name + "(Clone)").Length;
+	}
+
+	[Fact]
+	public void L3_WaveArena()
+	{
+		System.Console.WriteLine("=== L3");
+		Level level = Start();
+		WaveSpawner spawner = new GameObject("WaveSpawner").AddComponent<WaveSpawner>();
+		spawner.initialStartTimer = 1f;
+		spawner.waveStartDelay = 1f;
+		spawner.mosquitoEveryNthWave = 2;
+		spawner.spawnPoints = new[] { new GameObject("P0").transform, new GameObject("P1").transform };
+		spawner.spawnPoints[0].position = new Vector3(30f, 1f, 30f);
+		spawner.spawnPoints[1].position = new Vector3(-30f, 1f, 30f);
+		spawner.waveSpawnerText = Level.Ui<Text>("WaveText");
+		EnemyBaseScript first = Grunt("First"), grunt = Grunt("Grunt"), last = Grunt("Last");
+		int n = 0;
+		foreach (System.Reflection.FieldInfo f in typeof(WaveSpawner).GetFields())
+			if (f.FieldType == typeof(EnemyBaseScript[]))
+				f.SetValue(spawner, ++n == 1 ? new[] { first, first } : new[] { n == 20 ? last : grunt });
+		EnemyMosquitoScript mosquito = AsPrefab(Level.Enemy<EnemyMosquitoScript>("Mosquito", Vector3.zero));
+		mosquito.mosquitoGoal = spawner.spawnPoints[1];
+		mosquito.fireParticle = Level.Particle("Fire").gameObject;
+		spawner.mosquitoPrefab = mosquito;
+		WaveTriggerBoxScript box = Level.Trigger<WaveTriggerBoxScript>("WaveBox", new Vector3(0f, 1f, 10f), new Vector3(4f, 4f, 4f));
+		box.spawner = spawner;
+		box.wavePanel = new GameObject("WavePanel");
+		box.wavePanel.SetActive(false);
+		box.levelBlocker = new GameObject("Blocker");
+		box.levelBlocker.SetActive(false);
+		box.deletedTree = new GameObject("Tree");
+		Material trash = TrashPiece(new Vector3(5f, 0.5f, 5f));
+		Host.Run(0.1f);
+		Place(level, new Vector3(0f, 1f, 10f));
+		Assert.True(box.wavePanel.activeSelf && box.levelBlocker.activeSelf && !box.deletedTree.activeSelf);
+		Host.Run(0.9f);
+		Assert.Equal(0, Count("First"));
+		Assert.Equal(1f, trash.GetColor("_Tint").a);
+		Host.Run(0.3f);
+		Assert.Equal(1, Count("First"));
+		Assert.True(trash.GetColor("_Tint").a < 1f);
+		Assert.Equal(new Vector3(30f, 1f, 30f), Object.FindObjectOfType<EnemyBaseScript>().transform.position);
+		Assert.Equal(300f, Object.FindObjectOfType<EnemyBaseScript>().detectionRange);
+		Assert.Equal("Survive\n1 / \u221e", spawner.waveSpawnerText.text);
+		Material laterTrash = TrashPiece(new Vector3(6f, 0.5f, 5f));
+		Host.Run(2f);
+		Assert.Equal(2, Count("First"));
+		Assert.Equal(3, StatsManager.instance.wavesSurvived);
+		Assert.Equal(1f, laterTrash.GetColor("_Tint").a);
+		Host.Run(1f);
+		Assert.True(laterTrash.GetColor("_Tint").a < 1f);
+		Host.Run(16.3f);
+		Assert.Equal(20, StatsManager.instance.wavesSurvived);
+		Assert.Equal(1, Count("Last"));
+		Assert.Equal(18, Count("Grunt"));
+		Host.Run(2f);
+		Assert.Equal(21, StatsManager.instance.wavesSurvived);
+		Assert.Equal(2, Count("Last"));
+		Assert.Null(Object.FindObjectOfType<EnemyMosquitoScript>());
+		Host.Run(1f);
+		Assert.Equal(3, Count("Last"));
+		Assert.NotNull(Object.FindObjectOfType<EnemyMosquitoScript>());
+		level.player.currentHealth = 0;
+		Host.Run(4f);
+		Assert.InRange(StatsManager.instance.wavesSurvived, 22, 23);
+	}
+
+	[Fact]
+	public void L3_FireWallAndDashPanel()
+	{
+		System.Console.WriteLine("=== L3b");
+		Level level = Start();
+		GameObject panel = new GameObject("DashPanel");
+		panel.AddComponent<DashPanelScript>();
+		GameObject wall = new GameObject("FireWall");
+		wall.transform.position = new Vector3(0f, 1f, 60f);
+		wall.AddComponent<FireWallScript>();
+		EnemyBaseScript enemy = Level.Bee(new Vector3(0f, 1f, 100f));
+		Host.Run(0.1f);
+		Assert.True(panel.activeSelf);
+		Place(level, new Vector3(0f, 1f, 20f));
+		Host.Run(4f);
+		Assert.True(wall != null);
+		Place(level, new Vector3(0f, 1f, 140f));
+		Object.Destroy(enemy.gameObject);
+		Host.Run(4f);
+		Assert.True(wall != null);
+		Place(level, new Vector3(0f, 1f, 20f));
+		Host.Run(2.9f);
+		Assert.True(wall != null);
+		Host.Run(0.2f);
+		Assert.True(wall == null);
+
+		new GameObject("WaveSpawner").AddComponent<WaveSpawner>();
+		panel = new GameObject("DashPanel");
+		panel.AddComponent<DashPanelScript>();
+		Host.Frame();
+		Assert.False(panel.activeSelf);
+	}
+
+	// Enters a LoadLevelTriggerBox of that kind (to "Final" without a SceneManager) and returns
+	// the scenes loaded at once and 1.2 s later.
+	static string Load(LoadLevelTriggerBox.EndLevel kind, bool sceneManager)
+	{
+		Level level = Start();
+		foreach (string scene in new[] { "Loading", "Tutorial", "Main", "Final" })
+			Host.AddScene(scene, () => new GameObject("SceneManager").AddComponent<SceneManager>());
+		if (sceneManager)
+		{
+			SceneManager manager = Level.Child(new GameObject("Managers"), "SceneManager", Vector3.zero).AddComponent<SceneManager>();
+			manager.tutorial = "Tutorial";
+			manager.mainLevel = "Main";
+			manager.finalLevel = "Final";
+			manager.loadingScreen = "Loading";
+		}
+		LoadLevelTriggerBox box = Level.Trigger<LoadLevelTriggerBox>("LoadBox", new Vector3(0f, 1f, 10f), new Vector3(4f, 4f, 4f));
+		box.currentLevel = kind;
+		box.levelName = "Final";
+		Host.Run(0.1f);
+		Place(level, new Vector3(0f, 1f, 10f));
+		string first = Application.loadedLevelName;
+		Host.Run(1.2f);
+		return first + " " + Application.loadedLevelName;
+	}
+
+	[Fact]
+	public void L4_LevelLoading()
+	{
+		System.Console.WriteLine("=== L4");
+		Assert.Equal("Final Final", Load(LoadLevelTriggerBox.EndLevel.Tutorial, false));
+		Assert.Equal("Loading Main", Load(LoadLevelTriggerBox.EndLevel.Tutorial, true));
+		SceneManager first = SceneManager.instance;
+		Assert.Null(first.transform.parent);
+		Assert.Equal(2, Object.FindObjectsOfType<SceneManager>().Length);
+		Assert.Equal("Loading Final", Load(LoadLevelTriggerBox.EndLevel.Main, true));
+	}
+
+	[Fact]
+	public void L4_TransitionAndSlides()
+	{
+		System.Console.WriteLine("=== L4b");
+		Host.Reset();
+		Host.AddScene("Slides", () => new GameObject("Slides").AddComponent<SlidesScreen>().loadLevelName = "Title");
+		Host.AddScene("Title", () => new GameObject("Title").AddComponent<SlidesScreen>().loadLevelName = "Transition");
+		Host.AddScene("Transition", () => Level.Ui<TransitionScreen>("Transition").loadImage = Level.Child(Object.FindObjectOfType<TransitionScreen>().gameObject, "Bar", Vector3.zero).AddComponent<Image>());
+		Host.AddScene("Main_level 3", () => { });
+		Application.LoadLevel("Slides");
+		Host.Run(5f);
+		Assert.Equal("Slides", Application.loadedLevelName);
+		Host.Run(0.1f);
+		Assert.Equal("Title", Application.loadedLevelName);
+		Object.FindObjectOfType<SlidesScreen>().currentScreen = SlidesScreen.StartScreens.TitleScreen;
+		Host.Run(6f);
+		Assert.Equal("Title", Application.loadedLevelName);
+		Host.Press("Start");
+		Host.Frame();
+		Assert.Equal("Transition", Application.loadedLevelName);
+		Host.Release("Start");
+		TransitionScreen transition = Object.FindObjectOfType<TransitionScreen>();
+		Host.Run(0.1f);
+		Assert.Equal("Main_level 3", Application.loadedLevelName);
+		Assert.True(transition != null);
+		Assert.InRange(transition.loadImage.fillAmount, 0.05f, 0.95f);
+	}
+
+	static Vector3 Gap(Level level)
+	{
+		return level.cameraController.transform.position - level.player.transform.position;
+	}
+
+	[Fact]
+	public void L5_Camera()
+	{
+		System.Console.WriteLine("=== L5");
+		Level level = Level.Build(new Vector3(0f, 1f, 0f));
+		CameraController camera = level.cameraController;
+		camera.layerMask = LayerMask.GetMask("Default", "Player");
+		GameObject wall = new GameObject("Wall");
+		wall.transform.position = new Vector3(0f, 6f, -6f);
+		wall.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
+		Material tint = Level.Child(wall, "Model", Vector3.zero).AddComponent<MeshRenderer>().materials[0];
+		tint.SetColor("_Tint", Color.white);
+		Host.Frame();
+		Assert.Equal(new Vector3(0f, 10f, -12f), Gap(level));
+		Assert.Equal(40f, camera.transform.eulerAngles.x, 3);
+		Host.Run(0.2f);
+		Assert.True(tint.GetColor("_Tint").a <= 0f);
+		wall.transform.position = new Vector3(50f, 6f, -6f);
+		Host.Run(0.4f);
+		Assert.True(tint.GetColor("_Tint").a >= 1f);
+
+		foreach (var step in new[] { (CameraController.CameraState.PickedUp, 9f), (CameraController.CameraState.Dash, 5f), (CameraController.CameraState.Base, 0f) })
+		{
+			camera.SetState(step.Item1);
+			level.player.transform.position += new Vector3(10f, 0f, 0f);
+			Host.Frame();
+			Assert.Equal(-step.Item2, Gap(level).x, 2);
+			Host.Run(1f);
+		}
+		camera.SetState(CameraController.CameraState.Transition);
+		level.player.transform.position += new Vector3(10f, 0f, 0f);
+		Host.Run(0.5f);
+		Assert.InRange(Gap(level).x, -0.1f, 0f);
+		level.player.transform.position += new Vector3(10f, 0f, 0f);
+		Host.Frame();
+		Assert.Equal(0f, Gap(level).x, 3);
+
+		Random.InitState(3);
+		level.gameManager.ScreenShake(0.5f, 0.3f);
+		Host.Frame();
+		Vector3 gap = Gap(level) - new Vector3(0f, 10f, -12f);
+		Assert.True(gap.magnitude > 0.01f && Mathf.Abs(gap.x) <= 0.3f && Mathf.Abs(gap.y) <= 0.3f && gap.z == 0f);
+		Host.Run(0.6f);
+		Assert.Equal(new Vector3(0f, 10f, -12f), Gap(level));
+	}
+
+	[Fact]
+	public void L5_CameraChange()
+	{
+		System.Console.WriteLine("=== L5b");
+		Level level = Start();
+		level.cameraController.gameObject.AddComponent<EnableCameraDepthInForward>();
+		DepthOfField depth = level.cameraController.GetComponent<DepthOfField>();
+		CameraChangeScript closeUp = Level.Trigger<CameraChangeScript>("CloseUp", new Vector3(0f, 1f, 10f), new Vector3(4f, 4f, 4f));
+		closeUp.newXOffset = 6f;
+		closeUp.newZOffset = -4f;
+		closeUp.cameraHeight = 3f;
+		closeUp.yRotation = -90f;
+		closeUp.xRotation = 20f;
+		closeUp.closeUp = true;
+		closeUp.swapControls = true;
+		closeUp.onceOnly = true;
+		CameraChangeScript back = Level.Trigger<CameraChangeScript>("Back", new Vector3(0f, 1f, 30f), new Vector3(4f, 4f, 4f));
+		back.endRails = true;
+		Object.Instantiate(level.gameManager.cloneNoCombo, new Vector3(0f, 1f, 10f), Quaternion.identity);
+		Host.Run(0.5f);
+		Assert.Equal(DepthTextureMode.Depth, Camera.main.depthTextureMode);
+		Assert.Equal(new Vector3(0f, 10f, -12f), Gap(level));
+		Assert.Equal(0.5f, depth.aperture);
+		Place(level, new Vector3(0f, 1f, 10f));
+		Assert.Equal(0f, depth.aperture);
+		Assert.True(level.player.cameraSwitch);
+		Host.Run(6f);
+		Assert.True(closeUp == null);
+		Assert.True((Gap(level) - new Vector3(6f, 3f, -4f)).magnitude < 0.5f);
+		Assert.True(Quaternion.Angle(Quaternion.Euler(20f, -90f, 0f), level.cameraController.transform.rotation) < 1f);
+		Place(level, new Vector3(0f, 1f, 30f));
+		Assert.Equal(0.5f, depth.aperture);
+		Host.Run(3f);
+		Assert.Equal(new Vector3(0f, 10f, -12f), Gap(level));
+		Assert.True(Quaternion.Angle(Quaternion.Euler(40f, 0f, 0f), level.cameraController.transform.rotation) < 1f);
+	}
+}
