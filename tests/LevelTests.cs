@@ -375,4 +375,291 @@ public class LevelTests
 		Assert.Equal(new Vector3(0f, 10f, -12f), Gap(level));
 		Assert.True(Quaternion.Angle(Quaternion.Euler(40f, 0f, 0f), level.cameraController.transform.rotation) < 1f);
 	}
+
+	static MushroomPickupScript Mushroom(Vector3 position)
+	{
+		MushroomPickupScript pickup = Level.Trigger<MushroomPickupScript>("Mushroom", position, new Vector3(2f, 2f, 2f));
+		pickup.model = Level.Child(pickup.gameObject, "Model", Vector3.zero);
+		pickup.mushroomParticle = Level.Particle("MushroomParticle");
+		return pickup;
+	}
+
+	[Fact]
+	public void L6_Mushrooms()
+	{
+		System.Console.WriteLine("=== L6");
+		Level level = Level.Build(new Vector3(0f, 1f, 0f));
+		MushroomPickupScript first = Mushroom(new Vector3(0f, 1f, 10f));
+		Mushroom(new Vector3(10f, 1f, 10f));
+		MushroomManager manager = new GameObject("MushroomManager").AddComponent<MushroomManager>();
+		manager.currentLevel = MushroomManager.Levels.Tutorial;
+		VignetteAndChromaticAberration effect = level.cameraController.GetComponent<VignetteAndChromaticAberration>();
+		Host.Run(0.1f);
+		level.stats.collectedMainMushrooms = true;
+		level.stats.collectedFinalMushrooms = true;
+		Assert.Equal(2, level.stats.totalMushrooms);
+		Place(level, new Vector3(0f, 1f, 10f));
+		Assert.Equal(1, level.stats.mushroomsCollected);
+		Assert.Equal(1, manager.currentMushrooms);
+		Assert.True(first.model == null);
+		Assert.Contains(Object.FindObjectsOfType<ParticleSystem>(), p => p.name == "MushroomParticle(Clone)");
+		Host.Run(0.2f);
+		Assert.True(effect.chromaticAberration > 50f);
+		Host.Run(0.9f);
+		Assert.Equal(0.2f, effect.chromaticAberration);
+		Assert.True(first == null);
+		Assert.False(level.stats.collectedTutorialMushrooms);
+		Assert.True(level.stats.druggyShroomHead.isLocked);
+		Place(level, new Vector3(10f, 1f, 10f));
+		Host.Frame();
+		Assert.True(level.stats.collectedTutorialMushrooms);
+		Assert.True(manager == null);
+		Host.Frame();
+		Assert.False(level.stats.druggyShroomHead.isLocked);
+		Assert.Equal("druggyShroomHead", level.gameScreen.unlockedEquipmentText.text);
+	}
+
+	static void Throw(Level level, Vector3 from)
+	{
+		Object.Instantiate(level.gameManager.rangedObject, from, Quaternion.identity);
+		Host.Run(0.3f);
+	}
+
+	[Fact]
+	public void L7_UnlockTriggers()
+	{
+		System.Console.WriteLine("=== L7");
+		Level level = Start();
+		Level.Trigger<BamberjackUnlockScript>("Bamberjack", new Vector3(0f, 1f, 10f), new Vector3(4f, 4f, 4f));
+		MurderBeeUnlockScript murderBee = Level.Trigger<MurderBeeUnlockScript>("MurderBee", new Vector3(20f, 1f, 10f), new Vector3(4f, 4f, 4f));
+		murderBee.murderBee = new GameObject("Bee");
+		Level.Trigger<MurderBeePlayerTriggerBox>("Stand", new Vector3(20f, 1f, 0f), new Vector3(4f, 4f, 4f)).murderBeeBox = murderBee;
+		Host.Run(0.1f);
+		Place(level, new Vector3(0f, 1f, 10f));
+		Assert.True(level.stats.bamberJackHead.isLocked);
+		Throw(level, new Vector3(0f, 1.5f, 6f));
+		Assert.False(level.stats.bamberJackHead.isLocked);
+		Assert.Equal("bamberJackHead", level.gameScreen.unlockedEquipmentText.text);
+		level.stats.bamberJackHead.isLocked = true;
+		Throw(level, new Vector3(0f, 1.5f, 6f));
+		Assert.True(level.stats.bamberJackHead.isLocked);
+
+		Throw(level, new Vector3(20f, 1.5f, 6f));
+		Assert.True(level.stats.murderBeeHead.isLocked);
+		Place(level, new Vector3(20f, 1f, 0f));
+		Throw(level, new Vector3(20f, 1.5f, 6f));
+		Assert.False(level.stats.murderBeeHead.isLocked);
+		level.stats.murderBeeHead.isLocked = true;
+		Place(level, new Vector3(40f, 1f, 0f));
+		Throw(level, new Vector3(20f, 1.5f, 6f));
+		Assert.True(level.stats.murderBeeHead.isLocked);
+	}
+
+	[Fact]
+	public void L8_RockFall()
+	{
+		System.Console.WriteLine("=== L8");
+		Level level = Start();
+		RockFallScript rocks = Level.Trigger<RockFallScript>("RockFall", new Vector3(0f, 1f, 10f), new Vector3(4f, 4f, 4f));
+		rocks.rockFall = new GameObject("Rocks");
+		rocks.rockFall.AddComponent<AudioSource>().clip = Level.Clip("Rocks", 3f);
+		rocks.rockFall.AddComponent<Animator>();
+		rocks.dustParticles = new GameObject("Dust");
+		rocks.dustParticles.SetActive(false);
+		rocks.blockingCollider = new GameObject("Blocker");
+		rocks.blockingCollider.SetActive(false);
+		Host.Run(0.1f);
+		Place(level, new Vector3(0f, 1f, 10f));
+		Assert.True(rocks.dustParticles.activeSelf && rocks.blockingCollider.activeSelf);
+		Assert.True(rocks.rockFall.GetComponent<AudioSource>().isPlaying);
+		Assert.True(rocks.rockFall.GetComponent<Animator>().GetBool("TrapPlayer"));
+		Host.SetAxis("Vertical", 1f);
+		Host.Run(1f);
+		Assert.Equal(10f, level.player.transform.position.z, 3);
+		Assert.NotEqual(new Vector3(0f, 10f, -12f), Gap(level));
+		Host.Run(1.2f);
+		Assert.True(level.player.transform.position.z > 10.5f);
+	}
+
+	static DeerScript Deer(DeerScript.DeerLocation type, float z, float destination)
+	{
+		GameObject deer = new GameObject("Deer");
+		deer.transform.position = new Vector3(10f, 1f, z);
+		deer.AddComponent<AudioSource>();
+		deer.AddComponent<NavMeshAgent>().speed = 10f;
+		Level.Child(deer, "ANIM_Deer_Alert1_v1", Vector3.zero).AddComponent<Animator>();
+		DeerScript script = deer.AddComponent<DeerScript>();
+		script.deerType = type;
+		script.deerDestination = new GameObject("DeerDestination").transform;
+		script.deerDestination.position = new Vector3(10f, 1f, destination);
+		return script;
+	}
+
+	static bool Plays(Component deer, string state)
+	{
+		return deer.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state);
+	}
+
+	[Fact]
+	public void L8_Deer()
+	{
+		System.Console.WriteLine("=== L8b");
+		Level level = Level.Build(new Vector3(0f, 1f, 0f));
+		DeerScript deer = Deer(DeerScript.DeerLocation.TutorialOpening, 20f, 60f);
+		deer.movementTutorialPanel = new GameObject("MovementPanel");
+		deer.movementTutorialPanel.SetActive(false);
+		DeerScript dead = Deer(DeerScript.DeerLocation.DeadDeer, -20f, -20f);
+		DeerScript final = Deer(DeerScript.DeerLocation.FinalLevelDeer, -40f, 0f);
+		Level.Trigger<DeerTriggerScript>("DeerTrigger", new Vector3(0f, 1f, -10f), new Vector3(4f, 4f, 4f)).lightningBugDeer = final;
+		Host.Frame();
+		Host.SetAxis("Vertical", 1f);
+		Host.Run(1.9f);
+		Assert.True(Plays(dead, "Dead"));
+		Assert.True(Plays(deer, "Idle_01"));
+		Assert.Equal(0f, level.player.transform.position.z, 3);
+		Host.Run(1f);
+		Assert.True(Plays(deer, "Alerted"));
+		Host.Run(0.2f);
+		Assert.True(Plays(deer, "Run"));
+		Assert.Equal(-1.5f, deer.transform.GetChild(0).localPosition.y, 3);
+		Host.Run(2.7f);
+		Assert.False(deer.movementTutorialPanel.activeSelf);
+		Assert.Equal(0f, level.player.transform.position.z, 3);
+		Host.Run(0.4f);
+		Assert.True(deer.movementTutorialPanel.activeSelf);
+		Assert.True(deer != null);
+		Host.Run(0.4f);
+		Assert.True(deer == null);
+		Assert.True(level.player.transform.position.z > 1f);
+
+		Host.SetAxis("Vertical", 0f);
+		Host.Run(1f);
+		Assert.Equal(-40f, final.transform.position.z, 3);
+		Place(level, new Vector3(0f, 1f, -10f));
+		Host.Run(1.3f);
+		Assert.True(Plays(final, "Run"));
+		Assert.True(final.transform.position.z > -40f);
+		Host.Run(4f);
+		Assert.True(final == null);
+	}
+
+	static GameObject Part(GameObject owner, string name)
+	{
+		GameObject part = Level.Child(owner, name, Vector3.right);
+		part.AddComponent<Rigidbody>().isKinematic = true;
+		part.AddComponent<BoxCollider>().isTrigger = true;
+		return part;
+	}
+
+	[Fact]
+	public void L8_DeerEncounters()
+	{
+		System.Console.WriteLine("=== L8c");
+		Level level = Level.Build(new Vector3(0f, 1f, 0f));
+		DeerScript deer = Deer(DeerScript.DeerLocation.LightningBugEncounter, 20f, 60f);
+		deer.lightningBugModel = new GameObject("LightningBug").AddComponent<EnemyBaseScript>();
+		deer.lightningTrail = level.gameManager.lightningTrail;
+		deer.lightningBugAttackClip = Level.Clip("Zap", 2f);
+		deer.basicAttackTrigger = new GameObject("BasicAttackTrigger");
+		deer.basicAttackTrigger.SetActive(false);
+		Level.Trigger<DeerTriggerScript>("DeerTrigger", new Vector3(0f, 1f, 10f), new Vector3(4f, 4f, 4f)).lightningBugDeer = deer;
+		EnemySpiderScript spider = Level.Enemy<EnemySpiderScript>("Spider", new Vector3(-30f, 1f, -30f));
+		spider.rightArmor = Part(spider.gameObject, "RightArmor");
+		spider.leftArmor = Part(spider.gameObject, "LeftArmor");
+		spider.blades = Part(spider.gameObject, "Blades");
+		spider.bladeHolder = Part(spider.gameObject, "BladeHolder");
+		spider.damageCollider = spider.GetComponent<Collider>();
+		spider.explosion = Level.Particle("Explosion").gameObject;
+		spider.explosionClip = Level.Clip("Boom");
+		DeerScript spiderDeer = Deer(DeerScript.DeerLocation.SpiderDeer, -30f, 0f);
+		spiderDeer.spiderEnemy = spider;
+		spiderDeer.deerCorpse = Host.Prefab("DeerCorpse");
+		spiderDeer.deerCorpse.AddComponent<Rigidbody>().isKinematic = true;
+		Host.Run(2.9f);
+		Assert.False(deer.gameObject.activeSelf);
+		Assert.True(Plays(spiderDeer, "AttackCycle"));
+		Assert.Equal(50, spider.health);
+		Host.Run(0.2f);
+		Assert.True(spider.health < 0);
+		Assert.Null(spider.blades.transform.parent);
+		Host.Run(1f);
+		Assert.True(Vector3.Angle(spiderDeer.transform.forward, spider.transform.position - spiderDeer.transform.position) < 1f);
+		Vector3 away = spiderDeer.transform.position - spider.transform.position;
+		Host.Run(2.5f);
+		Assert.True(spiderDeer == null);
+		Rigidbody corpse = System.Array.Find(Object.FindObjectsOfType<Rigidbody>(), b => b.name == "DeerCorpse(Clone)");
+		Assert.True(corpse.velocity.y > 0f && Vector3.Dot(corpse.velocity, away) > 0f);
+
+		deer.gameObject.SetActive(true);
+		Host.Frame();
+		Assert.True(Plays(deer, "Idle_02"));
+		Place(level, new Vector3(0f, 1f, 10f));
+		Host.SetAxis("Vertical", 1f);
+		Host.Run(1.1f);
+		Assert.True(Plays(deer, "Hurt"));
+		Assert.True(deer.GetComponent<AudioSource>().isPlaying);
+		Assert.NotNull(Object.FindObjectOfType<LightningTrailScript>());
+		Host.Run(0.5f);
+		Assert.Equal(10f, level.player.transform.position.z, 3);
+		Host.Run(0.5f);
+		Assert.True(Plays(deer, "Run"));
+		Assert.True(deer.basicAttackTrigger.activeSelf);
+		Host.Run(0.2f);
+		Assert.True(level.player.transform.position.z > 10.5f);
+		Host.Run(3f);
+		Assert.True(deer != null);
+		Host.Run(0.6f);
+		Assert.True(deer == null);
+	}
+
+	[Fact]
+	public void L8_TutorialBeeAndBirds()
+	{
+		System.Console.WriteLine("=== L8d");
+		Level level = Start();
+		TutorialBeeScript bee = new GameObject("TutorialBee").AddComponent<TutorialBeeScript>();
+		bee.transform.position = new Vector3(0f, 1f, 20f);
+		bee.gameObject.AddComponent<NavMeshAgent>().speed = 10f;
+		bee.beeDestination = new GameObject("BeeDestination").transform;
+		bee.beeDestination.position = new Vector3(0f, 1f, 50f);
+		Level.Trigger<TutorialBeeTrigger>("BeeTrigger", new Vector3(0f, 1f, 10f), new Vector3(4f, 4f, 4f)).tutorialBee = bee;
+		BirdScript flock = Level.Trigger<BirdScript>("Birds", new Vector3(20f, 1f, 0f), new Vector3(4f, 4f, 4f));
+		AudioSource song = flock.gameObject.AddComponent<AudioSource>();
+		song.clip = Level.Clip("Birds", 20f);
+		flock.movementLerp = 0.1f;
+		flock.rotationLerp = 0.1f;
+		flock.birdTargets = new[] { new GameObject("T0").transform, new GameObject("T1").transform };
+		flock.birdTargets[0].position = new Vector3(40f, 20f, 40f);
+		flock.birdTargets[1].position = new Vector3(-40f, 20f, 40f);
+		flock.birds = new FlightScript[2];
+		for (int i = 0; i < 2; i++)
+		{
+			flock.birds[i] = Level.Child(flock.gameObject, "Bird", new Vector3(i, 3f, 0f)).AddComponent<FlightScript>();
+			flock.birds[i].gameObject.AddComponent<Animator>();
+		}
+		FlightScript bird = flock.birds[0];
+		Host.Run(1f);
+		Assert.True(bee.transform.position.z == 20f);
+		Assert.NotEqual(0f, bird.transform.eulerAngles.y);
+		Assert.Equal(new Vector3(20f, 4f, 0f), bird.transform.position);
+		Place(level, new Vector3(0f, 1f, 10f));
+		Host.Run(2f);
+		Assert.True(bee.transform.position.z > 35f);
+		Host.Run(0.7f);
+		Assert.True(bee == null);
+
+		Place(level, new Vector3(20f, 1f, 0f));
+		Assert.True(song.isPlaying);
+		Assert.True(bird.GetComponent<Animator>().GetBool("TakeOff"));
+		Host.Run(3.9f);
+		Assert.Contains(flock.birdTargets, t => (t.position - bird.transform.position).magnitude < 0.1f);
+		Host.Run(0.2f);
+		Assert.True(bird == null);
+		Host.Run(1f);
+		Assert.Equal(0.2f, song.volume, 2);
+		Host.Run(4.8f);
+		Assert.True(flock != null);
+		Host.Run(0.2f);
+		Assert.True(flock == null);
+	}
 }
