@@ -662,4 +662,150 @@ public class LevelTests
 		Host.Run(0.2f);
 		Assert.True(flock == null);
 	}
+
+	static GameObject Panel(string name, bool active = false)
+	{
+		GameObject panel = new GameObject(name);
+		panel.AddComponent<Animator>();
+		panel.SetActive(active);
+		return panel;
+	}
+
+	[Fact]
+	public void L9_TriggerHelpers()
+	{
+		System.Console.WriteLine("=== L9");
+		Level level = Start();
+		SetActiveTrigger setActive = Level.Trigger<SetActiveTrigger>("SetActive", new Vector3(0f, 1f, 10f), new Vector3(4f, 4f, 4f));
+		setActive.activatedObject = Panel("On");
+		setActive.deactivatedObject = Panel("Off", true);
+		UIFadeIn fade = Level.Trigger<UIFadeIn>("FadeIn", new Vector3(0f, 1f, 20f), new Vector3(4f, 4f, 4f));
+		fade.activatedObject = Panel("FadePanel");
+		AttackTutorialTriggerScript attack = Level.Trigger<AttackTutorialTriggerScript>("Attack", new Vector3(0f, 1f, 30f), new Vector3(4f, 4f, 4f));
+		attack.lightAttackPanel = Panel("Light");
+		attack.heavyAttackPanel = Panel("Heavy");
+		TutorialPanelManager panels = new GameObject("Panels").AddComponent<TutorialPanelManager>();
+		panels.deactivatedPanels = new[] { Panel("A", true), Panel("B", true) };
+		GameObject obstacle = new GameObject("Obstacle");
+		obstacle.AddComponent<InvisibleNavObstacle>();
+		GameObject loose = Level.Child(level.player.gameObject, "Loose", new Vector3(0f, 0f, 2f));
+		loose.AddComponent<Unparent>();
+		Host.Frame();
+		Assert.False(panels.deactivatedPanels[0].activeSelf || panels.deactivatedPanels[1].activeSelf || obstacle.activeSelf);
+		Assert.Null(loose.transform.parent);
+		Assert.Equal(new Vector3(0f, 1f, 2f), loose.transform.position);
+
+		Place(level, new Vector3(0f, 1f, 10f));
+		Assert.True(setActive.activatedObject.activeSelf && setActive.deactivatedObject.activeSelf);
+		setActive.activatedObject.SetActive(false);
+		setActive.deactivatedObject.SetActive(true);
+		Place(level, new Vector3(0f, 1f, 40f));
+		Place(level, new Vector3(0f, 1f, 10f));
+		Assert.False(setActive.activatedObject.activeSelf || setActive.deactivatedObject.activeSelf);
+
+		Place(level, new Vector3(0f, 1f, 20f));
+		Assert.True(fade.activatedObject.activeSelf);
+		Place(level, new Vector3(0f, 1f, 40f));
+		Assert.True(fade.activatedObject.GetComponent<Animator>().GetBool("Exit"));
+		Host.Run(1.9f);
+		Assert.True(fade != null);
+		Host.Run(0.2f);
+		Assert.True(fade == null);
+
+		Place(level, new Vector3(0f, 1f, 30f));
+		Assert.True(attack.lightAttackPanel.activeSelf);
+		Host.Run(2f);
+		Assert.False(attack.lightAttackPanel.activeSelf || attack.heavyAttackPanel.activeSelf);
+		Host.Run(1f);
+		Assert.True(attack.heavyAttackPanel.activeSelf);
+		Host.Run(2f);
+		Assert.False(attack.heavyAttackPanel.activeSelf);
+	}
+
+	[Fact]
+	public void L9_AttackTutorialLeft()
+	{
+		Level level = Start();
+		AttackTutorialTriggerScript attack = Level.Trigger<AttackTutorialTriggerScript>("Attack", new Vector3(0f, 1f, 30f), new Vector3(4f, 4f, 4f));
+		attack.lightAttackPanel = Panel("Light");
+		attack.heavyAttackPanel = Panel("Heavy");
+		Host.Frame();
+		Place(level, new Vector3(0f, 1f, 30f));
+		Host.Run(0.5f);
+		Place(level, new Vector3(0f, 1f, 40f));
+		Place(level, new Vector3(0f, 1f, 30f));
+		Host.Run(5f);
+		Assert.True(attack.lightAttackPanel.activeSelf);
+		Assert.False(attack.heavyAttackPanel.activeSelf);
+	}
+
+	static void Attack(char kind)
+	{
+		string button = kind == 'L' ? "LightAttack" : "HeavyAttack";
+		Host.Press(button);
+		Host.Frame();
+		Host.Release(button);
+		Host.Frame();
+	}
+
+	static TutorialBaseScript Tutorial(System.Type type, out Image[] buttons)
+	{
+		TutorialBaseScript tutorial = (TutorialBaseScript)new GameObject("TutorialPanel").AddComponent(type);
+		tutorial.failColor = Color.red;
+		buttons = new Image[3];
+		int n = 0;
+		foreach (System.Reflection.FieldInfo f in type.GetFields())
+			if (f.FieldType == typeof(Image))
+			{
+				buttons[n] = Level.Ui<Image>("Button");
+				buttons[n].color = Color.black;
+				f.SetValue(tutorial, buttons[n++]);
+			}
+		return tutorial;
+	}
+
+	[Fact]
+	public void L10_ComboTutorials()
+	{
+		System.Console.WriteLine("=== L10");
+		foreach (var (type, combo) in new[] { (typeof(ExecuteTutorialScript), "LHH"), (typeof(RadialTutorialScript), "LLH"), (typeof(ThrowTutorialScript), "LHL") })
+		{
+			Level level = Start();
+			Attack('L');
+			Host.Run(1f);
+			TutorialBaseScript tutorial = Tutorial(type, out Image[] buttons);
+			Host.Frame();
+			Assert.Equal(0.5f, Time.timeScale);
+			Assert.Empty(level.player.GetComponent<ComboSystemScript>().GetAttackList());
+			for (int i = 0; i < 3; i++)
+			{
+				if (i > 0) Host.Run(combo[i - 1] == 'L' ? 1.1f : 1.5f);
+				Attack(combo[i]);
+				Assert.Equal(i + 1, System.Array.FindAll(buttons, b => b.color == Color.white).Length);
+			}
+			Assert.Equal(1f, Time.timeScale);
+			Host.Run(0.9f);
+			Assert.True(tutorial.gameObject.activeSelf);
+			Host.Run(0.2f);
+			Assert.False(tutorial.gameObject.activeSelf);
+			Assert.Equal(1f, Time.timeScale);
+		}
+	}
+
+	[Fact]
+	public void L10_TutorialWrongAttack()
+	{
+		Start();
+		Tutorial(typeof(ExecuteTutorialScript), out Image[] buttons);
+		Host.Frame();
+		Attack('H');
+		Assert.All(buttons, b => Assert.Equal(Color.red, b.color));
+		Host.Run(1.5f);
+		Attack('L');
+		Assert.Equal(Color.white, buttons[0].color);
+		Host.Run(1.1f);
+		Attack('L');
+		Assert.All(buttons, b => Assert.Equal(Color.red, b.color));
+		Assert.Equal(0.5f, Time.timeScale);
+	}
 }
