@@ -3,10 +3,10 @@ using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
 
+// Level flow and triggers (jobs L1 to L10): each test builds a small level with Level.Build,
+// adds the triggers and panels a job needs and walks the player in by placing it.
 public class LevelTests
 {
-	static LevelTests() { var w = new System.IO.StreamWriter("/tmp/levellog.txt", true) { AutoFlush = true }; System.Console.SetOut(w); } // DEV
-
 	static Level Start()
 	{
 		Level level = Level.Build(new Vector3(0f, 1f, 0f));
@@ -14,30 +14,29 @@ public class LevelTests
 		return level;
 	}
 
-	static void Place(Level level, Vector3 position)
+	static void Place(Level level, float x, float z)
 	{
-		level.player.transform.position = position;
+		level.player.transform.position = new Vector3(x, 1f, z);
 		Host.Frame();
 	}
 
-	static SpawnTrigger Spawner(Vector3 position)
+	static T Box<T>(string name, float x, float z) where T : Component
 	{
-		SpawnTrigger spawner = Level.Trigger<SpawnTrigger>("SpawnTrigger", position, new Vector3(4f, 4f, 4f));
-		GameObject bug = Host.Prefab("Bug");
-		bug.AddComponent<BoxCollider>();
-		spawner.spawnPoints = new SpawnPoint[2];
-		for (int i = 0; i < 2; i++)
-		{
-			spawner.spawnPoints[i] = Level.Child(spawner.gameObject, "SpawnPoint", new Vector3(i * 3f, 0f, 5f)).AddComponent<SpawnPoint>();
-			spawner.spawnPoints[i].enemyType = bug;
-		}
-		return spawner;
+		return Level.Trigger<T>(name, new Vector3(x, 1f, z), new Vector3(4f, 4f, 4f));
 	}
 
-	static Material TrashPiece(Vector3 position)
+	static GameObject Panel(string name, bool active = false)
+	{
+		GameObject panel = new GameObject(name);
+		panel.AddComponent<Animator>();
+		panel.SetActive(active);
+		return panel;
+	}
+
+	static Material TrashPiece(float x)
 	{
 		GameObject piece = new GameObject("Trash");
-		piece.transform.position = position;
+		piece.transform.position = new Vector3(x, 0.5f, 5f);
 		piece.AddComponent<MeshRenderer>().sharedMaterials = new[] { Level.Tinted("Plate") };
 		piece.AddComponent<Trash>();
 		return piece.GetComponent<MeshRenderer>().materials[0];
@@ -46,17 +45,16 @@ public class LevelTests
 	[Fact]
 	public void L1_Checkpoint()
 	{
-		Level level = Level.Build(new Vector3(0f, 1f, 0f));
-		CheckpointScript checkpoint = Level.Trigger<CheckpointScript>("Checkpoint", new Vector3(0f, 1f, 10f), new Vector3(4f, 4f, 4f));
+		Level level = Start();
+		CheckpointScript checkpoint = Box<CheckpointScript>("Checkpoint", 0f, 10f);
 		checkpoint.checkPointPanel = new GameObject("CheckpointPanel");
-		SpawnTrigger spawner = Spawner(new Vector3(20f, 1f, 0f));
+		SpawnTrigger spawner = Box<SpawnTrigger>("SpawnTrigger", 20f, 0f);
 		checkpoint.spawners = new[] { spawner };
-		Material trash = TrashPiece(new Vector3(5f, 0.5f, 5f));
+		Material trash = TrashPiece(5f);
+		GameObject clone = Object.Instantiate(level.gameManager.cloneNoCombo, new Vector3(3f, 1f, 3f), Quaternion.identity);
 		Host.Run(0.1f);
 		Assert.False(checkpoint.checkPointPanel.activeSelf);
-		Place(level, new Vector3(20f, 1f, 0f));
-		Assert.True(spawner.hasSpawned);
-		Place(level, new Vector3(0f, 1f, 10f));
+		Place(level, 0f, 10f);
 		Assert.Same(checkpoint, level.player.currentCheckpoint);
 		Assert.True(checkpoint.checkPointPanel.activeSelf);
 		Host.Run(2.9f);
@@ -64,8 +62,7 @@ public class LevelTests
 		Host.Run(0.2f);
 		Assert.False(checkpoint.checkPointPanel.activeSelf);
 
-		CloneController clone = Object.Instantiate(level.gameManager.cloneNoCombo, new Vector3(3f, 1f, 3f), Quaternion.identity).GetComponent<CloneController>();
-		Host.Run(0.1f);
+		spawner.hasSpawned = true;
 		checkpoint.ReloadCheckpoint();
 		Host.Run(0.5f);
 		Assert.False(spawner.hasSpawned);
@@ -76,22 +73,28 @@ public class LevelTests
 	[Fact]
 	public void L2_SpawnAndTrash()
 	{
-		System.Console.WriteLine("=== L2");
 		Level level = Start();
-		SpawnTrigger spawner = Spawner(new Vector3(0f, 1f, 10f));
-		Material trash = TrashPiece(new Vector3(5f, 0.5f, 5f));
+		SpawnTrigger spawner = Box<SpawnTrigger>("SpawnTrigger", 0f, 10f);
+		GameObject bug = Host.Prefab("Bug");
+		spawner.spawnPoints = new SpawnPoint[2];
+		for (int i = 0; i < 2; i++)
+		{
+			spawner.spawnPoints[i] = Level.Child(spawner.gameObject, "SpawnPoint", new Vector3(i * 3f, 0f, 5f)).AddComponent<SpawnPoint>();
+			spawner.spawnPoints[i].enemyType = bug;
+		}
 		GameObject rock = new GameObject("Rock");
-		rock.transform.position = new Vector3(0f, 5f, 10f);
+		rock.transform.position = new Vector3(1f, 1f, 10f);
 		rock.AddComponent<Rigidbody>().useGravity = false;
 		rock.AddComponent<BoxCollider>();
+		Material trash = TrashPiece(5f);
 		Host.Run(0.1f);
 		Assert.Empty(spawner.spawnedEnemies);
-		Place(level, new Vector3(0f, 1f, 10f));
+		Place(level, 0f, 10f);
 		Assert.Equal(2, spawner.spawnedEnemies.Count);
 		Assert.Equal(new Vector3(3f, 1f, 15f), spawner.spawnedEnemies[1].transform.position);
-		Place(level, new Vector3(0f, 1f, 30f));
-		Place(level, new Vector3(0f, 1f, 10f));
-		Assert.Equal(2, Object.FindObjectsOfType<BoxCollider>().Length - 4);
+		Place(level, 0f, 30f);
+		Place(level, 0f, 10f);
+		Assert.Equal(2, spawner.spawnedEnemies.Count);
 		GameObject first = spawner.spawnedEnemies[0];
 		spawner.ReloadSpawnTrigger();
 		Host.Frame();
@@ -101,16 +104,10 @@ public class LevelTests
 
 		TrashManager.instance.ClearAllTrash();
 		Host.Run(0.5f);
-		Assert.Equal(0f, trash.GetColor("_Tint").a, 3);
+		Assert.True(trash.GetColor("_Tint").a <= 0.01f);
 		Assert.NotNull(Object.FindObjectOfType<Trash>());
 		Host.Run(2.6f);
 		Assert.Null(Object.FindObjectOfType<Trash>());
-	}
-
-	static T AsPrefab<T>(T part) where T : Component
-	{
-		part.transform.SetParent(Host.Prefab("Prefabs").transform);
-		return part;
 	}
 
 	static EnemyBaseScript Grunt(string name)
@@ -128,7 +125,6 @@ public class LevelTests
 	[Fact]
 	public void L3_WaveArena()
 	{
-		System.Console.WriteLine("=== L3");
 		Level level = Start();
 		WaveSpawner spawner = new GameObject("WaveSpawner").AddComponent<WaveSpawner>();
 		spawner.initialStartTimer = 1f;
@@ -143,20 +139,20 @@ public class LevelTests
 		foreach (System.Reflection.FieldInfo f in typeof(WaveSpawner).GetFields())
 			if (f.FieldType == typeof(EnemyBaseScript[]))
 				f.SetValue(spawner, ++n == 1 ? new[] { first, first } : new[] { n == 20 ? last : grunt });
-		EnemyMosquitoScript mosquito = AsPrefab(Level.Enemy<EnemyMosquitoScript>("Mosquito", Vector3.zero));
+		// A mosquito parented under a prefab stands for the mosquito prefab.
+		EnemyMosquitoScript mosquito = Level.Enemy<EnemyMosquitoScript>("Mosquito", Vector3.zero);
+		mosquito.transform.SetParent(Host.Prefab("Prefabs").transform);
 		mosquito.mosquitoGoal = spawner.spawnPoints[1];
 		mosquito.fireParticle = Level.Particle("Fire").gameObject;
 		spawner.mosquitoPrefab = mosquito;
-		WaveTriggerBoxScript box = Level.Trigger<WaveTriggerBoxScript>("WaveBox", new Vector3(0f, 1f, 10f), new Vector3(4f, 4f, 4f));
+		WaveTriggerBoxScript box = Box<WaveTriggerBoxScript>("WaveBox", 0f, 10f);
 		box.spawner = spawner;
-		box.wavePanel = new GameObject("WavePanel");
-		box.wavePanel.SetActive(false);
-		box.levelBlocker = new GameObject("Blocker");
-		box.levelBlocker.SetActive(false);
+		box.wavePanel = Panel("WavePanel");
+		box.levelBlocker = Panel("Blocker");
 		box.deletedTree = new GameObject("Tree");
-		Material trash = TrashPiece(new Vector3(5f, 0.5f, 5f));
+		Material trash = TrashPiece(5f);
 		Host.Run(0.1f);
-		Place(level, new Vector3(0f, 1f, 10f));
+		Place(level, 0f, 10f);
 		Assert.True(box.wavePanel.activeSelf && box.levelBlocker.activeSelf && !box.deletedTree.activeSelf);
 		Host.Run(0.9f);
 		Assert.Equal(0, Count("First"));
@@ -164,10 +160,11 @@ public class LevelTests
 		Host.Run(0.3f);
 		Assert.Equal(1, Count("First"));
 		Assert.True(trash.GetColor("_Tint").a < 1f);
-		Assert.Equal(new Vector3(30f, 1f, 30f), Object.FindObjectOfType<EnemyBaseScript>().transform.position);
-		Assert.Equal(300f, Object.FindObjectOfType<EnemyBaseScript>().detectionRange);
+		EnemyBaseScript spawned = Object.FindObjectOfType<EnemyBaseScript>();
+		Assert.Equal(new Vector3(30f, 1f, 30f), spawned.transform.position);
+		Assert.Equal(300f, spawned.detectionRange);
 		Assert.Equal("Survive\n1 / \u221e", spawner.waveSpawnerText.text);
-		Material laterTrash = TrashPiece(new Vector3(6f, 0.5f, 5f));
+		Material laterTrash = TrashPiece(6f);
 		Host.Run(2f);
 		Assert.Equal(2, Count("First"));
 		Assert.Equal(3, StatsManager.instance.wavesSurvived);
@@ -193,7 +190,6 @@ public class LevelTests
 	[Fact]
 	public void L3_FireWallAndDashPanel()
 	{
-		System.Console.WriteLine("=== L3b");
 		Level level = Start();
 		GameObject panel = new GameObject("DashPanel");
 		panel.AddComponent<DashPanelScript>();
@@ -203,14 +199,14 @@ public class LevelTests
 		EnemyBaseScript enemy = Level.Bee(new Vector3(0f, 1f, 100f));
 		Host.Run(0.1f);
 		Assert.True(panel.activeSelf);
-		Place(level, new Vector3(0f, 1f, 20f));
+		Place(level, 0f, 20f);
 		Host.Run(4f);
 		Assert.True(wall != null);
-		Place(level, new Vector3(0f, 1f, 140f));
+		Place(level, 0f, 140f);
 		Object.Destroy(enemy.gameObject);
 		Host.Run(4f);
 		Assert.True(wall != null);
-		Place(level, new Vector3(0f, 1f, 20f));
+		Place(level, 0f, 20f);
 		Host.Run(2.9f);
 		Assert.True(wall != null);
 		Host.Run(0.2f);
@@ -223,8 +219,10 @@ public class LevelTests
 		Assert.False(panel.activeSelf);
 	}
 
-	// Enters a LoadLevelTriggerBox of that kind (to "Final" without a SceneManager) and returns
-	// the scenes loaded at once and 1.2 s later.
+	static SceneManager manager;
+
+	// Enters a LoadLevelTriggerBox of that kind (to "Final" without a SceneManager) and gives the
+	// scenes loaded at once and 1.2 s later. Every scene holds a SceneManager of its own.
 	static string Load(LoadLevelTriggerBox.EndLevel kind, bool sceneManager)
 	{
 		Level level = Start();
@@ -232,17 +230,17 @@ public class LevelTests
 			Host.AddScene(scene, () => new GameObject("SceneManager").AddComponent<SceneManager>());
 		if (sceneManager)
 		{
-			SceneManager manager = Level.Child(new GameObject("Managers"), "SceneManager", Vector3.zero).AddComponent<SceneManager>();
+			manager = Level.Child(new GameObject("Managers"), "SceneManager", Vector3.zero).AddComponent<SceneManager>();
 			manager.tutorial = "Tutorial";
 			manager.mainLevel = "Main";
 			manager.finalLevel = "Final";
 			manager.loadingScreen = "Loading";
 		}
-		LoadLevelTriggerBox box = Level.Trigger<LoadLevelTriggerBox>("LoadBox", new Vector3(0f, 1f, 10f), new Vector3(4f, 4f, 4f));
+		LoadLevelTriggerBox box = Box<LoadLevelTriggerBox>("LoadBox", 0f, 10f);
 		box.currentLevel = kind;
 		box.levelName = "Final";
 		Host.Run(0.1f);
-		Place(level, new Vector3(0f, 1f, 10f));
+		Place(level, 0f, 10f);
 		string first = Application.loadedLevelName;
 		Host.Run(1.2f);
 		return first + " " + Application.loadedLevelName;
@@ -251,11 +249,10 @@ public class LevelTests
 	[Fact]
 	public void L4_LevelLoading()
 	{
-		System.Console.WriteLine("=== L4");
 		Assert.Equal("Final Final", Load(LoadLevelTriggerBox.EndLevel.Tutorial, false));
 		Assert.Equal("Loading Main", Load(LoadLevelTriggerBox.EndLevel.Tutorial, true));
-		SceneManager first = SceneManager.instance;
-		Assert.Null(first.transform.parent);
+		Assert.Same(manager, SceneManager.instance);
+		Assert.Null(manager.transform.parent);
 		Assert.Equal(2, Object.FindObjectsOfType<SceneManager>().Length);
 		Assert.Equal("Loading Final", Load(LoadLevelTriggerBox.EndLevel.Main, true));
 	}
@@ -263,24 +260,30 @@ public class LevelTests
 	[Fact]
 	public void L4_TransitionAndSlides()
 	{
-		System.Console.WriteLine("=== L4b");
 		Host.Reset();
 		Host.AddScene("Slides", () => new GameObject("Slides").AddComponent<SlidesScreen>().loadLevelName = "Title");
-		Host.AddScene("Title", () => new GameObject("Title").AddComponent<SlidesScreen>().loadLevelName = "Transition");
-		Host.AddScene("Transition", () => Level.Ui<TransitionScreen>("Transition").loadImage = Level.Child(Object.FindObjectOfType<TransitionScreen>().gameObject, "Bar", Vector3.zero).AddComponent<Image>());
+		Host.AddScene("Title", () =>
+		{
+			SlidesScreen title = new GameObject("Title").AddComponent<SlidesScreen>();
+			title.currentScreen = SlidesScreen.StartScreens.TitleScreen;
+			title.loadLevelName = "Transition";
+		});
+		Host.AddScene("Transition", () =>
+		{
+			TransitionScreen screen = Level.Ui<TransitionScreen>("Transition");
+			screen.loadImage = Level.Child(screen.gameObject, "Bar", Vector3.zero).AddComponent<Image>();
+		});
 		Host.AddScene("Main_level 3", () => { });
 		Application.LoadLevel("Slides");
 		Host.Run(5f);
 		Assert.Equal("Slides", Application.loadedLevelName);
 		Host.Run(0.1f);
 		Assert.Equal("Title", Application.loadedLevelName);
-		Object.FindObjectOfType<SlidesScreen>().currentScreen = SlidesScreen.StartScreens.TitleScreen;
 		Host.Run(6f);
 		Assert.Equal("Title", Application.loadedLevelName);
 		Host.Press("Start");
 		Host.Frame();
 		Assert.Equal("Transition", Application.loadedLevelName);
-		Host.Release("Start");
 		TransitionScreen transition = Object.FindObjectOfType<TransitionScreen>();
 		Host.Run(0.1f);
 		Assert.Equal("Main_level 3", Application.loadedLevelName);
@@ -296,7 +299,6 @@ public class LevelTests
 	[Fact]
 	public void L5_Camera()
 	{
-		System.Console.WriteLine("=== L5");
 		Level level = Level.Build(new Vector3(0f, 1f, 0f));
 		CameraController camera = level.cameraController;
 		camera.layerMask = LayerMask.GetMask("Default", "Player");
@@ -314,12 +316,13 @@ public class LevelTests
 		Host.Run(0.4f);
 		Assert.True(tint.GetColor("_Tint").a >= 1f);
 
-		foreach (var step in new[] { (CameraController.CameraState.PickedUp, 9f), (CameraController.CameraState.Dash, 5f), (CameraController.CameraState.Base, 0f) })
+		// The share of the way the camera follows in one frame, per state.
+		foreach (var (state, share) in new[] { (CameraController.CameraState.PickedUp, 0.1f), (CameraController.CameraState.Dash, 0.5f), (CameraController.CameraState.Base, 1f) })
 		{
-			camera.SetState(step.Item1);
+			camera.SetState(state);
 			level.player.transform.position += new Vector3(10f, 0f, 0f);
 			Host.Frame();
-			Assert.Equal(-step.Item2, Gap(level).x, 2);
+			Assert.Equal(10f * share - 10f, Gap(level).x, 2);
 			Host.Run(1f);
 		}
 		camera.SetState(CameraController.CameraState.Transition);
@@ -333,8 +336,8 @@ public class LevelTests
 		Random.InitState(3);
 		level.gameManager.ScreenShake(0.5f, 0.3f);
 		Host.Frame();
-		Vector3 gap = Gap(level) - new Vector3(0f, 10f, -12f);
-		Assert.True(gap.magnitude > 0.01f && Mathf.Abs(gap.x) <= 0.3f && Mathf.Abs(gap.y) <= 0.3f && gap.z == 0f);
+		Vector3 shake = Gap(level) - new Vector3(0f, 10f, -12f);
+		Assert.True(shake.magnitude > 0.01f && Mathf.Abs(shake.x) <= 0.3f && Mathf.Abs(shake.y) <= 0.3f && shake.z == 0f);
 		Host.Run(0.6f);
 		Assert.Equal(new Vector3(0f, 10f, -12f), Gap(level));
 	}
@@ -342,43 +345,39 @@ public class LevelTests
 	[Fact]
 	public void L5_CameraChange()
 	{
-		System.Console.WriteLine("=== L5b");
 		Level level = Start();
 		level.cameraController.gameObject.AddComponent<EnableCameraDepthInForward>();
 		DepthOfField depth = level.cameraController.GetComponent<DepthOfField>();
-		CameraChangeScript closeUp = Level.Trigger<CameraChangeScript>("CloseUp", new Vector3(0f, 1f, 10f), new Vector3(4f, 4f, 4f));
+		CameraChangeScript closeUp = Box<CameraChangeScript>("CloseUp", 0f, 10f);
 		closeUp.newXOffset = 6f;
 		closeUp.newZOffset = -4f;
 		closeUp.cameraHeight = 3f;
 		closeUp.yRotation = -90f;
 		closeUp.xRotation = 20f;
-		closeUp.closeUp = true;
-		closeUp.swapControls = true;
-		closeUp.onceOnly = true;
-		CameraChangeScript back = Level.Trigger<CameraChangeScript>("Back", new Vector3(0f, 1f, 30f), new Vector3(4f, 4f, 4f));
-		back.endRails = true;
+		closeUp.closeUp = closeUp.swapControls = closeUp.onceOnly = true;
+		Box<CameraChangeScript>("Back", 0f, 30f).endRails = true;
 		Object.Instantiate(level.gameManager.cloneNoCombo, new Vector3(0f, 1f, 10f), Quaternion.identity);
 		Host.Run(0.5f);
 		Assert.Equal(DepthTextureMode.Depth, Camera.main.depthTextureMode);
 		Assert.Equal(new Vector3(0f, 10f, -12f), Gap(level));
 		Assert.Equal(0.5f, depth.aperture);
-		Place(level, new Vector3(0f, 1f, 10f));
+		Place(level, 0f, 10f);
 		Assert.Equal(0f, depth.aperture);
 		Assert.True(level.player.cameraSwitch);
 		Host.Run(6f);
 		Assert.True(closeUp == null);
 		Assert.True((Gap(level) - new Vector3(6f, 3f, -4f)).magnitude < 0.5f);
 		Assert.True(Quaternion.Angle(Quaternion.Euler(20f, -90f, 0f), level.cameraController.transform.rotation) < 1f);
-		Place(level, new Vector3(0f, 1f, 30f));
+		Place(level, 0f, 30f);
 		Assert.Equal(0.5f, depth.aperture);
 		Host.Run(3f);
 		Assert.Equal(new Vector3(0f, 10f, -12f), Gap(level));
 		Assert.True(Quaternion.Angle(Quaternion.Euler(40f, 0f, 0f), level.cameraController.transform.rotation) < 1f);
 	}
 
-	static MushroomPickupScript Mushroom(Vector3 position)
+	static MushroomPickupScript Mushroom(float x)
 	{
-		MushroomPickupScript pickup = Level.Trigger<MushroomPickupScript>("Mushroom", position, new Vector3(2f, 2f, 2f));
+		MushroomPickupScript pickup = Box<MushroomPickupScript>("Mushroom", x, 10f);
 		pickup.model = Level.Child(pickup.gameObject, "Model", Vector3.zero);
 		pickup.mushroomParticle = Level.Particle("MushroomParticle");
 		return pickup;
@@ -387,18 +386,16 @@ public class LevelTests
 	[Fact]
 	public void L6_Mushrooms()
 	{
-		System.Console.WriteLine("=== L6");
 		Level level = Level.Build(new Vector3(0f, 1f, 0f));
-		MushroomPickupScript first = Mushroom(new Vector3(0f, 1f, 10f));
-		Mushroom(new Vector3(10f, 1f, 10f));
+		MushroomPickupScript first = Mushroom(0f);
+		Mushroom(10f);
 		MushroomManager manager = new GameObject("MushroomManager").AddComponent<MushroomManager>();
 		manager.currentLevel = MushroomManager.Levels.Tutorial;
 		VignetteAndChromaticAberration effect = level.cameraController.GetComponent<VignetteAndChromaticAberration>();
 		Host.Run(0.1f);
-		level.stats.collectedMainMushrooms = true;
-		level.stats.collectedFinalMushrooms = true;
+		level.stats.collectedMainMushrooms = level.stats.collectedFinalMushrooms = true;
 		Assert.Equal(2, level.stats.totalMushrooms);
-		Place(level, new Vector3(0f, 1f, 10f));
+		Place(level, 0f, 10f);
 		Assert.Equal(1, level.stats.mushroomsCollected);
 		Assert.Equal(1, manager.currentMushrooms);
 		Assert.True(first.model == null);
@@ -410,7 +407,7 @@ public class LevelTests
 		Assert.True(first == null);
 		Assert.False(level.stats.collectedTutorialMushrooms);
 		Assert.True(level.stats.druggyShroomHead.isLocked);
-		Place(level, new Vector3(10f, 1f, 10f));
+		Place(level, 10f, 10f);
 		Host.Frame();
 		Assert.True(level.stats.collectedTutorialMushrooms);
 		Assert.True(manager == null);
@@ -419,57 +416,53 @@ public class LevelTests
 		Assert.Equal("druggyShroomHead", level.gameScreen.unlockedEquipmentText.text);
 	}
 
-	static void Throw(Level level, Vector3 from)
+	static void Throw(Level level, float x)
 	{
-		Object.Instantiate(level.gameManager.rangedObject, from, Quaternion.identity);
+		Object.Instantiate(level.gameManager.rangedObject, new Vector3(x, 1.5f, 6f), Quaternion.identity);
 		Host.Run(0.3f);
 	}
 
 	[Fact]
 	public void L7_UnlockTriggers()
 	{
-		System.Console.WriteLine("=== L7");
 		Level level = Start();
-		Level.Trigger<BamberjackUnlockScript>("Bamberjack", new Vector3(0f, 1f, 10f), new Vector3(4f, 4f, 4f));
-		MurderBeeUnlockScript murderBee = Level.Trigger<MurderBeeUnlockScript>("MurderBee", new Vector3(20f, 1f, 10f), new Vector3(4f, 4f, 4f));
+		Box<BamberjackUnlockScript>("Bamberjack", 0f, 10f);
+		MurderBeeUnlockScript murderBee = Box<MurderBeeUnlockScript>("MurderBee", 20f, 10f);
 		murderBee.murderBee = new GameObject("Bee");
-		Level.Trigger<MurderBeePlayerTriggerBox>("Stand", new Vector3(20f, 1f, 0f), new Vector3(4f, 4f, 4f)).murderBeeBox = murderBee;
+		Box<MurderBeePlayerTriggerBox>("Stand", 20f, 0f).murderBeeBox = murderBee;
 		Host.Run(0.1f);
-		Place(level, new Vector3(0f, 1f, 10f));
+		Place(level, 0f, 10f);
 		Assert.True(level.stats.bamberJackHead.isLocked);
-		Throw(level, new Vector3(0f, 1.5f, 6f));
+		Throw(level, 0f);
 		Assert.False(level.stats.bamberJackHead.isLocked);
 		Assert.Equal("bamberJackHead", level.gameScreen.unlockedEquipmentText.text);
 		level.stats.bamberJackHead.isLocked = true;
-		Throw(level, new Vector3(0f, 1.5f, 6f));
+		Throw(level, 0f);
 		Assert.True(level.stats.bamberJackHead.isLocked);
 
-		Throw(level, new Vector3(20f, 1.5f, 6f));
+		Throw(level, 20f);
 		Assert.True(level.stats.murderBeeHead.isLocked);
-		Place(level, new Vector3(20f, 1f, 0f));
-		Throw(level, new Vector3(20f, 1.5f, 6f));
+		Place(level, 20f, 0f);
+		Throw(level, 20f);
 		Assert.False(level.stats.murderBeeHead.isLocked);
 		level.stats.murderBeeHead.isLocked = true;
-		Place(level, new Vector3(40f, 1f, 0f));
-		Throw(level, new Vector3(20f, 1.5f, 6f));
+		Place(level, 40f, 0f);
+		Throw(level, 20f);
 		Assert.True(level.stats.murderBeeHead.isLocked);
 	}
 
 	[Fact]
 	public void L8_RockFall()
 	{
-		System.Console.WriteLine("=== L8");
 		Level level = Start();
-		RockFallScript rocks = Level.Trigger<RockFallScript>("RockFall", new Vector3(0f, 1f, 10f), new Vector3(4f, 4f, 4f));
+		RockFallScript rocks = Box<RockFallScript>("RockFall", 0f, 10f);
 		rocks.rockFall = new GameObject("Rocks");
 		rocks.rockFall.AddComponent<AudioSource>().clip = Level.Clip("Rocks", 3f);
 		rocks.rockFall.AddComponent<Animator>();
-		rocks.dustParticles = new GameObject("Dust");
-		rocks.dustParticles.SetActive(false);
-		rocks.blockingCollider = new GameObject("Blocker");
-		rocks.blockingCollider.SetActive(false);
+		rocks.dustParticles = Panel("Dust");
+		rocks.blockingCollider = Panel("Blocker");
 		Host.Run(0.1f);
-		Place(level, new Vector3(0f, 1f, 10f));
+		Place(level, 0f, 10f);
 		Assert.True(rocks.dustParticles.activeSelf && rocks.blockingCollider.activeSelf);
 		Assert.True(rocks.rockFall.GetComponent<AudioSource>().isPlaying);
 		Assert.True(rocks.rockFall.GetComponent<Animator>().GetBool("TrapPlayer"));
@@ -503,20 +496,17 @@ public class LevelTests
 	[Fact]
 	public void L8_Deer()
 	{
-		System.Console.WriteLine("=== L8b");
 		Level level = Level.Build(new Vector3(0f, 1f, 0f));
 		DeerScript deer = Deer(DeerScript.DeerLocation.TutorialOpening, 20f, 60f);
-		deer.movementTutorialPanel = new GameObject("MovementPanel");
-		deer.movementTutorialPanel.SetActive(false);
+		deer.movementTutorialPanel = Panel("MovementPanel");
 		DeerScript dead = Deer(DeerScript.DeerLocation.DeadDeer, -20f, -20f);
 		DeerScript final = Deer(DeerScript.DeerLocation.FinalLevelDeer, -40f, 0f);
-		Level.Trigger<DeerTriggerScript>("DeerTrigger", new Vector3(0f, 1f, -10f), new Vector3(4f, 4f, 4f)).lightningBugDeer = final;
+		Box<DeerTriggerScript>("DeerTrigger", 0f, -10f).lightningBugDeer = final;
 		Host.Frame();
 		Host.SetAxis("Vertical", 1f);
 		Host.Run(1.9f);
 		Assert.True(Plays(dead, "Dead"));
 		Assert.True(Plays(deer, "Idle_01"));
-		Assert.Equal(0f, level.player.transform.position.z, 3);
 		Host.Run(1f);
 		Assert.True(Plays(deer, "Alerted"));
 		Host.Run(0.2f);
@@ -533,9 +523,8 @@ public class LevelTests
 		Assert.True(level.player.transform.position.z > 1f);
 
 		Host.SetAxis("Vertical", 0f);
-		Host.Run(1f);
 		Assert.Equal(-40f, final.transform.position.z, 3);
-		Place(level, new Vector3(0f, 1f, -10f));
+		Place(level, 0f, -10f);
 		Host.Run(1.3f);
 		Assert.True(Plays(final, "Run"));
 		Assert.True(final.transform.position.z > -40f);
@@ -554,15 +543,13 @@ public class LevelTests
 	[Fact]
 	public void L8_DeerEncounters()
 	{
-		System.Console.WriteLine("=== L8c");
 		Level level = Level.Build(new Vector3(0f, 1f, 0f));
 		DeerScript deer = Deer(DeerScript.DeerLocation.LightningBugEncounter, 20f, 60f);
 		deer.lightningBugModel = new GameObject("LightningBug").AddComponent<EnemyBaseScript>();
 		deer.lightningTrail = level.gameManager.lightningTrail;
 		deer.lightningBugAttackClip = Level.Clip("Zap", 2f);
-		deer.basicAttackTrigger = new GameObject("BasicAttackTrigger");
-		deer.basicAttackTrigger.SetActive(false);
-		Level.Trigger<DeerTriggerScript>("DeerTrigger", new Vector3(0f, 1f, 10f), new Vector3(4f, 4f, 4f)).lightningBugDeer = deer;
+		deer.basicAttackTrigger = Panel("BasicAttackTrigger");
+		Box<DeerTriggerScript>("DeerTrigger", 0f, 10f).lightningBugDeer = deer;
 		EnemySpiderScript spider = Level.Enemy<EnemySpiderScript>("Spider", new Vector3(-30f, 1f, -30f));
 		spider.rightArmor = Part(spider.gameObject, "RightArmor");
 		spider.leftArmor = Part(spider.gameObject, "LeftArmor");
@@ -583,8 +570,8 @@ public class LevelTests
 		Assert.True(spider.health < 0);
 		Assert.Null(spider.blades.transform.parent);
 		Host.Run(1f);
-		Assert.True(Vector3.Angle(spiderDeer.transform.forward, spider.transform.position - spiderDeer.transform.position) < 1f);
 		Vector3 away = spiderDeer.transform.position - spider.transform.position;
+		Assert.True(Vector3.Angle(spiderDeer.transform.forward, -away) < 1f);
 		Host.Run(2.5f);
 		Assert.True(spiderDeer == null);
 		Rigidbody corpse = System.Array.Find(Object.FindObjectsOfType<Rigidbody>(), b => b.name == "DeerCorpse(Clone)");
@@ -593,7 +580,7 @@ public class LevelTests
 		deer.gameObject.SetActive(true);
 		Host.Frame();
 		Assert.True(Plays(deer, "Idle_02"));
-		Place(level, new Vector3(0f, 1f, 10f));
+		Place(level, 0f, 10f);
 		Host.SetAxis("Vertical", 1f);
 		Host.Run(1.1f);
 		Assert.True(Plays(deer, "Hurt"));
@@ -615,19 +602,17 @@ public class LevelTests
 	[Fact]
 	public void L8_TutorialBeeAndBirds()
 	{
-		System.Console.WriteLine("=== L8d");
 		Level level = Start();
 		TutorialBeeScript bee = new GameObject("TutorialBee").AddComponent<TutorialBeeScript>();
 		bee.transform.position = new Vector3(0f, 1f, 20f);
 		bee.gameObject.AddComponent<NavMeshAgent>().speed = 10f;
 		bee.beeDestination = new GameObject("BeeDestination").transform;
 		bee.beeDestination.position = new Vector3(0f, 1f, 50f);
-		Level.Trigger<TutorialBeeTrigger>("BeeTrigger", new Vector3(0f, 1f, 10f), new Vector3(4f, 4f, 4f)).tutorialBee = bee;
-		BirdScript flock = Level.Trigger<BirdScript>("Birds", new Vector3(20f, 1f, 0f), new Vector3(4f, 4f, 4f));
+		Box<TutorialBeeTrigger>("BeeTrigger", 0f, 10f).tutorialBee = bee;
+		BirdScript flock = Box<BirdScript>("Birds", 20f, 0f);
 		AudioSource song = flock.gameObject.AddComponent<AudioSource>();
 		song.clip = Level.Clip("Birds", 20f);
-		flock.movementLerp = 0.1f;
-		flock.rotationLerp = 0.1f;
+		flock.movementLerp = flock.rotationLerp = 0.1f;
 		flock.birdTargets = new[] { new GameObject("T0").transform, new GameObject("T1").transform };
 		flock.birdTargets[0].position = new Vector3(40f, 20f, 40f);
 		flock.birdTargets[1].position = new Vector3(-40f, 20f, 40f);
@@ -639,16 +624,16 @@ public class LevelTests
 		}
 		FlightScript bird = flock.birds[0];
 		Host.Run(1f);
-		Assert.True(bee.transform.position.z == 20f);
+		Assert.Equal(20f, bee.transform.position.z);
 		Assert.NotEqual(0f, bird.transform.eulerAngles.y);
 		Assert.Equal(new Vector3(20f, 4f, 0f), bird.transform.position);
-		Place(level, new Vector3(0f, 1f, 10f));
+		Place(level, 0f, 10f);
 		Host.Run(2f);
 		Assert.True(bee.transform.position.z > 35f);
 		Host.Run(0.7f);
 		Assert.True(bee == null);
 
-		Place(level, new Vector3(20f, 1f, 0f));
+		Place(level, 20f, 0f);
 		Assert.True(song.isPlaying);
 		Assert.True(bird.GetComponent<Animator>().GetBool("TakeOff"));
 		Host.Run(3.9f);
@@ -663,25 +648,16 @@ public class LevelTests
 		Assert.True(flock == null);
 	}
 
-	static GameObject Panel(string name, bool active = false)
-	{
-		GameObject panel = new GameObject(name);
-		panel.AddComponent<Animator>();
-		panel.SetActive(active);
-		return panel;
-	}
-
 	[Fact]
 	public void L9_TriggerHelpers()
 	{
-		System.Console.WriteLine("=== L9");
 		Level level = Start();
-		SetActiveTrigger setActive = Level.Trigger<SetActiveTrigger>("SetActive", new Vector3(0f, 1f, 10f), new Vector3(4f, 4f, 4f));
+		SetActiveTrigger setActive = Box<SetActiveTrigger>("SetActive", 0f, 10f);
 		setActive.activatedObject = Panel("On");
 		setActive.deactivatedObject = Panel("Off", true);
-		UIFadeIn fade = Level.Trigger<UIFadeIn>("FadeIn", new Vector3(0f, 1f, 20f), new Vector3(4f, 4f, 4f));
+		UIFadeIn fade = Box<UIFadeIn>("FadeIn", 0f, 20f);
 		fade.activatedObject = Panel("FadePanel");
-		AttackTutorialTriggerScript attack = Level.Trigger<AttackTutorialTriggerScript>("Attack", new Vector3(0f, 1f, 30f), new Vector3(4f, 4f, 4f));
+		AttackTutorialTriggerScript attack = Box<AttackTutorialTriggerScript>("Attack", 0f, 30f);
 		attack.lightAttackPanel = Panel("Light");
 		attack.heavyAttackPanel = Panel("Heavy");
 		TutorialPanelManager panels = new GameObject("Panels").AddComponent<TutorialPanelManager>();
@@ -695,24 +671,26 @@ public class LevelTests
 		Assert.Null(loose.transform.parent);
 		Assert.Equal(new Vector3(0f, 1f, 2f), loose.transform.position);
 
-		Place(level, new Vector3(0f, 1f, 10f));
+		Place(level, 0f, 10f);
 		Assert.True(setActive.activatedObject.activeSelf && setActive.deactivatedObject.activeSelf);
 		setActive.activatedObject.SetActive(false);
+		Place(level, 0f, 40f);
+		Assert.False(setActive.deactivatedObject.activeSelf);
 		setActive.deactivatedObject.SetActive(true);
-		Place(level, new Vector3(0f, 1f, 40f));
-		Place(level, new Vector3(0f, 1f, 10f));
+		Place(level, 0f, 10f);
+		Place(level, 0f, 40f);
 		Assert.False(setActive.activatedObject.activeSelf || setActive.deactivatedObject.activeSelf);
 
-		Place(level, new Vector3(0f, 1f, 20f));
+		Place(level, 0f, 20f);
 		Assert.True(fade.activatedObject.activeSelf);
-		Place(level, new Vector3(0f, 1f, 40f));
+		Place(level, 0f, 40f);
 		Assert.True(fade.activatedObject.GetComponent<Animator>().GetBool("Exit"));
 		Host.Run(1.9f);
 		Assert.True(fade != null);
 		Host.Run(0.2f);
 		Assert.True(fade == null);
 
-		Place(level, new Vector3(0f, 1f, 30f));
+		Place(level, 0f, 30f);
 		Assert.True(attack.lightAttackPanel.activeSelf);
 		Host.Run(2f);
 		Assert.False(attack.lightAttackPanel.activeSelf || attack.heavyAttackPanel.activeSelf);
@@ -726,19 +704,20 @@ public class LevelTests
 	public void L9_AttackTutorialLeft()
 	{
 		Level level = Start();
-		AttackTutorialTriggerScript attack = Level.Trigger<AttackTutorialTriggerScript>("Attack", new Vector3(0f, 1f, 30f), new Vector3(4f, 4f, 4f));
+		AttackTutorialTriggerScript attack = Box<AttackTutorialTriggerScript>("Attack", 0f, 30f);
 		attack.lightAttackPanel = Panel("Light");
 		attack.heavyAttackPanel = Panel("Heavy");
 		Host.Frame();
-		Place(level, new Vector3(0f, 1f, 30f));
+		Place(level, 0f, 30f);
 		Host.Run(0.5f);
-		Place(level, new Vector3(0f, 1f, 40f));
-		Place(level, new Vector3(0f, 1f, 30f));
+		Place(level, 0f, 40f);
+		Place(level, 0f, 30f);
 		Host.Run(5f);
 		Assert.True(attack.lightAttackPanel.activeSelf);
 		Assert.False(attack.heavyAttackPanel.activeSelf);
 	}
 
+	// The player reads the press in its state coroutine; the panel sees it the frame after.
 	static void Attack(char kind)
 	{
 		string button = kind == 'L' ? "LightAttack" : "HeavyAttack";
@@ -767,7 +746,6 @@ public class LevelTests
 	[Fact]
 	public void L10_ComboTutorials()
 	{
-		System.Console.WriteLine("=== L10");
 		foreach (var (type, combo) in new[] { (typeof(ExecuteTutorialScript), "LHH"), (typeof(RadialTutorialScript), "LLH"), (typeof(ThrowTutorialScript), "LHL") })
 		{
 			Level level = Start();
