@@ -78,12 +78,14 @@ public class TutorialBaseScript : MonoBehaviour { //base tutorial class that han
                 buttonOne.color = Color.white;
                 if(comboList[1] == secondAttack) {
                     buttonTwo.color = Color.white;
-                    // A wrong third attack leaves the first two lit and does not clear.
                     if(comboList[2] == thirdAttack) { 
                         buttonThree.color = Color.white;
                         // Started each frame the list stays correct, so several exit coroutines
                         // can overlap.
                         StartCoroutine(ExitTutorialSection()); //wait for 1 second
+                    }
+                    else {
+                        ClearButtons();
                     }
                 }
                 else {

@@ -785,5 +785,12 @@ public class LevelTests
 		Attack('L');
 		Assert.All(buttons, b => Assert.Equal(Color.red, b.color));
 		Assert.Equal(0.5f, Time.timeScale);
+		Host.Run(2f);
+		foreach (char kind in "LHL")
+		{
+			Host.Run(kind == 'L' ? 1.5f : 1.1f);
+			Attack(kind);
+		}
+		Assert.All(buttons, b => Assert.Equal(Color.red, b.color));
 	}
 }
