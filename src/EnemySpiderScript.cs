@@ -224,7 +224,7 @@ public class EnemySpiderScript : EnemyBaseScript
             // Keeps the body's own vertical speed so gravity still acts during the lunge.
             temp.y = GetComponent<Rigidbody>().velocity.y;
             GetComponent<Rigidbody>().velocity = temp;
-            newVelocity += Time.deltaTime / 1.0f * attackAccel;
+            newVelocity += Time.deltaTime * attackSpeed * attackAccel;
             yield return null;
         }
         yield return null;
@@ -235,7 +235,7 @@ public class EnemySpiderScript : EnemyBaseScript
             temp = transform.forward * newVelocity;
             temp.y = GetComponent<Rigidbody>().velocity.y;
             GetComponent<Rigidbody>().velocity = temp;
-            newVelocity -= Time.deltaTime / 1.0f * attackAccel;
+            newVelocity -= Time.deltaTime * attackSpeed * attackAccel;
             yield return null;
         }
 

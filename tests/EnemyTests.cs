@@ -410,11 +410,9 @@ public class EnemyTests
 		return part;
 	}
 
-	[Fact]
-	public void E7_Spider()
+	static EnemySpiderScript Spider(Vector3 at)
 	{
-		Level level = Level.Build(Vector3.up);
-		EnemySpiderScript spider = Level.Enemy<EnemySpiderScript>("Spider", new Vector3(0f, 1f, 30f));
+		EnemySpiderScript spider = Level.Enemy<EnemySpiderScript>("Spider", at);
 		spider.health = 100;
 		spider.damage = 20;
 		spider.loseArmorThreshold = 60f;
@@ -434,6 +432,15 @@ public class EnemyTests
 		spider.damageCollider = Part(spider.gameObject, "Sting", Vector3.zero).GetComponent<Collider>();
 		spider.damageCollider.gameObject.AddComponent<DamagePoint>();
 		spider.bladeHolder = Part(spider.gameObject, "BladeHolder", Vector3.forward * 0.5f);
+		return spider;
+	}
+
+	[Fact]
+	public void E7_Spider()
+	{
+		Level level = Level.Build(Vector3.up);
+		EnemySpiderScript spider = Spider(new Vector3(0f, 1f, 30f));
+		ParticleSystem dust = spider.dustParticles[0];
 		NavMeshAgent agent = spider.GetComponent<NavMeshAgent>();
 		AudioSource sound = spider.GetComponent<AudioSource>();
 		Animator animator = spider.GetComponentInChildren<Animator>();
@@ -477,6 +484,19 @@ public class EnemyTests
 		Assert.Same(spider.explosionClip, Named<AudioSource>("One shot audio").clip);
 		Assert.Equal(1, level.stats.spidersKilled);
 		Assert.Empty(EnemyManager.instance.levelEnemies);
+	}
+
+	[Fact]
+	public void E7_LosingArmorSpeedsUpTheLunge()
+	{
+		Level.Build(Vector3.up);
+		EnemySpiderScript spider = Spider(new Vector3(0f, 1f, 12f));
+		spider.speedMultiplier = 2f;
+		Host.Frame();
+		spider.TakeDamage(45);
+		Until(() => spider.gameObject.layer == LayerMask.NameToLayer("Player"));
+		Host.Run(0.25f);
+		Assert.InRange(spider.GetComponent<Rigidbody>().velocity.magnitude, 2f * 40f * 0.23f, 2f * 40f * 0.27f);
 	}
 
 	[Fact]
