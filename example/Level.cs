@@ -203,10 +203,7 @@ public class Level
 		GameObject axe = Host.Prefab("ThrownAxe");
 		axe.AddComponent<Rigidbody>();
 		axe.AddComponent<SphereCollider>().radius = 0.3f;
-		ProjectileObjectScript script = axe.AddComponent<ProjectileObjectScript>();
-		SphereCollider blade = Child(axe, "Blade", Vector3.zero).AddComponent<SphereCollider>();
-		blade.radius = 0.6f;
-		blade.isTrigger = true;
+		axe.AddComponent<ProjectileObjectScript>();
 		Model(axe, Anim("Flying", 0.5f, true), Anim("Landing", 0.3f, false));
 		return axe;
 	}
