@@ -227,7 +227,7 @@ namespace UnityEngine
 					if (body.velocity.y < 0f) body.velocity.y = 0f;
 				}
 			}
-			Triggers(LiveColliders());
+			Triggers(colliders);
 		}
 
 		static void Triggers(List<Collider> colliders)
