@@ -283,16 +283,23 @@ public class Level
 		};
 	}
 
-	static GameObject PlayerBody(GameObject root, Vector3 position)
+	// The parts players, clones and enemies share: a body, a collider, a sound source and a hit flash.
+	static Rigidbody Body(GameObject root, Vector3 position, string layer)
 	{
 		root.transform.position = position;
-		root.layer = LayerMask.NameToLayer("Player");
-		root.AddComponent<Rigidbody>();
+		root.layer = LayerMask.NameToLayer(layer);
+		Rigidbody body = root.AddComponent<Rigidbody>();
 		root.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
 		root.AddComponent<AudioSource>();
 		HitFlash flash = root.AddComponent<HitFlash>();
 		flash.flashColor = Color.red;
 		flash.flashTime = 0.1f;
+		return body;
+	}
+
+	static GameObject PlayerBody(GameObject root, Vector3 position)
+	{
+		Body(root, position, "Player");
 		ComboSystemScript combo = root.AddComponent<ComboSystemScript>();
 		combo.axeTrail = AxeTrail();
 		combo.trailRendererParent = Child(root, "TrailParent", new Vector3(0.5f, 0f, 0.5f)).transform;
@@ -347,15 +354,8 @@ public class Level
 	public static T Enemy<T>(string name, Vector3 position) where T : EnemyBaseScript
 	{
 		GameObject root = new GameObject(name);
-		root.transform.position = position;
-		root.layer = LayerMask.NameToLayer("Enemies");
 		root.AddComponent<NavMeshAgent>();
-		root.AddComponent<Rigidbody>().isKinematic = true;
-		root.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
-		root.AddComponent<AudioSource>();
-		HitFlash flash = root.AddComponent<HitFlash>();
-		flash.flashColor = Color.red;
-		flash.flashTime = 0.1f;
+		Body(root, position, "Enemies").isKinematic = true;
 		T enemy = root.AddComponent<T>();
 		enemy.emissionPoint = Child(root, "EmissionPoint", Vector3.up);
 		enemy.hitSparks = new[] { Particle("HitSparks").gameObject };
