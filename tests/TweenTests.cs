@@ -103,6 +103,8 @@ public class TweenTests
 		DynamicTimeline<float> timeline = new DynamicTimeline<float>(2f);
 		timeline.SetKeyframe(4f, 10f);
 		Clip<float, float> clip = new Clip<float, float>(timeline, Easing.Quadratic.In, Interpolation.Linear.Value);
+		Assert.Equal(2f, clip.Value);
+		Assert.Equal(2f, new Clip<float, float>(timeline, Interpolation.Linear.Value).Value);
 		PlayableInfo info;
 		clip.Step(2f, out info);
 		Info(info, 4f, true, 0f);

@@ -43,8 +43,9 @@ namespace Tween
 			this._Easing = easing;
 			this._Interpolation = interpolation;
 
-			// Moving to the initial time computes Value, unless the clamped progress equals the
-			// starting zero.
+			// Value starts at progress zero, so it is never left at its default; moving to the
+			// initial time recomputes it when the progress changes.
+			this.Value = this._Interpolation.Invoke (this._Timeline, this._Easing.Invoke (this._Progress));
 			this.MoveTo (time);
 		}
 
@@ -61,6 +62,7 @@ namespace Tween
 			this._Easing = Easing.Linear;
 			this._Interpolation = interpolation;
 
+			this.Value = this._Interpolation.Invoke (this._Timeline, this._Easing.Invoke (this._Progress));
 			this.MoveTo (time);
 		}
 
