@@ -253,6 +253,7 @@ public class TweenTests
 		Assert.Throws<ArgumentException>(() => timeline.RemoveKeyframeByTime(3f));
 		Assert.Throws<ArgumentException>(() => timeline.SetKeyframe(-1f, 0f));
 		Assert.Throws<ArgumentException>(() => new Keyframe<float>(-0.5f, 0f));
+		Assert.Throws<ArgumentException>(() => timeline.MoveKeyframe(2f, -1f));
 		Assert.Equal(2, timeline.Count);
 		Assert.Equal(2f, timeline.Duration);
 	}

@@ -194,11 +194,13 @@ namespace Tween.Timeline
         }
 
         /// <summary>
-        /// Removes first, then re-inserts. If newTime is negative, SetKeyframe throws after the old
-        /// key is already gone.
+        /// Removes first, then re-inserts. A negative newTime is refused before the old key is
+        /// removed.
         /// </summary>
         public void MoveKeyframe(float oldTime, float newTime)
         {
+            if (newTime < 0f)
+                throw new ArgumentException();
             SetKeyframe(newTime, RemoveKeyframeByTime(oldTime));
         }
     }
