@@ -322,6 +322,11 @@ public class TweenTests
 		Near(new Vector3(1f, 1f, -1f), moved.LeftHandle);
 		moved.Position = Vector3.zero;
 		Near(new Vector3(1f, 1f, -1f), moved.LeftHandle);
+		BezierControlPoint aligned = new BezierControlPoint { Position = new Vector3(10f, 0f, 0f), LeftHandle = new Vector3(9f, 0f, 0f), RightHandle = new Vector3(11f, 0f, 0f), HandleType = BezierHandleType.Aligned };
+		aligned.RightHandle = new Vector3(10f, 0f, 3f);
+		Near(new Vector3(10f, 0f, -1f), aligned.LeftHandle);
+		aligned.LeftHandle = new Vector3(10f, 0f, 8f);
+		Near(new Vector3(10f, 0f, -3f), aligned.RightHandle);
 	}
 
 	// --- B. visual components in a scene ---

@@ -41,7 +41,7 @@ namespace Tween.Bezier
 				// leaves it alone.
 				switch (this.HandleType) {
 				case BezierHandleType.Aligned:
-					this._RightHandle = -this._RightHandle.magnitude * value.normalized;
+					this._RightHandle = this._Position - (this._RightHandle - this._Position).magnitude * (value - this._Position).normalized;
 					break;
 				case BezierHandleType.Vector:
 					this._RightHandle = this._RightHandle.magnitude * Vector3.Reflect (value.normalized, Vector3.up);
@@ -90,7 +90,7 @@ namespace Tween.Bezier
 				case BezierHandleType.Aligned:
 					// Aligned keeps the left handle's distance from the point and points it
 					// opposite the new right handle's direction.
-					this._LeftHandle = (this._LeftHandle - this._Position).magnitude * -value.normalized;
+					this._LeftHandle = this._Position - (this._LeftHandle - this._Position).magnitude * (value - this._Position).normalized;
 					Debug.Log (value);
 					Debug.Log (this._LeftHandle);
 					break;
