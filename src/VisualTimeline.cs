@@ -43,7 +43,9 @@ public abstract class VisualTimeline<T> : MonoBehaviour
 			Timeline = null;
 			return;
 		}
-		// Sorts by Time in ascending order so that neighbouring duplicates can be merged below.
+		// Sorts by Time in ascending order, equal times kept in the order gathered, so that
+		// neighbouring duplicates can be merged below.
+		VisualKeyframe<T>[] gathered = (VisualKeyframe<T>[])VisualKeyframes.Clone();
 		Array.Sort(VisualKeyframes, delegate(VisualKeyframe<T> a, VisualKeyframe<T> b)
 		{
 			if (a.Time < b.Time)
@@ -54,7 +56,7 @@ public abstract class VisualTimeline<T> : MonoBehaviour
 			{
 				return 1;
 			}
-			return 0;
+			return Array.IndexOf(gathered, a).CompareTo(Array.IndexOf(gathered, b));
 		});
 		VisualKeyframesLength = VisualKeyframes.Length;
 		// Walks backwards so that a later keyframe with an equal time overwrites the earlier one.

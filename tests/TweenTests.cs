@@ -353,6 +353,13 @@ public class TweenTests
 		floats.SendMessage("OnDrawGizmos");
 		Assert.Equal(2, Gizmos.lines.Count);
 		Assert.Contains(Gizmos.lines, l => l.Key == new Vector3(2f, 0f, 0f) && l.Value == new Vector3(3f, 0f, 0f));
+		GameObject ties = new GameObject("Ties");
+		VisualFloatTimeline tied = ties.AddComponent<VisualFloatTimeline>();
+		FloatKey(ties, 1f, 10f);
+		FloatKey(ties, 1f, 20f);
+		FloatKey(ties, 0f, 30f);
+		Host.Frame();
+		Assert.Equal(20f, tied.Timeline.GetKeyframeByIndex(1).Value); // the later of equal times
 
 		GameObject poses = new GameObject("Poses");
 		poses.transform.localScale = Vector3.one * 3f;
