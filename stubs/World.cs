@@ -27,6 +27,7 @@ namespace UnityEngine
 		static int pendingLevel = -1;
 		static AsyncOperation pendingAsync;
 		internal static bool inFrame;
+		static double fixedTime;
 
 		internal static void Reset()
 		{
@@ -42,6 +43,7 @@ namespace UnityEngine
 			pendingLevel = -1;
 			pendingAsync = null;
 			inFrame = false;
+			fixedTime = 0;
 		}
 
 		internal static void Frame()
@@ -51,7 +53,10 @@ namespace UnityEngine
 			{
 				WakeAll();
 				StartAll();
-				Broadcast("FixedUpdate");
+				// FixedUpdate once for each whole fixed step of scaled time passed, the rest carried.
+				fixedTime += Time.deltaTime;
+				for (; Time.fixedDeltaTime > 0f && fixedTime >= Time.fixedDeltaTime; fixedTime -= Time.fixedDeltaTime)
+					Broadcast("FixedUpdate");
 				Physics.Step(Time.deltaTime);
 				Broadcast("Update");
 				RunCoroutines();

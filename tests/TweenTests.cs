@@ -494,10 +494,10 @@ public class TweenTests
 		player.ReplayBackwards();
 		player.RefreshMode = VisualPlayer.UpdateMode.FixedUpdate;
 		Host.Frame(0.5f);
-		Assert.Equal(2f - Time.fixedDeltaTime, light.intensity, 4);
-		player.Play();
-		Host.Frame();
-		Assert.Equal(2f, light.intensity, 4);
+		Assert.Equal(1.5f, light.intensity, 4); // 25 fixed steps
+		player.Replay();
+		Host.Run(0.5f);
+		Assert.Equal(0.5f, light.intensity, 4); // 60 frames a second keep real time
 	}
 
 	// Repeat wraps (several times in one step if need be), Yoyo bounces, None holds the end.
