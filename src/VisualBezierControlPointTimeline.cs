@@ -11,14 +11,6 @@ public class VisualBezierControlPointTimeline : VisualTimeline<BezierControlPoin
         {
             this.Awake();
         }
-
-        for (int i = this.VisualKeyframesLength - 2; i >= 0; --i)
-        {
-            Gizmos.DrawLine(
-                this.VisualKeyframes[i].transform.position,
-                this.VisualKeyframes[i + 1].transform.position
-            );
-        }
     }
 
     public void OnDrawGizmosSelected()

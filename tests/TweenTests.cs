@@ -397,9 +397,6 @@ public class TweenTests
 		BezierControlPoint second = curve.Timeline.GetKeyframeByIndex(1).Value;
 		Near(new Vector3(4f, 0f, 3f), second.LeftHandle);
 		Near(new Vector3(4f, 1f, 4f), second.RightHandle);
-		Gizmos.lines.Clear();
-		path.SendMessage("OnDrawGizmos");
-		Near(new Vector3(4f, 0f, 4f), Assert.Single(Gizmos.lines).Value);
 	}
 
 	[Fact]
