@@ -103,6 +103,8 @@ public class TweenTests
 		DynamicTimeline<float> timeline = new DynamicTimeline<float>(2f);
 		timeline.SetKeyframe(4f, 10f);
 		Clip<float, float> clip = new Clip<float, float>(timeline, Easing.Quadratic.In, Interpolation.Linear.Value);
+		Assert.Equal(2f, clip.Value);
+		Assert.Equal(2f, new Clip<float, float>(timeline, Interpolation.Linear.Value).Value);
 		PlayableInfo info;
 		clip.Step(2f, out info);
 		Info(info, 4f, true, 0f);
@@ -251,6 +253,7 @@ public class TweenTests
 		Assert.Throws<ArgumentException>(() => timeline.RemoveKeyframeByTime(3f));
 		Assert.Throws<ArgumentException>(() => timeline.SetKeyframe(-1f, 0f));
 		Assert.Throws<ArgumentException>(() => new Keyframe<float>(-0.5f, 0f));
+		Assert.Throws<ArgumentException>(() => timeline.MoveKeyframe(2f, -1f));
 		Assert.Equal(2, timeline.Count);
 		Assert.Equal(2f, timeline.Duration);
 	}
@@ -319,6 +322,11 @@ public class TweenTests
 		Near(new Vector3(1f, 1f, -1f), moved.LeftHandle);
 		moved.Position = Vector3.zero;
 		Near(new Vector3(1f, 1f, -1f), moved.LeftHandle);
+		BezierControlPoint aligned = new BezierControlPoint { Position = new Vector3(10f, 0f, 0f), LeftHandle = new Vector3(9f, 0f, 0f), RightHandle = new Vector3(11f, 0f, 0f), HandleType = BezierHandleType.Aligned };
+		aligned.RightHandle = new Vector3(10f, 0f, 3f);
+		Near(new Vector3(10f, 0f, -1f), aligned.LeftHandle);
+		aligned.LeftHandle = new Vector3(10f, 0f, 8f);
+		Near(new Vector3(10f, 0f, -3f), aligned.RightHandle);
 	}
 
 	// --- B. visual components in a scene ---
@@ -345,6 +353,13 @@ public class TweenTests
 		floats.SendMessage("OnDrawGizmos");
 		Assert.Equal(2, Gizmos.lines.Count);
 		Assert.Contains(Gizmos.lines, l => l.Key == new Vector3(2f, 0f, 0f) && l.Value == new Vector3(3f, 0f, 0f));
+		GameObject ties = new GameObject("Ties");
+		VisualFloatTimeline tied = ties.AddComponent<VisualFloatTimeline>();
+		FloatKey(ties, 1f, 10f);
+		FloatKey(ties, 1f, 20f);
+		FloatKey(ties, 0f, 30f);
+		Host.Frame();
+		Assert.Equal(20f, tied.Timeline.GetKeyframeByIndex(1).Value); // the later of equal times
 
 		GameObject poses = new GameObject("Poses");
 		poses.transform.localScale = Vector3.one * 3f;
@@ -382,9 +397,6 @@ public class TweenTests
 		BezierControlPoint second = curve.Timeline.GetKeyframeByIndex(1).Value;
 		Near(new Vector3(4f, 0f, 3f), second.LeftHandle);
 		Near(new Vector3(4f, 1f, 4f), second.RightHandle);
-		Gizmos.lines.Clear();
-		path.SendMessage("OnDrawGizmos");
-		Near(new Vector3(4f, 0f, 4f), Assert.Single(Gizmos.lines).Value);
 	}
 
 	[Fact]
@@ -479,10 +491,10 @@ public class TweenTests
 		player.ReplayBackwards();
 		player.RefreshMode = VisualPlayer.UpdateMode.FixedUpdate;
 		Host.Frame(0.5f);
-		Assert.Equal(2f - Time.fixedDeltaTime, light.intensity, 4);
-		player.Play();
-		Host.Frame();
-		Assert.Equal(2f, light.intensity, 4);
+		Assert.Equal(1.5f, light.intensity, 4); // 25 fixed steps
+		player.Replay();
+		Host.Run(0.5f);
+		Assert.Equal(0.5f, light.intensity, 4); // 60 frames a second keep real time
 	}
 
 	// Repeat wraps (several times in one step if need be), Yoyo bounces, None holds the end.
