@@ -425,9 +425,7 @@ public class PlayerController_v2 : MonoBehaviour
         while (dashCurveDelta <= 1 && currentState == PlayerStates.DashAttackState)
         {
             dashCurveDelta += Time.deltaTime * dashRampSpeed;
-            // This reads dodgeRollCurve, not dashAttackCurve. The dash is driven by dashRampSpeed
-            // and dashBaseSpeed on the same curve shape as the dodge.
-            Vector3 newVelocity = dodgeRollCurve.Evaluate(dashCurveDelta) * dashBaseSpeed * transform.forward;
+            Vector3 newVelocity = dashAttackCurve.Evaluate(dashCurveDelta) * dashBaseSpeed * transform.forward;
             GetComponent<Rigidbody>().velocity = newVelocity;
 
             RaycastHit hitInfo;

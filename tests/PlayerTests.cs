@@ -257,7 +257,7 @@ public class PlayerTests
 		Assert.Equal("Dash", CameraState());
 		Assert.True(blur.enabled);
 		Assert.Equal(1.5f, level.player.transform.position.y, 3);
-		Assert.True(Body.velocity.z > 5f);
+		Assert.Equal(level.player.dashAttackCurve.Evaluate(2 * Time.deltaTime * level.player.dashRampSpeed) * level.player.dashBaseSpeed, Body.velocity.z, 3);
 		Assert.InRange(level.hud.dashCooldown.fillAmount, 0f, 0.1f);
 		for (int i = 0; i < 60 && blur.enabled; i++) Host.Frame();
 		Vector3 offset = clone.transform.position - level.player.transform.position;
