@@ -153,8 +153,8 @@ public class PlayerController_v2 : MonoBehaviour
 			movementSpeed = walkMovementSpeed;
 		}
 
-		if (leftTriggerIsDown == true && Input.GetAxis ("LeftTrigger") == 0) {
-			leftTriggerIsDown = false;
+		if (rightTriggerIsDown == true && Input.GetAxis ("RightTrigger") == 0) {
+			rightTriggerIsDown = false;
 		}
 
 		// This starts a HamHandTimer coroutine on every frame the player is nearly still and
@@ -656,13 +656,11 @@ public class PlayerController_v2 : MonoBehaviour
 
 	protected void ListenForDashInput()
 	{
-		// rightTriggerIsDown is never set here, and this sets leftTriggerIsDown. Dash still works
-		// because canDash gates repeats for dashCooldown seconds.
 		if (canDash && !rightTriggerIsDown && Input.GetAxis("RightTrigger") >= 1)
 		{
 			animator.Play("Dash");
 			DashAttack();
-			leftTriggerIsDown = true;
+			rightTriggerIsDown = true;
 		}
 	}
 

@@ -275,6 +275,16 @@ public class PlayerTests
 		Host.SetAxis("RightTrigger", 1f);
 		Host.Frame();
 		Assert.True(blur.enabled);
+		// one held pull dashes once; a new pull after release dashes
+		Host.Run(1f);
+		Vector3 at = level.player.transform.position;
+		Host.Run(level.player.dashCooldown);
+		Assert.Equal(at, level.player.transform.position);
+		Host.SetAxis("RightTrigger", 0f);
+		Host.Frame();
+		Host.SetAxis("RightTrigger", 1f);
+		Host.Frame();
+		Assert.True(blur.enabled);
 	}
 
 	[Fact]
