@@ -400,7 +400,8 @@ public class PlayerController_v2 : MonoBehaviour
             yield return null;
         }
         GameManager.instance.mainCamera.SetState(CameraController.CameraState.Transition);
-        animator.Play("Landing");
+        if (currentState == PlayerStates.FlyingState)
+            animator.Play("Landing");
         yield return null;
     }
 

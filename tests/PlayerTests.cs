@@ -334,6 +334,9 @@ public class PlayerTests
 		vignette.intensity = 5f;
 		vignette.chromaticAberration = 25f;
 		Camera.main.GetComponent<CameraMotionBlur>().enabled = true;
+		// killed in flight: no Landing, he stays dead until the respawn
+		level.player.transform.position = new Vector3(0f, 8f, 0f);
+		level.player.SetStateToFlying(Vector3.zero);
 		level.player.TakeDamage(80, bee.gameObject);
 		Assert.Equal("Death", State());
 		Assert.Equal(level.audioManager.playerDeathClip, level.player.playerAudio.clip);
@@ -343,6 +346,7 @@ public class PlayerTests
 		Assert.False(Camera.main.GetComponent<CameraMotionBlur>().enabled);
 
 		Host.Run(4.9f);
+		Assert.Equal("Death", State());
 		Assert.True(bee != null);
 		Host.Run(0.2f);
 		Assert.True(bee == null && clone == null);
