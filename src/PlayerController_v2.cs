@@ -233,7 +233,7 @@ public class PlayerController_v2 : MonoBehaviour
                 break;
             case PlayerStates.CutsceneState:
                 // Only the cutscene transition stops all coroutines, which also cancels a running
-                // dash cooldown or power-up, so canDash is set back to true inside
+                // dash cooldown (the power-up runs on comboSystem), so canDash is set back to true inside
                 // OnCutsceneState.
                 StopAllCoroutines();
                 StartCoroutine(OnCutsceneState());
@@ -861,7 +861,7 @@ public class PlayerController_v2 : MonoBehaviour
 	}
 
 	public void PowerUp(){
-		StartCoroutine (PowerUpCoroutine ());
+		comboSystem.StartCoroutine (PowerUpCoroutine ());
 	}
 
 	public IEnumerator PowerUpCoroutine(){

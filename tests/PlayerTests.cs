@@ -394,10 +394,13 @@ public class PlayerTests
 		Assert.Equal("CloneNoCombo(Clone)", Object.FindObjectOfType<CloneController>().name);
 		CloneManager.instance.ClearAllClones();
 
+		// a cutscene comes in; the power-up still ends on time
+		level.player.SetStateToCutscene();
 		Host.Run(level.player.powerUpTimer);
 		Assert.StartsWith("AxeHandle", axe.materials[1].name);
 		Assert.False(particle.isPlaying);
 		Assert.Equal(baseVignette, vignette.intensity);
+		level.player.SetStateToIdle();
 		bee.transform.position = new Vector3(0f, 1f, 2f);
 		int health = bee.health;
 		Tap("LightAttack");
