@@ -86,9 +86,8 @@ public class HUDScript : MonoBehaviour {
 		cullIndicator.fillAmount = 0;
 		cullIndicator.color = baseCull;
 		while (cullChannel && cullIndicator.fillAmount < 1f) {
-			// Fills in one second no matter what cullChannelTime is; EndCullChannel stops it
-			// early.
-			cullIndicator.fillAmount += Time.deltaTime;
+			// Fills over cullChannelTime; EndCullChannel stops it early.
+			cullIndicator.fillAmount += Time.deltaTime / cullChannelTime;
 			yield return null;
 		}
 

@@ -226,6 +226,7 @@ public class MenuTests
 		HUDScript hud = level.hud;
 		PlayerController_v2 player = level.player;
 		Image fill = hud.healthBar.fillRect.GetComponent<Image>();
+		player.cullChannelTime = 2f;
 		Host.Run(0.5f);
 		player.TakeDamage(30, null);
 		Host.Frame();
@@ -247,12 +248,12 @@ public class MenuTests
 		hud.RefreshDashCooldown();
 		Host.Frame();
 		Assert.Equal(1f, hud.dashCooldown.fillAmount);
-		// The channel held to its end fills and turns complete, then fades and empties.
+		// The channel held to its end fills over cullChannelTime (2 s) and turns complete, then fades and empties.
 		Host.Run(3f);
 		Host.Press("AButton");
-		Host.Run(0.5f);
+		Host.Run(1f);
 		Assert.Equal(0.5f, hud.cullIndicator.fillAmount, 1);
-		Host.Run(0.6f);
+		Host.Run(1.1f);
 		Assert.Equal(1f, hud.cullIndicator.fillAmount);
 		Assert.Equal(hud.cullComplete.b, hud.cullIndicator.color.b);
 		Host.Run(0.5f);
@@ -262,7 +263,7 @@ public class MenuTests
 		Host.Release("AButton");
 		Host.Frame();
 		Host.Press("AButton");
-		Host.Run(0.3f);
+		Host.Run(0.6f);
 		Host.Release("AButton");
 		Host.Run(0.1f);
 		Assert.Equal(0.3f, hud.cullIndicator.fillAmount, 1);
