@@ -359,8 +359,7 @@ public class Level
 		T enemy = root.AddComponent<T>();
 		enemy.emissionPoint = Child(root, "EmissionPoint", Vector3.up);
 		enemy.hitSparks = new[] { Particle("HitSparks").gameObject };
-		enemy.targetGlow = Child(root, "TargetGlow", Vector3.zero).AddComponent<ParticleSystem>();
-		enemy.targetGlow.playOnAwake = false;
+		enemy.targetGlow = Glow(root);
 		GameObject weakPoint = Child(root, "WeakPoint", Vector3.zero);
 		weakPoint.layer = LayerMask.NameToLayer("Weakpoint");
 		SphereCollider area = weakPoint.AddComponent<SphereCollider>();
@@ -369,6 +368,14 @@ public class Level
 		weakPoint.AddComponent<WeakPoint>();
 		Model(root, Anim("Idle", 1f, true), Anim("Hurt", 0.3f, false)).gameObject.AddComponent<MeshRenderer>().sharedMaterials = new[] { Tinted(name) };
 		return enemy;
+	}
+
+	// The glow the player's auto-target plays on the enemy it picks and pauses when it lets go.
+	public static ParticleSystem Glow(GameObject enemy)
+	{
+		ParticleSystem glow = Child(enemy, "TargetGlow", Vector3.zero).AddComponent<ParticleSystem>();
+		glow.playOnAwake = false;
+		return glow;
 	}
 
 	public static GameObject DeadPrefab(string name)

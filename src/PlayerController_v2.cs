@@ -708,10 +708,13 @@ public class PlayerController_v2 : MonoBehaviour
                     if (attackTarget == null)
                     {
                         attackTarget = enemy;
+                        enemy.Targeted();
                     }
                     else if (Vector3.Angle(transform.forward, toTarget) < Vector3.Angle(transform.forward, attackTarget.GetReferencePoint() - transform.position))
                     {
+                        attackTarget.Untarget();
                         attackTarget = enemy;
+                        enemy.Targeted();
                     }
                 }
             }
@@ -720,6 +723,7 @@ public class PlayerController_v2 : MonoBehaviour
         if (attackTarget != null)
         {
 			if(Vector3.Distance(transform.position, attackTarget.transform.position) > attackRange){
+				attackTarget.Untarget();
 				attackTarget = null;
 			}
 			else{

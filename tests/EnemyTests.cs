@@ -52,10 +52,13 @@ public class EnemyTests
 		Assert.True(playerAudio.isPlaying);
 		Host.Run(0.2f);
 		Assert.Equal(Color.white, Tint(near));
-		near.Targeted();
+		// A swing takes near and plays its glow; a later pick of far pauses it.
+		level.player.LightAttack();
 		Assert.True(near.targetGlow.isPlaying);
-		near.Untarget();
-		Assert.False(near.targetGlow.isPlaying);
+		near.transform.position = new Vector3(1f, 1f, 2f);
+		far.transform.position = new Vector3(0f, 1f, 2f);
+		level.player.LightAttack();
+		Assert.True(far.targetGlow.isPlaying && !near.targetGlow.isPlaying);
 		Assert.Equal(near.transform.position, near.GetReferencePoint());
 		near.playerReferencePoint = near.emissionPoint.transform;
 		Assert.Equal(near.emissionPoint.transform.position, near.GetReferencePoint());

@@ -114,7 +114,9 @@ public class LevelTests
 	{
 		GameObject grunt = Host.Prefab(name);
 		grunt.AddComponent<BoxCollider>();
-		return grunt.AddComponent<EnemyBaseScript>();
+		EnemyBaseScript enemy = grunt.AddComponent<EnemyBaseScript>();
+		enemy.targetGlow = Level.Glow(grunt);
+		return enemy;
 	}
 
 	static int Count(string name)
@@ -546,6 +548,7 @@ public class LevelTests
 		Level level = Level.Build(new Vector3(0f, 1f, 0f));
 		DeerScript deer = Deer(DeerScript.DeerLocation.LightningBugEncounter, 20f, 60f);
 		deer.lightningBugModel = new GameObject("LightningBug").AddComponent<EnemyBaseScript>();
+		deer.lightningBugModel.targetGlow = Level.Glow(deer.lightningBugModel.gameObject);
 		deer.lightningTrail = level.gameManager.lightningTrail;
 		deer.lightningBugAttackClip = Level.Clip("Zap", 2f);
 		deer.basicAttackTrigger = Panel("BasicAttackTrigger");
