@@ -153,8 +153,8 @@ public class PlayerController_v2 : MonoBehaviour
 			movementSpeed = walkMovementSpeed;
 		}
 
-		if (leftTriggerIsDown == true && Input.GetAxis ("LeftTrigger") == 0) {
-			leftTriggerIsDown = false;
+		if (rightTriggerIsDown == true && Input.GetAxis ("RightTrigger") == 0) {
+			rightTriggerIsDown = false;
 		}
 
 		// This starts a HamHandTimer coroutine on every frame the player is nearly still and
@@ -233,7 +233,7 @@ public class PlayerController_v2 : MonoBehaviour
                 break;
             case PlayerStates.CutsceneState:
                 // Only the cutscene transition stops all coroutines, which also cancels a running
-                // dash cooldown or power-up, so canDash is set back to true inside
+                // dash cooldown (the power-up runs on comboSystem), so canDash is set back to true inside
                 // OnCutsceneState.
                 StopAllCoroutines();
                 StartCoroutine(OnCutsceneState());
@@ -400,7 +400,8 @@ public class PlayerController_v2 : MonoBehaviour
             yield return null;
         }
         GameManager.instance.mainCamera.SetState(CameraController.CameraState.Transition);
-        animator.Play("Landing");
+        if (currentState == PlayerStates.FlyingState)
+            animator.Play("Landing");
         yield return null;
     }
 
@@ -425,9 +426,7 @@ public class PlayerController_v2 : MonoBehaviour
         while (dashCurveDelta <= 1 && currentState == PlayerStates.DashAttackState)
         {
             dashCurveDelta += Time.deltaTime * dashRampSpeed;
-            // This reads dodgeRollCurve, not dashAttackCurve. The dash is driven by dashRampSpeed
-            // and dashBaseSpeed on the same curve shape as the dodge.
-            Vector3 newVelocity = dodgeRollCurve.Evaluate(dashCurveDelta) * dashBaseSpeed * transform.forward;
+            Vector3 newVelocity = dashAttackCurve.Evaluate(dashCurveDelta) * dashBaseSpeed * transform.forward;
             GetComponent<Rigidbody>().velocity = newVelocity;
 
             RaycastHit hitInfo;
@@ -658,13 +657,11 @@ public class PlayerController_v2 : MonoBehaviour
 
 	protected void ListenForDashInput()
 	{
-		// rightTriggerIsDown is never set here, and this sets leftTriggerIsDown. Dash still works
-		// because canDash gates repeats for dashCooldown seconds.
 		if (canDash && !rightTriggerIsDown && Input.GetAxis("RightTrigger") >= 1)
 		{
 			animator.Play("Dash");
 			DashAttack();
-			leftTriggerIsDown = true;
+			rightTriggerIsDown = true;
 		}
 	}
 
@@ -711,10 +708,13 @@ public class PlayerController_v2 : MonoBehaviour
                     if (attackTarget == null)
                     {
                         attackTarget = enemy;
+                        enemy.Targeted();
                     }
                     else if (Vector3.Angle(transform.forward, toTarget) < Vector3.Angle(transform.forward, attackTarget.GetReferencePoint() - transform.position))
                     {
+                        attackTarget.Untarget();
                         attackTarget = enemy;
+                        enemy.Targeted();
                     }
                 }
             }
@@ -723,6 +723,7 @@ public class PlayerController_v2 : MonoBehaviour
         if (attackTarget != null)
         {
 			if(Vector3.Distance(transform.position, attackTarget.transform.position) > attackRange){
+				attackTarget.Untarget();
 				attackTarget = null;
 			}
 			else{
@@ -864,7 +865,7 @@ public class PlayerController_v2 : MonoBehaviour
 	}
 
 	public void PowerUp(){
-		StartCoroutine (PowerUpCoroutine ());
+		comboSystem.StartCoroutine (PowerUpCoroutine ());
 	}
 
 	public IEnumerator PowerUpCoroutine(){

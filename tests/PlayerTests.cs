@@ -257,7 +257,7 @@ public class PlayerTests
 		Assert.Equal("Dash", CameraState());
 		Assert.True(blur.enabled);
 		Assert.Equal(1.5f, level.player.transform.position.y, 3);
-		Assert.True(Body.velocity.z > 5f);
+		Assert.Equal(level.player.dashAttackCurve.Evaluate(2 * Time.deltaTime * level.player.dashRampSpeed) * level.player.dashBaseSpeed, Body.velocity.z, 3);
 		Assert.InRange(level.hud.dashCooldown.fillAmount, 0f, 0.1f);
 		for (int i = 0; i < 60 && blur.enabled; i++) Host.Frame();
 		Vector3 offset = clone.transform.position - level.player.transform.position;
@@ -272,6 +272,16 @@ public class PlayerTests
 		Host.SetAxis("RightTrigger", 0f);
 		Assert.False(blur.enabled);
 		Host.Run(4f);
+		Host.SetAxis("RightTrigger", 1f);
+		Host.Frame();
+		Assert.True(blur.enabled);
+		// one held pull dashes once; a new pull after release dashes
+		Host.Run(1f);
+		Vector3 at = level.player.transform.position;
+		Host.Run(level.player.dashCooldown);
+		Assert.Equal(at, level.player.transform.position);
+		Host.SetAxis("RightTrigger", 0f);
+		Host.Frame();
 		Host.SetAxis("RightTrigger", 1f);
 		Host.Frame();
 		Assert.True(blur.enabled);
@@ -324,6 +334,9 @@ public class PlayerTests
 		vignette.intensity = 5f;
 		vignette.chromaticAberration = 25f;
 		Camera.main.GetComponent<CameraMotionBlur>().enabled = true;
+		// killed in flight: no Landing, he stays dead until the respawn
+		level.player.transform.position = new Vector3(0f, 8f, 0f);
+		level.player.SetStateToFlying(Vector3.zero);
 		level.player.TakeDamage(80, bee.gameObject);
 		Assert.Equal("Death", State());
 		Assert.Equal(level.audioManager.playerDeathClip, level.player.playerAudio.clip);
@@ -333,6 +346,7 @@ public class PlayerTests
 		Assert.False(Camera.main.GetComponent<CameraMotionBlur>().enabled);
 
 		Host.Run(4.9f);
+		Assert.Equal("Death", State());
 		Assert.True(bee != null);
 		Host.Run(0.2f);
 		Assert.True(bee == null && clone == null);
@@ -380,10 +394,13 @@ public class PlayerTests
 		Assert.Equal("CloneNoCombo(Clone)", Object.FindObjectOfType<CloneController>().name);
 		CloneManager.instance.ClearAllClones();
 
+		// a cutscene comes in; the power-up still ends on time
+		level.player.SetStateToCutscene();
 		Host.Run(level.player.powerUpTimer);
 		Assert.StartsWith("AxeHandle", axe.materials[1].name);
 		Assert.False(particle.isPlaying);
 		Assert.Equal(baseVignette, vignette.intensity);
+		level.player.SetStateToIdle();
 		bee.transform.position = new Vector3(0f, 1f, 2f);
 		int health = bee.health;
 		Tap("LightAttack");
