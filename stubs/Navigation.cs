@@ -1,5 +1,8 @@
 // Stand-in for the game engine (not the engine): navigation. Agents move straight toward their
 // destination over the ground plane; walkable ground is the top of any non-trigger collider.
+using System;
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public struct NavMeshHit
@@ -62,6 +65,22 @@ namespace UnityEngine
 		public bool CalculatePath(Vector3 targetPosition, NavMeshPath path)
 		{
 			return NavMesh.SamplePosition(targetPosition, out NavMeshHit hit, 2f, NavMesh.AllAreas);
+		}
+
+		// Enabling binds the agent to the NavMesh: each of its own non-trigger colliders (on its
+		// object and children) is set with its bottom on the walkable surface below it, found as
+		// the physics step finds the ground under a body, among tops lower than the collider's top.
+		internal override void EngineEnable()
+		{
+			List<Collider> colliders = Physics.LiveColliders();
+			List<Collider> own = colliders.FindAll(c => !c.isTrigger && c.GetComponentInParent<NavMeshAgent>() == this);
+			float rise = float.NegativeInfinity;
+			foreach (Collider c in own)
+			{
+				float center = c.WorldCenter.y, half = c.Extents.y;
+				rise = Math.Max(rise, Physics.Ground(c, colliders, own.Contains, top => top < center + half) - (center - half));
+			}
+			if (!float.IsInfinity(rise)) transform.position += new Vector3(0f, rise, 0f);
 		}
 
 		// Moves over the ground plane, keeping its height as an agent on its walkable surface does.

@@ -186,7 +186,7 @@ namespace UnityEngine
 
 		static bool Ignored(Collider a, Collider b) { return ignored[a.gameObject.layer, b.gameObject.layer]; }
 
-		static List<Collider> LiveColliders()
+		internal static List<Collider> LiveColliders()
 		{
 			List<Collider> list = new List<Collider>();
 			foreach (Component c in World.LiveComponents(typeof(Collider)))
@@ -210,16 +210,10 @@ namespace UnityEngine
 				float lift = 0f;
 				for (int i = 0; i < own.Count; i++)
 				{
-					Vector3 bc = own[i].WorldCenter, be = own[i].Extents;
-					foreach (Collider other in colliders)
-					{
-						if (other.isTrigger || other.attachedRigidbody == body || Ignored(own[i], other)) continue;
-						Vector3 oc = other.WorldCenter, oe = other.Extents;
-						float top = oc.y + oe.y, bottom = bc.y - be.y;
-						if (Math.Abs(bc.x - oc.x) >= be.x + oe.x || Math.Abs(bc.z - oc.z) >= be.z + oe.z) continue;
-						if (bottom < top && (bottoms[i] >= top - 1e-4f || bc.y >= top))
-							lift = Math.Max(lift, top - bottom);
-					}
+					Collider col = own[i];
+					float center = col.WorldCenter.y, bottom = center - col.Extents.y, before = bottoms[i];
+					float top = Ground(col, colliders, other => other.attachedRigidbody == body || Ignored(col, other), t => bottom < t && (before >= t - 1e-4f || center >= t));
+					lift = Math.Max(lift, top - bottom);
 				}
 				if (lift > 0f)
 				{
@@ -228,6 +222,22 @@ namespace UnityEngine
 				}
 			}
 			Triggers(colliders);
+		}
+
+		// The ground under c: the highest top, one that fits, of a non-trigger collider not skipped
+		// whose x-z footprint overlaps c's; NegativeInfinity when there is none.
+		internal static float Ground(Collider c, List<Collider> colliders, Predicate<Collider> skip, Predicate<float> fits)
+		{
+			Vector3 bc = c.WorldCenter, be = c.Extents;
+			float ground = float.NegativeInfinity;
+			foreach (Collider other in colliders)
+			{
+				if (other.isTrigger || skip(other)) continue;
+				Vector3 oc = other.WorldCenter, oe = other.Extents;
+				if (Math.Abs(bc.x - oc.x) >= be.x + oe.x || Math.Abs(bc.z - oc.z) >= be.z + oe.z || !fits(oc.y + oe.y)) continue;
+				ground = Math.Max(ground, oc.y + oe.y);
+			}
+			return ground;
 		}
 
 		static void Triggers(List<Collider> colliders)

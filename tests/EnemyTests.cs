@@ -608,11 +608,13 @@ public class EnemyTests
 		Assert.True(Is(clone, "Dodge") && body.velocity.z > 5f && Mathf.Abs(body.velocity.x) < 0.01f);
 		Until(() => agent.enabled && body.isKinematic, 0.5f);
 
+		// Summoned onto a ground point, as SummonClones sets it, the agent stands it on the ground.
 		clone.SetStateToSummoning();
 		Assert.True(!agent.enabled && !body.isKinematic);
+		clone.transform.position = new Vector3(2f, 0f, 0f);
 		clone.SetStateToIdle();
 		Host.Frame();
-		Assert.True(agent.enabled && body.isKinematic);
+		Assert.True(agent.enabled && body.isKinematic && clone.transform.position.y == 1f);
 
 		// Held 1.5 below the holder with its collider off, until the holder is gone.
 		GameObject claw = new GameObject("Claw");
@@ -629,7 +631,7 @@ public class EnemyTests
 		Host.Frame();
 		Assert.True(!agent.enabled && body.velocity.z > 5f);
 		Until(() => agent.enabled, 2f);
-		Assert.True(clone.transform.position.z > 5f);
+		Assert.True(clone.transform.position.z > 5f && clone.transform.position.y == 1f);
 
 		// At 0 health: out of CloneManager, a ragdoll pushed from the killer (harder and up from a spider).
 		CloneController other = Clone(level, new Vector3(-2f, 1f, 0f));
