@@ -86,13 +86,14 @@ public class CloneController : PlayerController_v2 {
                 break;
             case CloneStates.Dodging:
                 // Dodging and Summoning stop every running coroutine, including a pending
-                // AttackCooldown, which would leave canAttack false until the next cooldown
-                // finishes.
+                // AttackCooldown, so canAttack is set back to true.
                 StopAllCoroutines();
+                canAttack = true;
                 StartCoroutine(OnDodgingState());
                 break;
             case CloneStates.Summoning:
                 StopAllCoroutines();
+                canAttack = true;
                 StartCoroutine(OnSummoningState());
                 break;
         }

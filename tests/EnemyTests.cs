@@ -608,6 +608,17 @@ public class EnemyTests
 		Assert.True(Is(clone, "Dodge") && body.velocity.z > 5f && Mathf.Abs(body.velocity.x) < 0.01f);
 		Until(() => agent.enabled && body.isKinematic, 0.5f);
 
+		// A dodge or a summon in the cooldown after a chain of three: the clone attacks again.
+		FallenLogScript log = Level.Enemy<FallenLogScript>("Log", new Vector3(4f, 1f, 0f));
+		log.health = 1000;
+		log.axeHits = new[] { Level.Clip("Chop") };
+		clone.attackCooldown = 5f;
+		Until(() => log.health == 970);
+		Host.Run(0.35f);
+		CloneManager.instance.Dodge();
+		Until(() => log.health < 970, 2f);
+		Until(() => log.health == 940);
+		Host.Run(0.35f);
 		// Summoned onto a ground point, as SummonClones sets it, the agent stands it on the ground.
 		clone.SetStateToSummoning();
 		Assert.True(!agent.enabled && !body.isKinematic);
@@ -615,6 +626,8 @@ public class EnemyTests
 		clone.SetStateToIdle();
 		Host.Frame();
 		Assert.True(agent.enabled && body.isKinematic && clone.transform.position.y == 1f);
+		Until(() => log.health < 940, 2f);
+		log.TakeDamage(log.health);
 
 		// Held 1.5 below the holder with its collider off, until the holder is gone.
 		GameObject claw = new GameObject("Claw");
