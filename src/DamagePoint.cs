@@ -22,7 +22,7 @@ public class DamagePoint : MonoBehaviour
             // Enemy hit points deal damage on every entry.
             if (enemy != null)
             {
-                target.TakeDamage(enemy.damage, this.gameObject);
+                target.TakeDamage(enemy.damage, enemy.gameObject);
             }
             else
             {

@@ -646,16 +646,16 @@ public class EnemyTests
 		Until(() => agent.enabled, 2f);
 		Assert.True(clone.transform.position.z > 5f && clone.transform.position.y == 1f);
 
-		// At 0 health: out of CloneManager, a ragdoll pushed from the killer (harder and up from a spider).
+		// At 0 health: out of CloneManager, a ragdoll pushed from the killer (harder and up from a spider's sting).
 		CloneController other = Clone(level, new Vector3(-2f, 1f, 0f));
-		EnemySpiderScript spider = Level.Enemy<EnemySpiderScript>("Spider", new Vector3(40f, 1f, 5f));
+		EnemySpiderScript spider = Spider(new Vector3(40f, 1f, 5f));
 		Host.Frame();
 		other.TakeDamage(100, null);
-		clone.TakeDamage(60, spider.gameObject);
+		clone.TakeDamage(80, spider.gameObject);
 		Assert.Same(clone, CloneManager.instance.clones.Single());
-		clone.TakeDamage(40, spider.gameObject);
-		Assert.Empty(CloneManager.instance.clones);
+		clone.transform.position = spider.transform.position + Vector3.left * 0.8f;
 		Host.Frame();
+		Assert.Empty(CloneManager.instance.clones);
 		Assert.True(clone == null && other == null);
 		Vector3[] pushed = All<Rigidbody>().Where(b => b.name == "Ragdoll(Clone)").Select(b => b.velocity).OrderBy(v => v.x).ToArray();
 		Assert.True(pushed[0].x < -35f && pushed[0].y > 20f);
