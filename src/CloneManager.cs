@@ -26,20 +26,20 @@ public class CloneManager : MonoBehaviour {
 	}
 		
 	/// <summary>
-	/// Returns null when there are no clones. Entries from index 1 on that have been destroyed are
-	/// removed as the list is walked.
+	/// Returns null when there are no clones. Entries that have been destroyed are removed as the
+	/// list is walked.
 	/// </summary>
 	public CloneController GetNearestClone (Vector3 position) {
 		if (clones.Count <= 0) {
 			return null;
 		} else {
-			CloneController tempClone = clones [0];
-			for (int i = 1; i < clones.Count; i++) {
+			CloneController tempClone = null;
+			for (int i = 0; i < clones.Count; i++) {
 				if (clones [i] == null) {
 					clones.RemoveAt (i); 
 					// Steps back so the element that shifted into the removed slot is not skipped.
 					i--;
-				} else if (Vector3.Distance (position, tempClone.transform.position) > Vector3.Distance (position, clones [i].transform.position)) {
+				} else if (tempClone == null || Vector3.Distance (position, tempClone.transform.position) > Vector3.Distance (position, clones [i].transform.position)) {
 					tempClone = clones [i];
 				}
 			}

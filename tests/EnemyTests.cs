@@ -682,5 +682,13 @@ public class EnemyTests
 		Host.Frame();
 		Assert.Empty(manager.clones);
 		Assert.True(c == null && a != null);
+
+		// A destroyed first entry is dropped as well, never returned.
+		CloneController d = Clone(level, new Vector3(5f, 1f, 0f)), e = Clone(level, new Vector3(50f, 1f, 0f));
+		Host.Frame();
+		Object.Destroy(d.gameObject);
+		Host.Frame();
+		Assert.Same(e, manager.GetNearestClone(Vector3.zero));
+		Assert.Equal(new[] { e }, manager.clones);
 	}
 }
