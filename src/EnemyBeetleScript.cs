@@ -156,14 +156,14 @@ public class EnemyBeetleScript : EnemyBaseScript
 
     Vector3 MoveBackwards()
     {
-        // When the sampled point has no valid path, the result is Vector3.zero, the world origin.
-        Vector3 newDest = new Vector3();
+        // When no point is found or it has no valid path, the beetle stays where it is.
+        Vector3 newDest = transform.position;
         //behind enemy
         Vector3 moveDirection = (transform.position - player.transform.position).normalized;
         moveDirection.y = 0;
         NavMeshHit navHit;
         NavMesh.SamplePosition(transform.position + moveDirection * 5, out navHit, 10, NavMesh.AllAreas);
-        if (navAgent.CalculatePath(navHit.position, new NavMeshPath()))
+        if (navHit.hit && navAgent.CalculatePath(navHit.position, new NavMeshPath()))
         {
             newDest = navHit.position;
         }

@@ -191,6 +191,12 @@ public class EnemyTests
 		Assert.True(beetle.transform.position.z > 4f && agent.destination.z > 7f);
 		Until(() => agent.speed == 3.5f);
 
+		// At the level's edge, with no point behind it, it stays where it is.
+		beetle.transform.position = new Vector3(0f, 1f, 99f);
+		level.player.transform.position = new Vector3(0f, 1f, 96f);
+		Host.Run(1f);
+		Assert.True(beetle.transform.position.z > 98.9f);
+
 		level.player.transform.position = beetle.transform.position + Vector3.back * 8f;
 		beetle.TakeDamage(10);
 		Host.Run(0.3f);
