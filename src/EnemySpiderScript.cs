@@ -311,9 +311,8 @@ public class EnemySpiderScript : EnemyBaseScript
         base.TakeDamage(damage);
         // Health is reduced here as well as in the base call.
         health -= damage;
-        // Runs on every hit at or below the threshold, so speed is multiplied again and LoseArmor
-        // repeats each time.
-        if (health <= loseArmorThreshold)
+        // Runs once, on the hit that first takes health to the threshold or below.
+        if (health <= loseArmorThreshold && health + damage > loseArmorThreshold)
         {
 			IncreaseSpeed(speedMultiplier);
             LoseArmor();

@@ -499,7 +499,10 @@ public class EnemyTests
 		EnemySpiderScript spider = Spider(new Vector3(0f, 1f, 12f));
 		spider.speedMultiplier = 2f;
 		Host.Frame();
+		// A second hit below loseArmorThreshold neither speeds it up again nor pushes the armor again.
 		spider.TakeDamage(45);
+		spider.TakeDamage(5);
+		Assert.True(spider.rightArmor.GetComponent<Rigidbody>().velocity.y < 7f);
 		Until(() => spider.gameObject.layer == LayerMask.NameToLayer("Player"));
 		Host.Run(0.25f);
 		Assert.InRange(spider.GetComponent<Rigidbody>().velocity.magnitude, 2f * 40f * 0.23f, 2f * 40f * 0.27f);
