@@ -49,9 +49,9 @@ public class FirePitScript : MonoBehaviour
 		{
 			if( damageList[i] == null )
 			{
-				// The index is not stepped back, so the entry after a removed one waits until the
-				// next tick.
+				// Steps back so the entry that shifted into the removed slot is not skipped.
 				damageList.RemoveAt(i);
+				--i;
 				continue;
 			}
 			damageList[i].TakeDamage( damage, gameObject );

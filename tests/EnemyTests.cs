@@ -170,6 +170,15 @@ public class EnemyTests
 		Assert.NotEqual(new Vector3(0f, 11f, -12f), level.cameraController.transform.position);
 		Host.Run(1.05f);
 		Assert.Equal(94, level.player.currentHealth);
+		// A destroyed entry before the player in the pit is dropped; the player still takes that tick.
+		CloneController clone = Clone(level, new Vector3(1f, 1f, 0f));
+		level.player.transform.position = new Vector3(0f, 1f, -10f);
+		Host.Frame();
+		level.player.transform.position = Vector3.up;
+		Host.Frame();
+		Object.Destroy(clone.gameObject);
+		Host.Run(0.45f);
+		Assert.Equal(92, level.player.currentHealth);
 
 		// Cooldown, then it follows a player out of range.
 		level.player.transform.position = new Vector3(0f, 1f, -10f);
