@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -342,7 +343,7 @@ public class EnemyTests
 		scorpion.hurtParticles = Set(scorpion.gameObject, "Hurt");
 		scorpion.darkSmokeParticles = Set(scorpion.gameObject, "Smoke");
 		scorpion.fireHurtParticles = Set(scorpion.gameObject, "Fire");
-		scorpion.claw = Level.Child(scorpion.gameObject, "Claw", new Vector3(0f, 4f, 2f));
+		scorpion.claw = Level.Child(scorpion.gameObject, "Claw", new Vector3(0f, 5f, 2f));
 		BoxCollider box = Level.Child(scorpion.gameObject, "GrabBox", new Vector3(0f, 0f, 1.5f)).AddComponent<BoxCollider>();
 		box.isTrigger = true;
 		box.size = new Vector3(2f, 2f, 2f);
@@ -359,7 +360,9 @@ public class EnemyTests
 	{
 		Level level = Level.Build(Vector3.up);
 		EnemyScorpionScript scorpion = Scorpion(new Vector3(0f, 1f, 30f));
+		scorpion.throwForce = 500;
 		NavMeshAgent agent = scorpion.GetComponent<NavMeshAgent>();
+		Func<string> state = () => typeof(PlayerController_v2).GetField("currentState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(level.player).ToString();
 		Host.Run(0.5f);
 		Assert.Equal(new Vector3(0f, 1f, 30f), scorpion.transform.position);
 
@@ -376,8 +379,13 @@ public class EnemyTests
 		Until(() => level.player.currentHealth < 100);
 		Assert.Equal(90, level.player.currentHealth);
 		Vector3 thrown = level.player.GetComponent<Rigidbody>().velocity;
-		Assert.True(thrown.y > 100f && thrown.z < -100f);
-		Host.Run(1.9f);
+		Assert.True(thrown.y > 0f && thrown.z < -5f);
+		// Thrown clear of the grab box: airborne in FlyingState moving forward and up, then on the ground Landing and Idle.
+		Host.Run(0.3f);
+		Vector3 flying = level.player.GetComponent<Rigidbody>().velocity;
+		Assert.True(state() == "FlyingState" && Is(level.player, "Flying") && level.player.transform.position.y > 5f && flying.y > 0f && flying.z < -5f);
+		Host.Run(1.6f);
+		Assert.True(Is(level.player, "Landing") && state() == "IdleState" && level.player.transform.position.y < 1.01f);
 		Assert.True(body.enabled);
 		Assert.Equal(stopped, scorpion.transform.position);
 		Host.Run(0.3f);
