@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -173,6 +174,15 @@ public class EnemyTests
 		Assert.NotEqual(new Vector3(0f, 11f, -12f), level.cameraController.transform.position);
 		Host.Run(1.05f);
 		Assert.Equal(94, level.player.currentHealth);
+		// A destroyed entry before the player in the pit is dropped; the player still takes that tick.
+		CloneController clone = Clone(level, new Vector3(1f, 1f, 0f));
+		level.player.transform.position = new Vector3(0f, 1f, -10f);
+		Host.Frame();
+		level.player.transform.position = Vector3.up;
+		Host.Frame();
+		Object.Destroy(clone.gameObject);
+		Host.Run(0.45f);
+		Assert.Equal(92, level.player.currentHealth);
 
 		// Cooldown, then it follows a player out of range.
 		level.player.transform.position = new Vector3(0f, 1f, -10f);
@@ -193,6 +203,12 @@ public class EnemyTests
 		Assert.Equal(7f, agent.speed);
 		Assert.True(beetle.transform.position.z > 4f && agent.destination.z > 7f);
 		Until(() => agent.speed == 3.5f);
+
+		// At the level's edge, with no point behind it, it stays where it is.
+		beetle.transform.position = new Vector3(0f, 1f, 99f);
+		level.player.transform.position = new Vector3(0f, 1f, 96f);
+		Host.Run(1f);
+		Assert.True(beetle.transform.position.z > 98.9f);
 
 		level.player.transform.position = beetle.transform.position + Vector3.back * 8f;
 		beetle.TakeDamage(10);
@@ -330,7 +346,7 @@ public class EnemyTests
 		scorpion.hurtParticles = Set(scorpion.gameObject, "Hurt");
 		scorpion.darkSmokeParticles = Set(scorpion.gameObject, "Smoke");
 		scorpion.fireHurtParticles = Set(scorpion.gameObject, "Fire");
-		scorpion.claw = Level.Child(scorpion.gameObject, "Claw", new Vector3(0f, 4f, 2f));
+		scorpion.claw = Level.Child(scorpion.gameObject, "Claw", new Vector3(0f, 5f, 2f));
 		BoxCollider box = Level.Child(scorpion.gameObject, "GrabBox", new Vector3(0f, 0f, 1.5f)).AddComponent<BoxCollider>();
 		box.isTrigger = true;
 		box.size = new Vector3(2f, 2f, 2f);
@@ -347,7 +363,9 @@ public class EnemyTests
 	{
 		Level level = Level.Build(Vector3.up);
 		EnemyScorpionScript scorpion = Scorpion(new Vector3(0f, 1f, 30f));
+		scorpion.throwForce = 500;
 		NavMeshAgent agent = scorpion.GetComponent<NavMeshAgent>();
+		Func<string> state = () => typeof(PlayerController_v2).GetField("currentState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(level.player).ToString();
 		Host.Run(0.5f);
 		Assert.Equal(new Vector3(0f, 1f, 30f), scorpion.transform.position);
 
@@ -364,8 +382,13 @@ public class EnemyTests
 		Until(() => level.player.currentHealth < 100);
 		Assert.Equal(90, level.player.currentHealth);
 		Vector3 thrown = level.player.GetComponent<Rigidbody>().velocity;
-		Assert.True(thrown.y > 100f && thrown.z < -100f);
-		Host.Run(1.9f);
+		Assert.True(thrown.y > 0f && thrown.z < -5f);
+		// Thrown clear of the grab box: airborne in FlyingState moving forward and up, then on the ground Landing and Idle.
+		Host.Run(0.3f);
+		Vector3 flying = level.player.GetComponent<Rigidbody>().velocity;
+		Assert.True(state() == "FlyingState" && Is(level.player, "Flying") && level.player.transform.position.y > 5f && flying.y > 0f && flying.z < -5f);
+		Host.Run(1.6f);
+		Assert.True(Is(level.player, "Landing") && state() == "IdleState" && level.player.transform.position.y < 1.01f);
 		Assert.True(body.enabled);
 		Assert.Equal(stopped, scorpion.transform.position);
 		Host.Run(0.3f);
@@ -496,7 +519,10 @@ public class EnemyTests
 		EnemySpiderScript spider = Spider(new Vector3(0f, 1f, 12f));
 		spider.speedMultiplier = 2f;
 		Host.Frame();
+		// A second hit below loseArmorThreshold neither speeds it up again nor pushes the armor again.
 		spider.TakeDamage(45);
+		spider.TakeDamage(5);
+		Assert.True(spider.rightArmor.GetComponent<Rigidbody>().velocity.y < 7f);
 		Until(() => spider.gameObject.layer == LayerMask.NameToLayer("Player"));
 		Host.Run(0.25f);
 		Assert.InRange(spider.GetComponent<Rigidbody>().velocity.magnitude, 2f * 40f * 0.23f, 2f * 40f * 0.27f);
@@ -611,11 +637,26 @@ public class EnemyTests
 		Assert.True(Is(clone, "Dodge") && body.velocity.z > 5f && Mathf.Abs(body.velocity.x) < 0.01f);
 		Until(() => agent.enabled && body.isKinematic, 0.5f);
 
+		// A dodge or a summon in the cooldown after a chain of three: the clone attacks again.
+		FallenLogScript log = Level.Enemy<FallenLogScript>("Log", new Vector3(4f, 1f, 0f));
+		log.health = 1000;
+		log.axeHits = new[] { Level.Clip("Chop") };
+		clone.attackCooldown = 5f;
+		Until(() => log.health == 970);
+		Host.Run(0.35f);
+		CloneManager.instance.Dodge();
+		Until(() => log.health < 970, 2f);
+		Until(() => log.health == 940);
+		Host.Run(0.35f);
+		// Summoned onto a ground point, as SummonClones sets it, the agent stands it on the ground.
 		clone.SetStateToSummoning();
 		Assert.True(!agent.enabled && !body.isKinematic);
+		clone.transform.position = new Vector3(2f, 0f, 0f);
 		clone.SetStateToIdle();
 		Host.Frame();
-		Assert.True(agent.enabled && body.isKinematic);
+		Assert.True(agent.enabled && body.isKinematic && clone.transform.position.y == 1f);
+		Until(() => log.health < 940, 2f);
+		log.TakeDamage(log.health);
 
 		// Held 1.5 below the holder with its collider off, until the holder is gone.
 		GameObject claw = new GameObject("Claw");
@@ -632,18 +673,18 @@ public class EnemyTests
 		Host.Frame();
 		Assert.True(!agent.enabled && body.velocity.z > 5f);
 		Until(() => agent.enabled, 2f);
-		Assert.True(clone.transform.position.z > 5f);
+		Assert.True(clone.transform.position.z > 5f && clone.transform.position.y == 1f);
 
-		// At 0 health: out of CloneManager, a ragdoll pushed from the killer (harder and up from a spider).
+		// At 0 health: out of CloneManager, a ragdoll pushed from the killer (harder and up from a spider's sting).
 		CloneController other = Clone(level, new Vector3(-2f, 1f, 0f));
-		EnemySpiderScript spider = Level.Enemy<EnemySpiderScript>("Spider", new Vector3(40f, 1f, 5f));
+		EnemySpiderScript spider = Spider(new Vector3(40f, 1f, 5f));
 		Host.Frame();
 		other.TakeDamage(100, null);
-		clone.TakeDamage(60, spider.gameObject);
+		clone.TakeDamage(80, spider.gameObject);
 		Assert.Same(clone, CloneManager.instance.clones.Single());
-		clone.TakeDamage(40, spider.gameObject);
-		Assert.Empty(CloneManager.instance.clones);
+		clone.transform.position = spider.transform.position + Vector3.left * 0.8f;
 		Host.Frame();
+		Assert.Empty(CloneManager.instance.clones);
 		Assert.True(clone == null && other == null);
 		Vector3[] pushed = All<Rigidbody>().Where(b => b.name == "Ragdoll(Clone)").Select(b => b.velocity).OrderBy(v => v.x).ToArray();
 		Assert.True(pushed[0].x < -35f && pushed[0].y > 20f);
@@ -670,5 +711,13 @@ public class EnemyTests
 		Host.Frame();
 		Assert.Empty(manager.clones);
 		Assert.True(c == null && a != null);
+
+		// A destroyed first entry is dropped as well, never returned.
+		CloneController d = Clone(level, new Vector3(5f, 1f, 0f)), e = Clone(level, new Vector3(50f, 1f, 0f));
+		Host.Frame();
+		Object.Destroy(d.gameObject);
+		Host.Frame();
+		Assert.Same(e, manager.GetNearestClone(Vector3.zero));
+		Assert.Equal(new[] { e }, manager.clones);
 	}
 }
