@@ -139,7 +139,7 @@ public class StatsManager : MonoBehaviour {
 	}
 
 	public void CheckMushrooms () {
-		if (collectedTutorialMushrooms && collectedMainMushrooms && collectedFinalMushrooms) {
+		if (collectedTutorialMushrooms && collectedMainMushrooms && collectedFinalMushrooms && druggyShroomHead.isLocked) {
 			druggyShroomHead.Unlock ();
 		}
 	}

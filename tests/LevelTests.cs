@@ -414,6 +414,10 @@ public class LevelTests
 		Host.Frame();
 		Assert.False(level.stats.druggyShroomHead.isLocked);
 		Assert.Equal("druggyShroomHead", level.gameScreen.unlockedEquipmentText.text);
+		// The head unlocks once: a later unlock's banner keeps its own name.
+		level.stats.UnlockEquipment(level.stats.bamberJackHead);
+		Host.Frame();
+		Assert.Equal("bamberJackHead", level.gameScreen.unlockedEquipmentText.text);
 	}
 
 	static void Throw(Level level, float x)
