@@ -102,6 +102,7 @@ public class TutorialBaseScript : MonoBehaviour { //base tutorial class that han
         // Reset before the wait, so the 1 second delay runs in normal time.
         Time.timeScale = 1.0f; //go back to normal time
         yield return new WaitForSeconds(1.0f);
+        Time.timeScale = 1.0f; //an attack during the wait slowed time again
         ClearButtons();
         this.gameObject.SetActive(false); //deactivate the entire panel
     }

@@ -768,6 +768,8 @@ public class LevelTests
 			Assert.Equal(1f, Time.timeScale);
 			Host.Run(0.9f);
 			Assert.True(tutorial.gameObject.activeSelf);
+			// One more attack before the panel hides slows time again; hiding sets it back.
+			Attack('L');
 			Host.Run(0.2f);
 			Assert.False(tutorial.gameObject.activeSelf);
 			Assert.Equal(1f, Time.timeScale);
