@@ -55,9 +55,9 @@ public class AudioManager : MonoBehaviour
 	{
 		yield return new WaitForSeconds (0.6f);
 
-		GameManager.instance.player.playerAudio.clip = foolKillerClip;
-		GameManager.instance.player.playerAudio.loop = false;
 		if (!GameManager.instance.player.playerAudio.isPlaying) {
+			GameManager.instance.player.playerAudio.clip = foolKillerClip;
+			GameManager.instance.player.playerAudio.loop = false;
 			GameManager.instance.player.playerAudio.Play ();
 		}
 	}

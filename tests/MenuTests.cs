@@ -378,6 +378,7 @@ public class MenuTests
 		Assert.True(temp.isPlaying);
 		AudioSource source = level.player.playerAudio;
 		audio.StartCoroutine(audio.PlayWhistlePunkClip());
+		audio.StartCoroutine(audio.PlayFoolKillerClip());
 		Host.Run(0.15f);
 		Assert.False(source.isPlaying);
 		Host.Run(0.1f);
@@ -387,9 +388,9 @@ public class MenuTests
 		audio.StartCoroutine(audio.PlayWhoosh(0f));
 		Host.Frame();
 		Assert.Same(audio.whistlePunkClip, source.clip);
-		audio.StartCoroutine(audio.PlayFoolKillerClip());
-		Host.Run(0.62f);
+		Host.Run(0.4f);
 		Assert.True(temp == null);
+		Assert.Same(audio.whistlePunkClip, source.clip);
 		// The timber beast clip stops what plays and keeps the whooshes out.
 		audio.StartCoroutine(audio.PlayTimberBeastClip());
 		Host.Frame();
