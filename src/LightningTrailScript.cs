@@ -52,8 +52,7 @@ public class LightningTrailScript : MonoBehaviour
 
 	private Vector3 Randomize( Vector3 vector, float inaccuracy2  )
 	{
-		// The int overload of Random.Range excludes the max, so each axis gets only -1 or 0.
-		vector += new Vector3( Random.Range( -1, 1 ), Random.Range( -1, 1 ), Random.Range( -1, 1 ) ) * inaccuracy2;
+		vector += new Vector3( Random.Range( -1f, 1f ), Random.Range( -1f, 1f ), Random.Range( -1f, 1f ) ) * inaccuracy2;
 		vector.Normalize();
 		return vector;
 	}

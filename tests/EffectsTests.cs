@@ -122,6 +122,19 @@ public class EffectsTests
 		Assert.Equal(mover.targetPoint.position, mover.transform.position);
 		Host.Run(0.15f);
 		Gone(helper);
+		// The jitter leans no way: thirty bolts straight down stay centred on average.
+		target.transform.position = Vector3.zero;
+		LineRenderer[] lines = new LineRenderer[30];
+		for (int i = 0; i < lines.Length; i++)
+		{
+			bolt = Object.Instantiate(GameManager.instance.lightningTrail, new Vector3(0f, 15f, 0f), Quaternion.identity);
+			bolt.SetTarget(target);
+			lines[i] = bolt.GetComponent<LineRenderer>();
+		}
+		Host.Frame();
+		Vector3[] points = lines.SelectMany(l => Enumerable.Range(0, l.positionCount).Select(l.GetPosition)).ToArray();
+		Assert.InRange(points.Average(p => p.x), -1f, 1f);
+		Assert.InRange(points.Average(p => p.z), -1f, 1f);
 	}
 
 	[Fact]
