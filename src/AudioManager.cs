@@ -53,6 +53,7 @@ public class AudioManager : MonoBehaviour
 	/// </summary>
 	public IEnumerator PlayFoolKillerClip ()
 	{
+		if (GameManager.instance.player == null) yield break; // an older controller: no PlayerController_v2
 		yield return new WaitForSeconds (0.6f);
 
 		if (!GameManager.instance.player.playerAudio.isPlaying) {
@@ -64,6 +65,7 @@ public class AudioManager : MonoBehaviour
 
 	public IEnumerator PlayTimberBeastClip ()
 	{
+		if (GameManager.instance.player == null) yield break;
 		// Stops the player source first so this clip always plays, even over a whoosh already in
 		// progress.
 		GameManager.instance.player.playerAudio.Stop ();
@@ -76,6 +78,7 @@ public class AudioManager : MonoBehaviour
 
 	public IEnumerator PlayWhoosh (float audioDelay)
 	{
+		if (GameManager.instance.player == null) yield break;
 		yield return new WaitForSeconds (audioDelay);
 
 		// A whoosh never restarts a busy source and is skipped when the timber beast clip is the
@@ -88,6 +91,7 @@ public class AudioManager : MonoBehaviour
 	}
 	public IEnumerator PlayWhistlePunkClip ()
 	{
+		if (GameManager.instance.player == null) yield break;
 		// Stops any current sound, then waits 0.2 seconds before playing, so there is a short gap
 		// before the clip.
 		GameManager.instance.player.playerAudio.Stop ();

@@ -121,7 +121,7 @@ public class ComboSystemScript : MonoBehaviour {
                     {
                         StartCoroutine(AudioManager.instance.PlayWhistlePunkClip());
                         lastAnimation = "Throw";
-                        player.RotateTowardTarget();
+                        if (player != null) player.RotateTowardTarget();
                         GameObject throwHelper = Instantiate(GameManager.instance.throwHelper, transform.position, transform.rotation) as GameObject;
                         // The spawned helper is parented to the attacker so that it moves with it
                         // until it is released.
@@ -158,7 +158,7 @@ public class ComboSystemScript : MonoBehaviour {
                 if (attackList[1] == AttackType.Light)
                 {
                     lastAnimation = "RadialAttack";
-                    player.RotateTowardTarget();
+                    if (player != null) player.RotateTowardTarget();
 
                     animator.Play("RadialAttack");
                     // The radial helper appears 0.75 units behind the attacker and is turned 180
@@ -174,10 +174,10 @@ public class ComboSystemScript : MonoBehaviour {
                 {
                     if (attackList[1] == AttackType.Heavy)
                     {
-                        GameManager.instance.player.playerAudio.Stop(); // cancel walking sound for execute
+                        if (GameManager.instance.player != null) GameManager.instance.player.playerAudio.Stop(); // cancel walking sound for execute
 
                         lastAnimation = "ExecuteAttack";
-                        player.RotateTowardTarget();
+                        if (player != null) player.RotateTowardTarget();
 
                         animator.Play("ExecuteAttack");
                         // Two execute helpers, 1.5 units forward and 1.5 to each side, are turned

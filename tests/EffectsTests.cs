@@ -58,6 +58,17 @@ public class EffectsTests
 
 	static bool Playing(Component c, string state) { return c.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state); }
 
+	// What the run writes to standard output (Debug.Log and the logged exceptions).
+	static string Logged(Action run)
+	{
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try { run(); }
+		finally { Console.SetOut(console); }
+		return log.ToString();
+	}
+
 	[Fact]
 	public void X1_Effects()
 	{
@@ -239,6 +250,13 @@ public class EffectsTests
 		Assert.Equal(4f, player.GetComponent<Rigidbody>().velocity.x, 3);
 		Host.Run(1f);
 		Assert.Equal(Vector3.zero, player.GetComponent<Rigidbody>().velocity);
+		// Light, light, heavy runs to the radial finisher with no exception, and the player is free after it.
+		string log = Logged(() => { foreach (string button in new[] { "LightAttack", "LightAttack", "HeavyAttack" }) { Tap(button); Host.Run(0.55f); } });
+		Assert.DoesNotContain("Exception", log);
+		Assert.True(Playing(player, "RadialAttack"));
+		Host.Run(0.3f);
+		Tap("LightAttack");
+		Assert.True(Playing(player, "LightAttack1"));
 	}
 
 	[Fact]
@@ -322,12 +340,7 @@ public class EffectsTests
 			tree.powerDuration = 1f;
 		}
 		Host.Run(0.1f);
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try { Tap(KeyCode.A); }
-		finally { Console.SetOut(console); }
-		Assert.Contains("no bonus", log.ToString());
+		Assert.Contains("no bonus", Logged(() => Tap(KeyCode.A)));
 		ComboSystemScript combo = player.comboSystem;
 		Assert.Equal(10f, player.speed);
 		Assert.Equal(new[] { 20, 50, 100, 50 }, new[] { combo.lightAttackDamage, combo.heavyAttackDamage, combo.executeAttackDamage, combo.radialAttackDamage });
