@@ -571,7 +571,8 @@ public class EnemyTests
 		Assert.Equal(new[] { clone }, CloneManager.instance.clones);
 		Assert.True(clone.movementSpeed == 9f && clone.dodgeRollCurve == level.player.dodgeRollCurve && clone.rampSpeed == level.player.rampSpeed);
 		LineRenderer bolt = Named<LineRenderer>("LightningTrail(Clone)");
-		Assert.True(Vector3.Distance(bolt.GetPosition(bolt.positionCount - 1), clone.transform.position) < 0.5f);
+		// The bolt ends within 0.5 of where the clone was at Update; its agent (3.5 a second) then moves it on.
+		Assert.True(Vector3.Distance(bolt.GetPosition(bolt.positionCount - 1), clone.transform.position) <= 0.5f + 3.5f / 60f);
 		AudioSource sound = clone.GetComponent<AudioSource>();
 		Assert.True(sound.isPlaying && level.audioManager.cloneSounds.Contains(sound.clip));
 		Assert.True(Is(clone, "Run") && clone.GetComponent<NavMeshAgent>().destination == Vector3.up);
