@@ -416,6 +416,10 @@ public class LevelTests
 		Host.Frame();
 		Assert.False(level.stats.druggyShroomHead.isLocked);
 		Assert.Equal("druggyShroomHead", level.gameScreen.unlockedEquipmentText.text);
+		// The head unlocks once: a later unlock's banner keeps its own name.
+		level.stats.UnlockEquipment(level.stats.bamberJackHead);
+		Host.Frame();
+		Assert.Equal("bamberJackHead", level.gameScreen.unlockedEquipmentText.text);
 	}
 
 	static void Throw(Level level, float x)
@@ -767,6 +771,8 @@ public class LevelTests
 			Assert.Equal(1f, Time.timeScale);
 			Host.Run(0.9f);
 			Assert.True(tutorial.gameObject.activeSelf);
+			// One more attack before the panel hides slows time again; hiding sets it back.
+			Attack('L');
 			Host.Run(0.2f);
 			Assert.False(tutorial.gameObject.activeSelf);
 			Assert.Equal(1f, Time.timeScale);
