@@ -6,15 +6,13 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Once = 1, Loop = 2 }
 
 	public sealed class AnimationEvent
 	{
 		public float time;
 		public string functionName;
 		public float floatParameter;
-		public int intParameter;
-		public string stringParameter;
 	}
 
 	public sealed class AnimationClip : Object
@@ -41,7 +39,6 @@ namespace UnityEngine
 	{
 		internal string state;
 		public float normalizedTime;
-		public float length;
 
 		public bool IsName(string name) { return state == name; }
 	}
@@ -73,15 +70,13 @@ namespace UnityEngine
 
 		public void SetTrigger(string name) { triggers.Add(name); }
 
-		public void ResetTrigger(string name) { triggers.Remove(name); }
-
 		public bool GetBool(string name) { return triggers.Contains(name); }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
 			AnimationClip clip = Clip;
 			float length = clip == null ? 0f : clip.length;
-			return new AnimatorStateInfo { state = state, length = length, normalizedTime = length > 0 ? time / length : 0f };
+			return new AnimatorStateInfo { state = state, normalizedTime = length > 0 ? time / length : 0f };
 		}
 
 		AnimationClip Clip
@@ -146,7 +141,7 @@ namespace UnityEngine
 					if (m == null) continue;
 					ParameterInfo[] ps = m.GetParameters();
 					Type p = ps.Length == 0 ? null : ps[0].ParameterType;
-					object value = p == typeof(float) ? e.floatParameter : p == typeof(int) ? e.intParameter : p == typeof(string) ? e.stringParameter : p == typeof(AnimationEvent) ? e : (object)null;
+					object value = p == typeof(float) ? e.floatParameter : p == typeof(AnimationEvent) ? e : (object)null;
 					World.Notify(c, e.functionName, value);
 				}
 				if (plays != play || destroyed) return false;

@@ -26,7 +26,7 @@ namespace UnityEngine
 	{
 		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		internal static readonly HashSet<string> buttons = new HashSet<string>(), buttonsDown = new HashSet<string>(), buttonsUp = new HashSet<string>();
-		internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+		internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
 
 		public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
 
@@ -35,8 +35,6 @@ namespace UnityEngine
 		public static bool GetButtonDown(string buttonName) { return buttonsDown.Contains(buttonName); }
 
 		public static bool GetButtonUp(string buttonName) { return buttonsUp.Contains(buttonName); }
-
-		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 
@@ -54,7 +52,6 @@ namespace UnityEngine
 		{
 			axes.Clear();
 			buttons.Clear();
-			keys.Clear();
 			EndFrame();
 		}
 	}
@@ -105,7 +102,7 @@ namespace UnityEngine
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 	}
 
-	public enum CursorLockMode { None, Locked, Confined }
+	public enum CursorLockMode { None, Locked }
 
 	public static class Cursor
 	{
@@ -115,7 +112,6 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width { get { return 1920; } }
 		public static int height { get { return 1080; } }
 	}
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		public Vector3 position;
 		public bool hit;
-		public float distance;
 	}
 
 	public sealed class NavMeshPath { }
@@ -37,7 +36,7 @@ namespace UnityEngine
 			if (float.IsPositiveInfinity(best)) return false;
 			Vector3 point = new Vector3(origin.x, origin.y - best, origin.z);
 			if (Vector3.Distance(point, sourcePosition) > maxDistance) return false;
-			hit = new NavMeshHit { position = point, hit = true, distance = Vector3.Distance(point, sourcePosition) };
+			hit = new NavMeshHit { position = point, hit = true };
 			return true;
 		}
 	}

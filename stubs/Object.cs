@@ -35,10 +35,6 @@ namespace UnityEngine
 
 		public override int GetHashCode() { return instanceId; }
 
-		public static Object Instantiate(Object original) { return World.Clone(original, null, null); }
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return World.Clone(original, position, rotation); }
-
 		public static T Instantiate<T>(T original) where T : Object { return (T)World.Clone(original, null, null); }
 
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)World.Clone(original, position, rotation); }
@@ -79,8 +75,6 @@ namespace UnityEngine
 		public int layer;
 		public string tag = "Untagged";
 		public Transform transform { get; private set; }
-
-		public GameObject() : this("New Game Object") { }
 
 		public GameObject(string name) : this(name, new Type[0]) { }
 
@@ -168,10 +162,6 @@ namespace UnityEngine
 
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 
 		public T[] GetComponents<T>()
@@ -207,8 +197,6 @@ namespace UnityEngine
 				foreach (Component c in t.gameObject.components) if (c is T x) return x;
 			return default(T);
 		}
-
-		public void SendMessage(string methodName, object value = null) { World.SendMessage(gameObject, methodName, value); }
 
 		[NonSerialized] internal bool awoken, enableNotified;
 
@@ -293,9 +281,6 @@ namespace UnityEngine
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
 	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class HeaderAttribute : Attribute

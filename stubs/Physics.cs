@@ -7,21 +7,6 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public struct Bounds
-	{
-		public Vector3 center, extents;
-
-		public Bounds(Vector3 center, Vector3 size)
-		{
-			this.center = center;
-			extents = size * 0.5f;
-		}
-
-		public Vector3 size { get { return extents * 2f; } }
-		public Vector3 min { get { return center - extents; } }
-		public Vector3 max { get { return center + extents; } }
-	}
-
 	public class Collider : Component
 	{
 		public bool enabled = true;
@@ -31,11 +16,7 @@ namespace UnityEngine
 
 		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 
-		public Bounds bounds { get { return new Bounds(WorldCenter, Extents * 2f); } }
-
-		internal virtual Vector3 LocalCenter { get { return Vector3.zero; } }
-
-		internal Vector3 WorldCenter { get { return transform.position + Vector3.Scale(transform.lossyScale, LocalCenter); } }
+		internal Vector3 WorldCenter { get { return transform.position; } }
 
 		// Half size of the box, or the radius on each axis for a sphere.
 		internal virtual Vector3 Extents { get { return Vector3.zero; } }
@@ -47,20 +28,14 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center;
 		public Vector3 size = Vector3.one;
-
-		internal override Vector3 LocalCenter { get { return center; } }
 
 		internal override Vector3 Extents { get { return Vector3.Scale(Abs(transform.lossyScale), size) * 0.5f; } }
 	}
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center;
 		public float radius = 0.5f;
-
-		internal override Vector3 LocalCenter { get { return center; } }
 
 		internal float WorldRadius
 		{
@@ -74,37 +49,21 @@ namespace UnityEngine
 		internal override Vector3 Extents { get { return Vector3.one * WorldRadius; } }
 	}
 
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-
 	public class Rigidbody : Component
 	{
 		[NonSerialized] public Vector3 velocity;
 		[NonSerialized] public Vector3 angularVelocity;
 		public bool isKinematic;
 		public bool useGravity = true;
-		public float mass = 1f;
 
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-		{
-			switch (mode)
-			{
-				case ForceMode.Force: velocity += force / mass * 0.02f; break;
-				case ForceMode.Acceleration: velocity += force * 0.02f; break;
-				case ForceMode.Impulse: velocity += force / mass; break;
-				default: velocity += force; break;
-			}
-		}
+		public void AddForce(Vector3 force) { velocity += force * 0.02f; }
 	}
 
 	public struct RaycastHit
 	{
-		public Vector3 point, normal;
+		public Vector3 point;
 		public float distance;
 		public Collider collider;
-
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
-
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 	}
 
 	public struct LayerMask
@@ -149,8 +108,6 @@ namespace UnityEngine
 		}
 
 		public static int NameToLayer(string layerName) { return Array.IndexOf(Names, layerName); }
-
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? Names[layer] ?? "" : ""; }
 
 		public static int GetMask(params string[] layerNames)
 		{
@@ -310,9 +267,8 @@ namespace UnityEngine
 		}
 
 		// Distance along the ray to the shape's surface, or -1 when the ray misses it.
-		static float Intersect(Collider c, Vector3 origin, Vector3 dir, out Vector3 normal)
+		static float Intersect(Collider c, Vector3 origin, Vector3 dir)
 		{
-			normal = -dir;
 			Vector3 center = c.WorldCenter;
 			if (c.IsSphere)
 			{
@@ -322,12 +278,10 @@ namespace UnityEngine
 				if (disc < 0) return -1f;
 				float t = -b - (float)Math.Sqrt(disc);
 				if (t < 0) return -1f;
-				normal = (origin + dir * t - center).normalized;
 				return t;
 			}
 			Vector3 min = center - c.Extents, max = center + c.Extents;
 			float tNear = float.NegativeInfinity, tFar = float.PositiveInfinity;
-			int axisNear = 0;
 			for (int axis = 0; axis < 3; axis++)
 			{
 				if (Math.Abs(dir[axis]) < 1e-9f)
@@ -337,13 +291,11 @@ namespace UnityEngine
 				}
 				float t1 = (min[axis] - origin[axis]) / dir[axis], t2 = (max[axis] - origin[axis]) / dir[axis];
 				if (t1 > t2) { float s = t1; t1 = t2; t2 = s; }
-				if (t1 > tNear) { tNear = t1; axisNear = axis; }
+				tNear = Math.Max(tNear, t1);
 				tFar = Math.Min(tFar, t2);
 				if (tNear > tFar) return -1f;
 			}
 			if (tNear < 0) return -1f;
-			normal = Vector3.zero;
-			normal[axisNear] = dir[axisNear] > 0 ? -1f : 1f;
 			return tNear;
 		}
 
@@ -357,10 +309,10 @@ namespace UnityEngine
 			foreach (Collider c in LiveColliders())
 			{
 				if ((layerMask & (1 << c.gameObject.layer)) == 0 || Contains(c, origin)) continue;
-				float t = Intersect(c, origin, dir, out Vector3 normal);
+				float t = Intersect(c, origin, dir);
 				if (t < 0 || t > maxDistance || t >= best) continue;
 				best = t;
-				hit = new RaycastHit { point = origin + dir * t, normal = normal, distance = t, collider = c };
+				hit = new RaycastHit { point = origin + dir * t, distance = t, collider = c };
 			}
 			return hit.collider != null;
 		}

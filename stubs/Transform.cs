@@ -1,12 +1,9 @@
 // Stand-in for the game engine (not the engine): the transform hierarchy.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
-
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Vector3 localPos;
 		internal Quaternion localRot = Quaternion.identity;
@@ -39,7 +36,7 @@ namespace UnityEngine
 			get { return parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl); }
 		}
 
-		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Vector3 right { get { return rotation * Vector3.right; } }
 
@@ -84,8 +81,6 @@ namespace UnityEngine
 			foreach (Transform child in children.ToArray()) child.SetParent(null);
 		}
 
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-
 		public Vector3 TransformPoint(Vector3 point) { return position + rotation * Vector3.Scale(lossyScale, point); }
 
 		public Vector3 InverseTransformPoint(Vector3 point)
@@ -97,21 +92,19 @@ namespace UnityEngine
 
 		public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
-		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
+		public void Translate(Vector3 translation)
 		{
-			position += relativeTo == Space.Self ? rotation * translation : translation;
+			position += rotation * translation;
 		}
 
-		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
+		public void Rotate(Vector3 eulers)
 		{
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) localRot = localRot * q;
-			else rotation = q * rotation;
+			localRot = localRot * Quaternion.Euler(eulers);
 		}
 
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo = Space.Self)
+		public void Rotate(float xAngle, float yAngle, float zAngle)
 		{
-			Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
+			Rotate(new Vector3(xAngle, yAngle, zAngle));
 		}
 
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
@@ -128,8 +121,6 @@ namespace UnityEngine
 		}
 
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 	}
 
 	public sealed class RectTransform : Transform
