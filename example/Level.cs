@@ -284,7 +284,7 @@ public class Level
 	}
 
 	// The parts players, clones and enemies share: a body, a collider, a sound source and a hit flash.
-	static Rigidbody Body(GameObject root, Vector3 position, string layer)
+	internal static Rigidbody Body(GameObject root, Vector3 position, string layer)
 	{
 		root.transform.position = position;
 		root.layer = LayerMask.NameToLayer(layer);

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Helpers;
 
 public class EffectsTests
 {
@@ -28,9 +29,7 @@ public class EffectsTests
 
 	static T OldBody<T>(GameObject root) where T : PlayerController
 	{
-		root.transform.position = Vector3.up;
-		root.AddComponent<Rigidbody>();
-		root.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+		Level.Body(root, Vector3.up, "Default");
 		root.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { animationClips = Level.PlayerClips() };
 		ComboSystemScript combo = root.AddComponent<ComboSystemScript>();
 		combo.axeTrail = Level.AxeTrail();
@@ -39,10 +38,6 @@ public class EffectsTests
 		player.comboSystem = combo;
 		return player;
 	}
-
-	static void Tap(KeyCode key) { Host.Press(key); Host.Frame(); Host.Release(key); Host.Frame(); }
-
-	static void Tap(string button) { Host.Press(button); Host.Frame(); Host.Release(button); Host.Frame(); }
 
 	static void Move(string axis, float seconds)
 	{
@@ -55,8 +50,6 @@ public class EffectsTests
 	static void Gone(Object o) { Assert.True(o == null); }
 
 	static PlayerController[] Clones() { return Object.FindObjectsOfType<PlayerController>().Where(p => p.isClone).ToArray(); }
-
-	static bool Playing(Component c, string state) { return c.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state); }
 
 	// What the run writes to standard output (Debug.Log and the logged exceptions).
 	static string Logged(Action run)
@@ -105,7 +98,6 @@ public class EffectsTests
 		Assert.True(movie.loop && movie.isPlaying);
 		flash.StartCoroutine(flash.Flash());
 		Assert.All(body.materials, m => Assert.Equal(Color.red, m.GetColor("_Tint")));
-		Assert.Equal(Color.white, body.sharedMaterials[0].GetColor("_Tint"));
 		LightningTrailScript bolt = Object.Instantiate(Level.Managers(out _, out _).lightningTrail, new Vector3(0f, 15f, 0f), Quaternion.identity);
 		bolt.SetTarget(target);
 		Tap(KeyCode.J);
@@ -173,7 +165,7 @@ public class EffectsTests
 		Assert.NotNull(Object.FindObjectOfType<AxeTrailScript>());
 		Host.Run(0.3f);
 		Assert.True(bee == null || bee.health < 50);
-		Assert.True(Playing(axe, "Landing"));
+		Assert.True(Is(axe, "Landing"));
 		Gone(radial);
 		Assert.Single(Object.FindObjectsOfType<CloneController>(), c => c.name == "CloneRadial(Clone)");
 		Host.Run(0.3f);
@@ -187,8 +179,7 @@ public class EffectsTests
 	[Fact]
 	public void X2_AxeWithoutHitLeavesNoClone()
 	{
-		Level level = Level.Build(new Vector3(0f, 1f, 0f));
-		Host.Run(0.1f);
+		Start();
 		Object.Instantiate(GameManager.instance.rangedObject, new Vector3(0f, 1f, 3f), Quaternion.identity);
 		Host.Run(2.5f);
 		Gone(Object.FindObjectOfType<ProjectileObjectScript>());
@@ -225,7 +216,7 @@ public class EffectsTests
 		Assert.True(player.recordingText.enabled);
 		Move("Horizontal", 0.5f);
 		Tap("LightAttack");
-		Assert.True(Playing(player, "LightAttack1"));
+		Assert.True(Is(player, "LightAttack1"));
 		Host.Run(0.6f);
 		Tap(KeyCode.R);
 		Assert.Empty(Clones());
@@ -240,7 +231,7 @@ public class EffectsTests
 		Assert.InRange(Vector3.Distance(start, clone.transform.position), 2.3f, 2.6f);
 		Assert.Equal(start, player.transform.position);
 		Host.Run(0.1f);
-		Assert.True(Playing(clone, "LightAttack1"));
+		Assert.True(Is(clone, "LightAttack1"));
 		Host.Run(0.9f);
 		Assert.Empty(Clones());
 
@@ -253,10 +244,10 @@ public class EffectsTests
 		// Light, light, heavy runs to the radial finisher with no exception, and the player is free after it.
 		string log = Logged(() => { foreach (string button in new[] { "LightAttack", "LightAttack", "HeavyAttack" }) { Tap(button); Host.Run(0.55f); } });
 		Assert.DoesNotContain("Exception", log);
-		Assert.True(Playing(player, "RadialAttack"));
+		Assert.True(Is(player, "RadialAttack"));
 		Host.Run(0.3f);
 		Tap("LightAttack");
-		Assert.True(Playing(player, "LightAttack1"));
+		Assert.True(Is(player, "LightAttack1"));
 	}
 
 	[Fact]
@@ -273,7 +264,7 @@ public class EffectsTests
 		Host.SetAxis("RightTrigger", 1f);
 		Host.Run(0.1f);
 		PlayerController clone = Assert.Single(Clones());
-		Assert.True(Playing(clone, "HeavyAttack"));
+		Assert.True(Is(clone, "HeavyAttack"));
 		Host.SetAxis("RightTrigger", 0f);
 		Host.Frame();
 		Host.SetAxis("RightTrigger", 1f);

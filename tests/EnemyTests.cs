@@ -1,9 +1,9 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Helpers;
 
 public class EnemyTests
 {
@@ -21,18 +21,11 @@ public class EnemyTests
 
 	static T Named<T>(string name) where T : Component { return All<T>().Single(c => c.name == name); }
 
-	static bool Is(Component c, string state) { return c.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state); }
-
 	static TargetPoint[] Slots(Level level) { return level.player.GetComponentsInChildren<TargetPoint>(); }
 
 	static Color Tint(Component c) { return c.GetComponentInChildren<MeshRenderer>().materials[0].GetColor("_Tint"); }
 
 	static void Clips(Component c, params AnimationClip[] clips) { c.GetComponentInChildren<Animator>().runtimeAnimatorController.animationClips = clips; }
-
-	static CloneController Clone(Level level, Vector3 at)
-	{
-		return Object.Instantiate(level.gameManager.cloneNoCombo, at, Quaternion.identity).GetComponent<CloneController>();
-	}
 
 	[Fact]
 	public void E1_BaseAndManager()
@@ -133,7 +126,7 @@ public class EnemyTests
 	{
 		Level level = Level.Build(Vector3.up);
 		Host.Frame();
-		CloneController clone = Clone(level, new Vector3(0f, 1f, 40f));
+		CloneController clone = Clone(new Vector3(0f, 1f, 40f));
 		EnemyBeeScript bee = Level.Bee(new Vector3(0f, 1f, 50f));
 		Host.Run(0.5f);
 		Assert.True(bee.transform.position.z < 48f);
@@ -175,7 +168,7 @@ public class EnemyTests
 		Host.Run(1.05f);
 		Assert.Equal(94, level.player.currentHealth);
 		// A destroyed entry before the player in the pit is dropped; the player still takes that tick.
-		CloneController clone = Clone(level, new Vector3(1f, 1f, 0f));
+		CloneController clone = Clone(new Vector3(1f, 1f, 0f));
 		level.player.transform.position = new Vector3(0f, 1f, -10f);
 		Host.Frame();
 		level.player.transform.position = Vector3.up;
@@ -365,7 +358,6 @@ public class EnemyTests
 		EnemyScorpionScript scorpion = Scorpion(new Vector3(0f, 1f, 30f));
 		scorpion.throwForce = 500;
 		NavMeshAgent agent = scorpion.GetComponent<NavMeshAgent>();
-		Func<string> state = () => typeof(PlayerController_v2).GetField("currentState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(level.player).ToString();
 		Host.Run(0.5f);
 		Assert.Equal(new Vector3(0f, 1f, 30f), scorpion.transform.position);
 
@@ -386,9 +378,9 @@ public class EnemyTests
 		// Thrown clear of the grab box: airborne in FlyingState moving forward and up, then on the ground Landing and Idle.
 		Host.Run(0.3f);
 		Vector3 flying = level.player.GetComponent<Rigidbody>().velocity;
-		Assert.True(state() == "FlyingState" && Is(level.player, "Flying") && level.player.transform.position.y > 5f && flying.y > 0f && flying.z < -5f);
+		Assert.True(CurrentState(level.player) == "FlyingState" && Is(level.player, "Flying") && level.player.transform.position.y > 5f && flying.y > 0f && flying.z < -5f);
 		Host.Run(1.6f);
-		Assert.True(Is(level.player, "Landing") && state() == "IdleState" && level.player.transform.position.y < 1.01f);
+		Assert.True(Is(level.player, "Landing") && CurrentState(level.player) == "IdleState" && level.player.transform.position.y < 1.01f);
 		Assert.True(body.enabled);
 		Assert.Equal(stopped, scorpion.transform.position);
 		Host.Run(0.3f);
@@ -400,7 +392,7 @@ public class EnemyTests
 	{
 		Level level = Level.Build(Vector3.up);
 		Host.Frame();
-		CloneController[] clones = { Clone(level, new Vector3(1.5f, 1f, 0f)), Clone(level, new Vector3(-1.5f, 1f, 0f)) };
+		CloneController[] clones = { Clone(new Vector3(1.5f, 1f, 0f)), Clone(new Vector3(-1.5f, 1f, 0f)) };
 		EnemyScorpionScript scorpion = Scorpion(new Vector3(0f, 1f, 16f));
 		Until(() => Is(scorpion, "Idle"));
 		Vector3 stopped = scorpion.transform.position;
@@ -425,15 +417,6 @@ public class EnemyTests
 		Assert.True(Is(Named<Rigidbody>("DeadScorpion(Clone)"), "Death"));
 		Assert.Equal(1, level.stats.scorpionsKilled);
 		Assert.Empty(EnemyManager.instance.levelEnemies);
-	}
-
-	static GameObject Part(GameObject owner, string name, Vector3 at)
-	{
-		GameObject part = Level.Child(owner, name, at);
-		part.AddComponent<Rigidbody>().isKinematic = true;
-		part.GetComponent<Rigidbody>().useGravity = false;
-		part.AddComponent<BoxCollider>().isTrigger = true;
-		return part;
 	}
 
 	static EnemySpiderScript Spider(Vector3 at)
@@ -590,7 +573,7 @@ public class EnemyTests
 		Level level = Level.Build(Vector3.up);
 		level.player.walkMovementSpeed = 9f;
 		Host.Frame();
-		CloneController clone = Clone(level, new Vector3(6f, 1f, 0f));
+		CloneController clone = Clone(new Vector3(6f, 1f, 0f));
 		FallenLogScript log = Level.Enemy<FallenLogScript>("Log", new Vector3(20f, 1f, 0f));
 		log.health = 1000;
 		log.axeHits = new[] { Level.Clip("Chop") };
@@ -626,7 +609,7 @@ public class EnemyTests
 	{
 		Level level = Level.Build(Vector3.up);
 		Host.Frame();
-		CloneController clone = Clone(level, new Vector3(2f, 1f, 0f));
+		CloneController clone = Clone(new Vector3(2f, 1f, 0f));
 		NavMeshAgent agent = clone.GetComponent<NavMeshAgent>();
 		Rigidbody body = clone.GetComponent<Rigidbody>();
 		Host.Run(0.2f);
@@ -677,7 +660,7 @@ public class EnemyTests
 		Assert.True(clone.transform.position.z > 5f && clone.transform.position.y == 1f);
 
 		// At 0 health: out of CloneManager, a ragdoll pushed from the killer (harder and up from a spider's sting).
-		CloneController other = Clone(level, new Vector3(-2f, 1f, 0f));
+		CloneController other = Clone(new Vector3(-2f, 1f, 0f));
 		EnemySpiderScript spider = Spider(new Vector3(40f, 1f, 5f));
 		Host.Frame();
 		other.TakeDamage(100, null);
@@ -699,7 +682,7 @@ public class EnemyTests
 		Host.Frame();
 		CloneManager manager = CloneManager.instance;
 		Assert.Null(manager.GetNearestClone(Vector3.zero));
-		CloneController a = Clone(level, new Vector3(10f, 1f, 0f)), b = Clone(level, new Vector3(20f, 1f, 0f)), c = Clone(level, new Vector3(30f, 1f, 0f));
+		CloneController a = Clone(new Vector3(10f, 1f, 0f)), b = Clone(new Vector3(20f, 1f, 0f)), c = Clone(new Vector3(30f, 1f, 0f));
 		Host.Frame();
 		Assert.Same(c, manager.GetNearestClone(new Vector3(40f, 1f, 0f)));
 		Object.Destroy(b.gameObject);
@@ -714,7 +697,7 @@ public class EnemyTests
 		Assert.True(c == null && a != null);
 
 		// A destroyed first entry is dropped as well, never returned.
-		CloneController d = Clone(level, new Vector3(5f, 1f, 0f)), e = Clone(level, new Vector3(50f, 1f, 0f));
+		CloneController d = Clone(new Vector3(5f, 1f, 0f)), e = Clone(new Vector3(50f, 1f, 0f));
 		Host.Frame();
 		Object.Destroy(d.gameObject);
 		Host.Frame();

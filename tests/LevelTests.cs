@@ -2,18 +2,12 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
+using static Helpers;
 
 // Level flow and triggers (jobs L1 to L10): each test builds a small level with Level.Build,
 // adds the triggers and panels a job needs and walks the player in by placing it.
 public class LevelTests
 {
-	static Level Start()
-	{
-		Level level = Level.Build(new Vector3(0f, 1f, 0f));
-		Host.Run(0.1f);
-		return level;
-	}
-
 	static void Place(Level level, float x, float z)
 	{
 		level.player.transform.position = new Vector3(x, 1f, z);
@@ -51,7 +45,7 @@ public class LevelTests
 		SpawnTrigger spawner = Box<SpawnTrigger>("SpawnTrigger", 20f, 0f);
 		checkpoint.spawners = new[] { spawner };
 		Material trash = TrashPiece(5f);
-		GameObject clone = Object.Instantiate(level.gameManager.cloneNoCombo, new Vector3(3f, 1f, 3f), Quaternion.identity);
+		CloneController clone = Clone(new Vector3(3f, 1f, 3f));
 		Host.Run(0.1f);
 		Assert.False(checkpoint.checkPointPanel.activeSelf);
 		Place(level, 0f, 10f);
@@ -223,21 +217,14 @@ public class LevelTests
 
 	static SceneManager manager;
 
-	// Enters a LoadLevelTriggerBox of that kind (to "Final" without a SceneManager) and gives the
+	// Enters a LoadLevelTriggerBox of that kind (to "Final" with its SceneManager off) and gives the
 	// scenes loaded at once and 1.2 s later. Every scene holds a SceneManager of its own.
 	static string Load(LoadLevelTriggerBox.EndLevel kind, bool sceneManager)
 	{
 		Level level = Start();
-		foreach (string scene in new[] { "Loading", "Tutorial", "Main", "Final" })
-			Host.AddScene(scene, () => new GameObject("SceneManager").AddComponent<SceneManager>());
-		if (sceneManager)
-		{
-			manager = Level.Child(new GameObject("Managers"), "SceneManager", Vector3.zero).AddComponent<SceneManager>();
-			manager.tutorial = "Tutorial";
-			manager.mainLevel = "Main";
-			manager.finalLevel = "Final";
-			manager.loadingScreen = "Loading";
-		}
+		manager = Scenes(() => new GameObject("SceneManager").AddComponent<SceneManager>());
+		manager.transform.SetParent(new GameObject("Managers").transform);
+		manager.gameObject.SetActive(sceneManager);
 		LoadLevelTriggerBox box = Box<LoadLevelTriggerBox>("LoadBox", 0f, 10f);
 		box.currentLevel = kind;
 		box.levelName = "Final";
@@ -358,7 +345,7 @@ public class LevelTests
 		closeUp.xRotation = 20f;
 		closeUp.closeUp = closeUp.swapControls = closeUp.onceOnly = true;
 		Box<CameraChangeScript>("Back", 0f, 30f).endRails = true;
-		Object.Instantiate(level.gameManager.cloneNoCombo, new Vector3(0f, 1f, 10f), Quaternion.identity);
+		Clone(new Vector3(0f, 1f, 10f));
 		Host.Run(0.5f);
 		Assert.Equal(DepthTextureMode.Depth, Camera.main.depthTextureMode);
 		Assert.Equal(new Vector3(0f, 10f, -12f), Gap(level));
@@ -494,11 +481,6 @@ public class LevelTests
 		return script;
 	}
 
-	static bool Plays(Component deer, string state)
-	{
-		return deer.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state);
-	}
-
 	[Fact]
 	public void L8_Deer()
 	{
@@ -511,12 +493,12 @@ public class LevelTests
 		Host.Frame();
 		Host.SetAxis("Vertical", 1f);
 		Host.Run(1.9f);
-		Assert.True(Plays(dead, "Dead"));
-		Assert.True(Plays(deer, "Idle_01"));
+		Assert.True(Is(dead, "Dead"));
+		Assert.True(Is(deer, "Idle_01"));
 		Host.Run(1f);
-		Assert.True(Plays(deer, "Alerted"));
+		Assert.True(Is(deer, "Alerted"));
 		Host.Run(0.2f);
-		Assert.True(Plays(deer, "Run"));
+		Assert.True(Is(deer, "Run"));
 		Assert.Equal(-1.5f, deer.transform.GetChild(0).localPosition.y, 3);
 		Host.Run(2.7f);
 		Assert.False(deer.movementTutorialPanel.activeSelf);
@@ -532,18 +514,10 @@ public class LevelTests
 		Assert.Equal(-40f, final.transform.position.z, 3);
 		Place(level, 0f, -10f);
 		Host.Run(1.3f);
-		Assert.True(Plays(final, "Run"));
+		Assert.True(Is(final, "Run"));
 		Assert.True(final.transform.position.z > -40f);
 		Host.Run(4f);
 		Assert.True(final == null);
-	}
-
-	static GameObject Part(GameObject owner, string name)
-	{
-		GameObject part = Level.Child(owner, name, Vector3.right);
-		part.AddComponent<Rigidbody>().isKinematic = true;
-		part.AddComponent<BoxCollider>().isTrigger = true;
-		return part;
 	}
 
 	[Fact]
@@ -558,10 +532,10 @@ public class LevelTests
 		deer.basicAttackTrigger = Panel("BasicAttackTrigger");
 		Box<DeerTriggerScript>("DeerTrigger", 0f, 10f).lightningBugDeer = deer;
 		EnemySpiderScript spider = Level.Enemy<EnemySpiderScript>("Spider", new Vector3(-30f, 1f, -30f));
-		spider.rightArmor = Part(spider.gameObject, "RightArmor");
-		spider.leftArmor = Part(spider.gameObject, "LeftArmor");
-		spider.blades = Part(spider.gameObject, "Blades");
-		spider.bladeHolder = Part(spider.gameObject, "BladeHolder");
+		spider.rightArmor = Part(spider.gameObject, "RightArmor", Vector3.right);
+		spider.leftArmor = Part(spider.gameObject, "LeftArmor", Vector3.right);
+		spider.blades = Part(spider.gameObject, "Blades", Vector3.right);
+		spider.bladeHolder = Part(spider.gameObject, "BladeHolder", Vector3.right);
 		spider.damageCollider = spider.GetComponent<Collider>();
 		spider.explosion = Level.Particle("Explosion").gameObject;
 		spider.explosionClip = Level.Clip("Boom");
@@ -571,7 +545,7 @@ public class LevelTests
 		spiderDeer.deerCorpse.AddComponent<Rigidbody>().isKinematic = true;
 		Host.Run(2.9f);
 		Assert.False(deer.gameObject.activeSelf);
-		Assert.True(Plays(spiderDeer, "AttackCycle"));
+		Assert.True(Is(spiderDeer, "AttackCycle"));
 		Assert.Equal(50, spider.health);
 		Host.Run(0.2f);
 		Assert.True(spider.health < 0);
@@ -586,17 +560,17 @@ public class LevelTests
 
 		deer.gameObject.SetActive(true);
 		Host.Frame();
-		Assert.True(Plays(deer, "Idle_02"));
+		Assert.True(Is(deer, "Idle_02"));
 		Place(level, 0f, 10f);
 		Host.SetAxis("Vertical", 1f);
 		Host.Run(1.1f);
-		Assert.True(Plays(deer, "Hurt"));
+		Assert.True(Is(deer, "Hurt"));
 		Assert.True(deer.GetComponent<AudioSource>().isPlaying);
 		Assert.NotNull(Object.FindObjectOfType<LightningTrailScript>());
 		Host.Run(0.5f);
 		Assert.Equal(10f, level.player.transform.position.z, 3);
 		Host.Run(0.5f);
-		Assert.True(Plays(deer, "Run"));
+		Assert.True(Is(deer, "Run"));
 		Assert.True(deer.basicAttackTrigger.activeSelf);
 		Host.Run(0.2f);
 		Assert.True(level.player.transform.position.z > 10.5f);
@@ -722,16 +696,6 @@ public class LevelTests
 		Host.Run(5f);
 		Assert.True(attack.lightAttackPanel.activeSelf);
 		Assert.False(attack.heavyAttackPanel.activeSelf);
-	}
-
-	// The player reads the press in its state coroutine; the panel sees it the frame after.
-	static void Attack(char kind)
-	{
-		string button = kind == 'L' ? "LightAttack" : "HeavyAttack";
-		Host.Press(button);
-		Host.Frame();
-		Host.Release(button);
-		Host.Frame();
 	}
 
 	static TutorialBaseScript Tutorial(System.Type type, out Image[] buttons)

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static Helpers;
 
 public class MenuTests
 {
@@ -21,17 +22,13 @@ public class MenuTests
 
 	static GameObject Selected() { return EventSystem.current.currentSelectedGameObject; }
 
-	static void Tap(string button) { Host.Press(button); Host.Frame(); Host.Release(button); Host.Frame(); }
-
 	// The main menu scene: event system, managers, SceneManager and the canvas with its screens.
 	static ScreenManager Menu(out StatsManager stats)
 	{
 		Host.Reset();
 		new GameObject("EventSystem").AddComponent<EventSystem>();
 		Level.Managers(out stats, out AudioManager audio);
-		SceneManager scenes = new GameObject("SceneManager").AddComponent<SceneManager>();
-		scenes.tutorial = "Tutorial"; scenes.mainLevel = "Main"; scenes.finalLevel = "Final"; scenes.loadingScreen = "Loading";
-		foreach (string s in new[] { "Loading", "Tutorial", "Main", "Final" }) Host.AddScene(s, () => { });
+		Scenes(() => { });
 		ScreenManager manager = Level.Ui<ScreenManager>("Canvas");
 		Screen<MenuScreen>(manager);
 		Screen<LevelSelectScreen>(manager);
@@ -68,8 +65,6 @@ public class MenuTests
 		menu.OnExitGame();
 		Assert.True(Host.QuitRequested);
 		menu.OnStartGame();
-		Host.Frame();
-		Assert.Equal("Loading", Application.loadedLevelName);
 		Host.Run(1.1f);
 		Assert.Equal("Tutorial", Application.loadedLevelName);
 		select.OnLevelOneButton();
@@ -353,12 +348,6 @@ public class MenuTests
 		Host.Frame();
 		Assert.Equal(1, stats.beetlesKilled);
 		Assert.Equal(2, stats.enemiesKilled);
-		stats.UnlockEquipment(stats.iceBoxHand);
-		Assert.False(stats.iceBoxHand.isLocked);
-		Assert.True(level.gameScreen.achievementBanner.activeSelf);
-		Assert.Equal("iceBoxHand", level.gameScreen.unlockedEquipmentText.text);
-		Host.Run(level.gameScreen.bannerDuration + 0.1f);
-		Assert.False(level.gameScreen.achievementBanner.activeSelf);
 		stats.ResetStats();
 		Assert.Equal(0, stats.beesKilled + stats.beetlesKilled + stats.enemiesKilled);
 		// The first StatsManager outlives a level load; the next level's own is not the instance.

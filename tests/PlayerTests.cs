@@ -1,45 +1,22 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Helpers;
 
 public class PlayerTests
 {
 	Level level;
 
-	void Start()
-	{
-		level = Level.Build(new Vector3(0f, 1f, 0f));
-		Host.Run(0.1f);
-	}
+	void Start() { level = Helpers.Start(); }
 
 	Rigidbody Body { get { return level.player.GetComponent<Rigidbody>(); } }
-
-	static void Tap(string button)
-	{
-		Host.Press(button);
-		Host.Frame();
-		Host.Release(button);
-	}
-
-	static void Tap(KeyCode key)
-	{
-		Host.Press(key);
-		Host.Frame();
-		Host.Release(key);
-	}
 
 	string State()
 	{
 		AnimatorStateInfo info = level.playerAnimator.GetCurrentAnimatorStateInfo(0);
 		return Array.Find(Level.PlayerClips(), c => info.IsName(c.name)).name;
-	}
-
-	string CameraState()
-	{
-		return typeof(CameraController).GetField("currentState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(level.cameraController).ToString();
 	}
 
 	// A bee that never notices the player, so it stays where it is put.
@@ -49,11 +26,6 @@ public class PlayerTests
 		bee.detectionRange = 0f;
 		bee.health = 100;
 		return bee;
-	}
-
-	static CloneController Clone(float x, float z)
-	{
-		return ((GameObject)Object.Instantiate(GameManager.instance.cloneNoCombo, new Vector3(x, 1f, z), Quaternion.identity)).GetComponent<CloneController>();
 	}
 
 	// A new chain: a pause longer than any attack and maxDelay, then the presses.
@@ -70,7 +42,7 @@ public class PlayerTests
 		foreach (char c in presses)
 		{
 			for (int i = 0; i < 60 && level.playerAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f; i++) Host.Frame();
-			Tap(c == 'L' ? "LightAttack" : "HeavyAttack");
+			Attack(c);
 			states += " " + State();
 		}
 		return states.Trim();
@@ -79,8 +51,7 @@ public class PlayerTests
 	[Fact]
 	public void P1_Move()
 	{
-		Level level = Level.Build(new Vector3(0f, 1f, 0f));
-		Host.Run(0.1f);
+		Start();
 		Host.SetAxis("Horizontal", 0.5f);
 		Host.Run(0.5f);
 		Rigidbody body = level.player.GetComponent<Rigidbody>();
@@ -105,7 +76,7 @@ public class PlayerTests
 	public void P2_Dodge()
 	{
 		Start();
-		Animator clone = Clone(-4f, -4f).GetComponentInChildren<Animator>();
+		Animator clone = Clone(new Vector3(-4f, 1f, -4f)).GetComponentInChildren<Animator>();
 		Host.SetAxis("Horizontal", 1f);
 		Host.Frame();
 		Host.SetAxis("Horizontal", 0f);
@@ -245,7 +216,7 @@ public class PlayerTests
 	public void P5_Dash()
 	{
 		Start();
-		CloneController clone = Clone(-4f, -4f);
+		CloneController clone = Clone(new Vector3(-4f, 1f, -4f));
 		Host.Run(0.1f);
 		CameraMotionBlur blur = Camera.main.GetComponent<CameraMotionBlur>();
 		Host.SetAxis("RightTrigger", 1f);
@@ -254,7 +225,7 @@ public class PlayerTests
 		Host.Frame();
 		Assert.Equal("Dash", State());
 		Assert.Equal(level.audioManager.dashClip, level.player.playerAudio.clip);
-		Assert.Equal("Dash", CameraState());
+		Assert.Equal("Dash", CurrentState(level.cameraController));
 		Assert.True(blur.enabled);
 		Assert.Equal(1.5f, level.player.transform.position.y, 3);
 		Assert.Equal(level.player.dashAttackCurve.Evaluate(2 * Time.deltaTime * level.player.dashRampSpeed) * level.player.dashBaseSpeed, Body.velocity.z, 3);
@@ -263,9 +234,9 @@ public class PlayerTests
 		Vector3 offset = clone.transform.position - level.player.transform.position;
 		offset.y = 0f;
 		Assert.Equal(3f, offset.magnitude, 3);
-		Assert.Equal("Transition", CameraState());
+		Assert.Equal("Transition", CurrentState(level.cameraController));
 		Host.Run(1f);
-		Assert.Equal("Base", CameraState());
+		Assert.Equal("Base", CurrentState(level.cameraController));
 		// no new dash before dashCooldown
 		Host.SetAxis("RightTrigger", 1f);
 		Host.Frame();
@@ -291,7 +262,7 @@ public class PlayerTests
 	public void P6_Cull()
 	{
 		Start();
-		for (int i = 0; i < 3; i++) Clone(5f, 5f + i);
+		for (int i = 0; i < 3; i++) Clone(new Vector3(5f, 1f, 5f + i));
 		Host.Run(0.1f);
 		level.player.currentHealth = 60;
 		Host.Press("AButton");
@@ -314,7 +285,7 @@ public class PlayerTests
 		CheckpointScript checkpoint = Level.Trigger<CheckpointScript>("Checkpoint", new Vector3(10f, 1f, 0f), new Vector3(2f, 2f, 2f));
 		checkpoint.checkPointPanel = new GameObject("Panel");
 		EnemyBeeScript bee = Target(0f, 20f);
-		CloneController clone = Clone(-4f, -4f);
+		CloneController clone = Clone(new Vector3(-4f, 1f, -4f));
 		Host.Frame();
 		level.player.transform.position = checkpoint.transform.position;
 		Host.Frame();
@@ -432,11 +403,11 @@ public class PlayerTests
 
 		level.player.SetStateToFlying(new Vector3(0f, 300f, 300f));
 		Host.Frame();
-		Assert.Equal("Thrown", CameraState());
+		Assert.Equal("Thrown", CurrentState(level.cameraController));
 		Assert.True(Body.velocity.y > 0f && Body.velocity.z > 5f);
 		for (int i = 0; i < 300 && State() == "Flying"; i++) Host.Frame();
 		Assert.Equal("Landing", State());
-		Assert.Equal("Transition", CameraState());
+		Assert.Equal("Transition", CurrentState(level.cameraController));
 		Host.Run(0.4f);
 		Host.SetAxis("Vertical", 1f);
 		Host.Frame();
@@ -459,6 +430,7 @@ public class PlayerTests
 		Host.Frame();
 		Assert.Null(level.player.handSlot.GetComponentInChildren<Equipment>());
 		stats.UnlockEquipment(stats.iceBoxHand);
+		Assert.False(stats.iceBoxHand.isLocked);
 		Assert.True(level.gameScreen.achievementBanner.activeSelf);
 		Assert.Equal("iceBoxHand", level.gameScreen.unlockedEquipmentText.text);
 		stats.iceBoxHand.Equip();
@@ -493,15 +465,8 @@ public class PlayerTests
 		foreach (KeyCode key in new[] { KeyCode.Alpha1, KeyCode.Alpha2, KeyCode.Alpha3 })
 		{
 			Start();
-			foreach (string scene in new[] { "Loading", "Tutorial", "Main", "Final" }) Host.AddScene(scene, () => { });
-			SceneManager scenes = new GameObject("SceneManager").AddComponent<SceneManager>();
-			scenes.loadingScreen = "Loading";
-			scenes.tutorial = "Tutorial";
-			scenes.mainLevel = "Main";
-			scenes.finalLevel = "Final";
-			Host.Frame();
+			Scenes(() => { });
 			Tap(key);
-			Assert.Equal("Loading", Application.loadedLevelName);
 			Host.Run(1.1f);
 			Assert.Equal(key == KeyCode.Alpha1 ? "Tutorial" : key == KeyCode.Alpha2 ? "Main" : "Final", Application.loadedLevelName);
 		}

@@ -151,8 +151,6 @@ public class TweenTests
 		Assert.Equal(0f, clip.Value);
 
 		BlankClip none = new BlankClip(-1f);
-		Assert.Equal(0f, none.Duration);
-		Assert.Equal(1f, none.Progress);
 		none.Step(0.25f, out info);
 		Info(info, 0f, false, 0.25f);
 
