@@ -11,7 +11,7 @@ public class ExecuteAttackObject : MonoBehaviour {
     // Use this for initialization
     void Start () {
         player = GameManager.instance.player;
-        comboSystem = player.GetComponent<ComboSystemScript>();
+        if (player != null) comboSystem = player.GetComponent<ComboSystemScript>(); // an older controller: no PlayerController_v2
         GameManager.instance.ScreenShake(camShakeDuration, camShakeIntensity);
         // The collider exists for only 0.2 seconds, so hits count only at spawn. The object
         // removes itself after 3 seconds.

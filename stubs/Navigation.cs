@@ -1,5 +1,6 @@
 // Stand-in for the game engine (not the engine): navigation. Agents move straight toward their
-// destination over the ground plane; walkable ground is the top of any non-trigger collider.
+// destination over the ground plane; walkable ground is the top of a non-trigger collider that is
+// not on a Rigidbody (the level's static ground, not the bodies that move on it).
 using System;
 using System.Collections.Generic;
 
@@ -25,7 +26,7 @@ namespace UnityEngine
 			foreach (Component c in World.LiveComponents(typeof(Collider)))
 			{
 				Collider col = (Collider)c;
-				if (!col.enabled || col.isTrigger) continue;
+				if (!col.enabled || col.isTrigger || col.attachedRigidbody != null) continue;
 				Vector3 min = col.WorldCenter - col.Extents, max = col.WorldCenter + col.Extents;
 				if (origin.x < min.x || origin.x > max.x || origin.z < min.z || origin.z > max.z) continue;
 				if (origin.y <= max.y && origin.y >= min.y) continue;
@@ -77,7 +78,7 @@ namespace UnityEngine
 			foreach (Collider c in own)
 			{
 				float center = c.WorldCenter.y, half = c.Extents.y;
-				rise = Math.Max(rise, Physics.Ground(c, colliders, own.Contains, top => top < center + half) - (center - half));
+				rise = Math.Max(rise, Physics.Ground(c, colliders, other => own.Contains(other) || other.attachedRigidbody != null, top => top < center + half) - (center - half));
 			}
 			if (!float.IsInfinity(rise)) transform.position += new Vector3(0f, rise, 0f);
 		}

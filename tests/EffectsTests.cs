@@ -150,7 +150,7 @@ public class EffectsTests
 		Transform player = level.player.transform;
 		GameObject thrower = Object.Instantiate(manager.throwHelper, player.position, player.rotation);
 		thrower.transform.parent = player;
-		GameObject radial = Object.Instantiate(manager.radialHelper, new Vector3(6f, 1f, 0f), Quaternion.identity);
+		GameObject radial = Object.Instantiate(manager.radialHelper, player.position - player.forward * 0.75f, Quaternion.identity);
 		radial.GetComponentInChildren<HelperScript>().SetWillSpawn();
 		GameObject execute = Object.Instantiate(manager.executeHelper, new Vector3(-6f, 1f, 0f), Quaternion.identity);
 		Host.Run(0.3f);
@@ -167,13 +167,14 @@ public class EffectsTests
 		Assert.True(bee == null || bee.health < 50);
 		Assert.True(Is(axe, "Landing"));
 		Gone(radial);
-		Assert.Single(Object.FindObjectsOfType<CloneController>(), c => c.name == "CloneRadial(Clone)");
+		// Clones stand on the level's ground, not on the player's body or the thrown axe.
+		Assert.Equal(1f, Assert.Single(Object.FindObjectsOfType<CloneController>(), c => c.name == "CloneRadial(Clone)").transform.position.y, 3);
 		Host.Run(0.3f);
 		Gone(execute);
 		Assert.DoesNotContain(Object.FindObjectsOfType<CloneController>(), c => c.name == "CloneExecute(Clone)");
 		Host.Run(1f);
 		Gone(axe);
-		Assert.Single(Object.FindObjectsOfType<CloneController>(), c => c.name == "CloneThrow(Clone)");
+		Assert.Equal(1f, Assert.Single(Object.FindObjectsOfType<CloneController>(), c => c.name == "CloneThrow(Clone)").transform.position.y, 3);
 	}
 
 	[Fact]
@@ -248,6 +249,13 @@ public class EffectsTests
 		Host.Run(0.3f);
 		Tap("LightAttack");
 		Assert.True(Is(player, "LightAttack1"));
+		// Light, heavy, heavy runs to the execute finisher with no exception; its object goes after 3 s.
+		Host.Run(1f);
+		log = Logged(() => { foreach (string button in new[] { "LightAttack", "HeavyAttack", "HeavyAttack" }) { Tap(button); Host.Run(0.75f); } });
+		Assert.DoesNotContain("Exception", log);
+		Assert.NotNull(Object.FindObjectOfType<ExecuteAttackObject>());
+		Host.Run(3f);
+		Gone(Object.FindObjectOfType<ExecuteAttackObject>());
 	}
 
 	[Fact]
