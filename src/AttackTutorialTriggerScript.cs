@@ -24,21 +24,25 @@ public class AttackTutorialTriggerScript : MonoBehaviour {
 
     public void OnTriggerExit(Collider col) {
         if (col.gameObject == player.gameObject) {
-            // Stopping can leave a panel active, and triggered stays true so it does not replay.
+            // The panels are hidden with the sequence, and triggered stays true so it does not
+            // replay.
             StopAllCoroutines();
+            lightAttackPanel.SetActive(false);
+            heavyAttackPanel.SetActive(false);
         }
     }
 
     public IEnumerator PlayAttackTutorial() {
         lightAttackPanel.SetActive(true);
         yield return new WaitForSeconds(2);
-        // The object is deactivated on the same frame, so the fade is not seen.
+        // Each panel stays up for a second of fade before it is deactivated.
         lightAttackPanel.GetComponent<Animator>().Play("Tutorial_LightAttackPanel_FadeOut"); //fade from green to red
-        lightAttackPanel.SetActive(false);
         yield return new WaitForSeconds(1);
+        lightAttackPanel.SetActive(false);
         heavyAttackPanel.SetActive(true);
         yield return new WaitForSeconds(2);
         heavyAttackPanel.GetComponent<Animator>().Play("Tutorial_HeavyAttackPanel_FadeOut");
+        yield return new WaitForSeconds(1);
         heavyAttackPanel.SetActive(false);
     }
 }

@@ -15,7 +15,7 @@ public class BamberjackUnlockScript : MonoBehaviour {
             {
                 // FindObjectsOfType returns an array, which is empty rather than null when no deer
                 // exist.
-                if (FindObjectsOfType<DeerScript>() != null)
+                if (FindObjectsOfType<DeerScript>().Length > 0)
                 {
                     triggered = true;
                     StatsManager.instance.UnlockEquipment(StatsManager.instance.bamberJackHead);

@@ -171,11 +171,11 @@ public class CameraController : MonoBehaviour {
 
 	public IEnumerator OnRailsState () {
 		Quaternion oldRot = transform.rotation;
-		Quaternion newRot = Quaternion.Euler (cameraRotation, cameraYRotation, this.transform.rotation.z);
+		Quaternion newRot = Quaternion.Euler (cameraRotation, cameraYRotation, 0);
 		float tempPosLerp = 0.03f;
 		while (currentState == CameraState.Rails) {
 			oldRot = transform.rotation;
-			newRot = Quaternion.Euler (cameraRotation, cameraYRotation, this.transform.rotation.z);
+			newRot = Quaternion.Euler (cameraRotation, cameraYRotation, 0);
 			// Step size is scaled by distance and capped at 0.03. At a distance of 1 it is 0.01;
 			// from 3 units on it stays at 0.03.
 			tempPosLerp = 0.03f * Vector3.Distance (transform.position, target.transform.position + offset) /3;
@@ -249,6 +249,8 @@ public class CameraController : MonoBehaviour {
 			Renderer[] temp = fadeObject.GetComponentsInChildren<Renderer> ();
 			Color colorMarker = new Color (0, 0, 0, 0);
 			while (colorMarker.a < 1) {
+				// Reset each pass, so with no _Tint left to read the fade ends.
+				colorMarker.a = 1;
 				for (int i = 0; i < temp.Length; i++) {
 					if (temp [i] != null) {
 						foreach (Material material in temp[i].materials) {

@@ -22,7 +22,7 @@ public class CheckpointScript : MonoBehaviour {
 	
     //detect if the player entered the checkpoint, if so then save info from that checkpoint
     public void OnTriggerEnter(Collider col) {
-        if (!triggered) {
+        if (!triggered && col.gameObject == GameManager.instance.player.gameObject) {
             triggered = true; //has been triggered
             GameManager.instance.player.currentCheckpoint = this; //check if the player has passed a new checkpoint, if so override the current one
             StartCoroutine(CheckpointNotification()); //play the checkpoint notification

@@ -140,7 +140,8 @@ public class CloneController : PlayerController_v2 {
         if(navAgent.isActiveAndEnabled)
             navAgent.Stop();
 
-        while (attackTarget == null)
+        // A grab or launch ends the search, and the chase is then not started.
+        while (attackTarget == null && cloneCurrentState == CloneStates.LookingForTarget)
         {
             if (navAgent.isActiveAndEnabled) { 
                 navAgent.SetDestination(GameManager.instance.player.transform.position);
@@ -174,7 +175,8 @@ public class CloneController : PlayerController_v2 {
             yield return null;
         }
 
-        SetState(CloneStates.ChasingTarget);
+        if (cloneCurrentState == CloneStates.LookingForTarget)
+            SetState(CloneStates.ChasingTarget);
     }
 
     protected IEnumerator OnChasingTargetState()
@@ -292,8 +294,10 @@ public class CloneController : PlayerController_v2 {
         ActivateRigidBody();
         GetComponent<Rigidbody>().AddForce(force);
 
-        // The nav agent is turned back on only once the clone is on the ground again.
-        while (!IsGrounded())
+        // The nav agent is turned back on only once the clone is on the ground again and no longer
+        // rises, after the physics step that applies the force.
+        yield return null;
+        while (!IsGrounded() || GetComponent<Rigidbody>().velocity.y > 0f)
         {
             yield return null;
         }
@@ -314,8 +318,9 @@ public class CloneController : PlayerController_v2 {
         curveDelta = 0;
 
         // curveDelta goes from 0 to just past 1 at rampSpeed per second. For example, a rampSpeed
-        // of 2 makes the dodge last about half a second.
-        while (curveDelta <= 1)
+        // of 2 makes the dodge last about half a second. A grab or launch ends it, and that
+        // state's coroutine takes over.
+        while (curveDelta <= 1 && cloneCurrentState == CloneStates.Dodging)
         {
             curveDelta += Time.deltaTime * rampSpeed;
 
@@ -327,8 +332,11 @@ public class CloneController : PlayerController_v2 {
             yield return null;
         }
 
-        ActivateNavAgent();
-        SetStateToIdle();
+        if (cloneCurrentState == CloneStates.Dodging)
+        {
+            ActivateNavAgent();
+            SetStateToIdle();
+        }
     }
 
     IEnumerator OnSummoningState()
@@ -379,14 +387,14 @@ public class CloneController : PlayerController_v2 {
     }
 
     /// <summary>
-    /// Health at or below zero destroys the clone at once. There is no death animation; a ragdoll
-    /// takes its place.
+    /// The hit that takes health to zero or below destroys the clone at once, so two hits in one
+    /// frame destroy it once. There is no death animation; a ragdoll takes its place.
     /// </summary>
     public override void TakeDamage(int amount, GameObject source)
     {
         currentHealth -= amount;
 
-        if (currentHealth <= 0)
+        if (currentHealth <= 0 && currentHealth + amount > 0)
         {
             killSource = source;
             DestroyClone();
@@ -431,6 +439,9 @@ public class CloneController : PlayerController_v2 {
         // the player's facing at that moment but do not all start together.
         Vector3 motionDirection = GameManager.instance.player.transform.forward;
         yield return new WaitForSeconds(Random.Range(0.2f, 0.5f));
+        // A clone grabbed during the delay stays held, as Dodge leaves a held clone alone.
+        if (cloneCurrentState == CloneStates.Grabbed)
+            yield break;
 
         if (motionDirection != Vector3.zero)
         {

@@ -58,14 +58,16 @@ public class CloneManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Always removes index 0 and steps back, so the loop ends once the list is empty.
+	/// Always removes index 0 and steps back, so the loop ends once the list is empty. An entry
+	/// for a clone already destroyed is only removed.
 	/// </summary>
 	public void ClearAllClones () {
 		CloneController tempClone;
 		for (int i = 0; i < clones.Count; i++) {
 			tempClone = clones [i];
 			clones.RemoveAt (i);
-			Destroy (tempClone.gameObject);
+			if (tempClone != null)
+				Destroy (tempClone.gameObject);
 			i--;
 		}
 	}

@@ -102,7 +102,7 @@ public class ComboSystemScript : MonoBehaviour {
         {
             if (attackList[0] == AttackType.Light)
             {
-                lastAnimation = "LightAttack1";
+                lastAnimation = "LightAttack2";
                 if (player != null) player.RotateTowardTarget();
                 animator.Play("LightAttack2");
             }
@@ -292,7 +292,7 @@ public class ComboSystemScript : MonoBehaviour {
             {
                 WeakPoint weakPoint = hit.collider.gameObject.GetComponent<WeakPoint>();
 
-                if (weakPoint != null)
+                if (weakPoint != null && weakPoint.enemy != null)
                 {
                     weakPoint.enemy.TakeDamage(heavyAttackDamage);
                     if (!isClone)

@@ -65,7 +65,7 @@ public class EnemyBaseScript : MonoBehaviour
 
     public virtual void Untarget()
     {
-        targetGlow.Pause();
+        targetGlow.Stop();
     }
 
     public Vector3 GetReferencePoint()

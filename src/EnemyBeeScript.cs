@@ -235,8 +235,9 @@ public class EnemyBeeScript : EnemyBaseScript
 
         health -= damage;
         // Dead is set first, but the HitStun call below then overrides it, because SetState stops
-        // the Dead coroutine before it runs past its first yield.
-        if (health <= 0)
+        // the Dead coroutine before it runs past its first yield. Only the hit that takes health to
+        // zero or below kills, so two hits in one frame die once.
+        if (health <= 0 && health + damage > 0)
         {
             SetState(BeeStates.Dead);
         }

@@ -182,8 +182,8 @@ public class EnemyBeetleScript : EnemyBaseScript
         Vector3 angleToPlayer = player.transform.position - transform.position;
         angleToPlayer.y = 0;
         // The shot is held until the beetle faces within 5 degrees of the player, measured on the
-        // horizontal plane.
-        while (Vector3.Angle(transform.forward, angleToPlayer) >= 5f)
+        // horizontal plane, as the beetle also pitches toward a player above or below it.
+        while (Vector3.Angle(new Vector3(transform.forward.x, 0f, transform.forward.z), angleToPlayer) >= 5f)
         {
             angleToPlayer = player.transform.position - transform.position;
             angleToPlayer.y = 0;
@@ -278,8 +278,9 @@ public class EnemyBeetleScript : EnemyBaseScript
         base.TakeDamage(damage);
 
         health -= damage;
-        // The HitStun call below overrides Dead, because SetState stops Dead's coroutine.
-        if (health <= 0)
+        // The HitStun call below overrides Dead, because SetState stops Dead's coroutine. Only the
+        // hit that takes health to zero or below kills, so two hits in one frame die once.
+        if (health <= 0 && health + damage > 0)
         {
             SetState(BeetleStates.Dead);
         }

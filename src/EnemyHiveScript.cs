@@ -59,9 +59,9 @@ public class EnemyHiveScript : EnemyBaseScript
     {
         base.TakeDamage(damage);
         health -= damage;
-        // Health can drop to zero again on later hits, and each time starts another Dead
-        // coroutine.
-        if (health <= 0)
+        // Only the hit that takes health to zero or below starts the Dead coroutine, so later hits
+        // do not destroy the hive again.
+        if (health <= 0 && health + damage > 0)
         {
             SetState(HiveStates.Dead);
         }

@@ -299,7 +299,8 @@ public class EnemyMiniBeeScript : EnemyBaseScript
 	{
 		base.TakeDamage(damage);
 		health -=damage;
-		if(health <= 0)
+		// Only the hit that takes health to zero or below kills, so two hits in one frame die once.
+		if(health <= 0 && health + damage > 0)
 		{
 			SetState(LightningBugStates.Dead);
 		}

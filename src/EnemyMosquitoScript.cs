@@ -18,7 +18,7 @@ public class EnemyMosquitoScript : EnemyBaseScript
 	MosquitoStates currentState;
 
 	public Transform mosquitoGoal;
-	public float hitOffset = 0.0f;
+	public float hitOffset = 0.1f;
 	public float escapeDelay = 2.0f;
 	Material baseMaterial;
 	public Color flashColor;
@@ -87,7 +87,8 @@ public class EnemyMosquitoScript : EnemyBaseScript
 		base.TakeDamage(damage);
 		animator.Play("Hurt");
 		health -=damage;
-		if(health <= 0)
+		// Only the hit that takes health to zero or below kills, so two hits in one frame die once.
+		if(health <= 0 && health + damage > 0)
 		{
 			SetState(MosquitoStates.Dead);
 		}
@@ -113,9 +114,9 @@ public class EnemyMosquitoScript : EnemyBaseScript
 		while(currentState == MosquitoStates.Run)
 		{
 			navAgent.destination = mosquitoGoal.transform.position;
-			// With the default hitOffset of 0 the mosquito must reach the exact goal position; the
-			// nav agent's own stopping distance may keep it from getting there.
-			if((transform.position - mosquitoGoal.transform.position).magnitude <= hitOffset)
+			// The nav agent halts stoppingDistance short of the goal; hitOffset allows for float
+			// error and a goal a little off the ground.
+			if((transform.position - mosquitoGoal.transform.position).magnitude <= navAgent.stoppingDistance + hitOffset)
 			{
 				SetState(MosquitoStates.Escaped);
 				break;

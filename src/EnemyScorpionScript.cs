@@ -293,7 +293,8 @@ public class EnemyScorpionScript : EnemyBaseScript
 				particle.enableEmission = true;
 			}
 		}
-		if(health <= 0)
+		// Only the hit that takes health to zero or below kills, so two hits in one frame die once.
+		if(health <= 0 && health + damage > 0)
 		{
 			SetState(ScorpionStates.DeathState);
 		}

@@ -34,7 +34,9 @@ public class GameScreen : MonoBehaviour {
 
 	public void EquipmentUnlocked(Equipment e)
 	{
-		StartCoroutine (ShowBanner (e));
+		// Runs on the GameManager, which stays active while a pause hides this screen, so the
+		// banner is still hidden once the game resumes.
+		GameManager.instance.StartCoroutine (ShowBanner (e));
 	}
 
 	public IEnumerator ShowBanner(Equipment e)

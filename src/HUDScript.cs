@@ -58,9 +58,9 @@ public class HUDScript : MonoBehaviour {
 
 	IEnumerator DashOnCooldown() {
 		float cdCompletion = 0f;
-		// Ends at 100 seconds rather than at the dash duration; fillAmount clamps at 1 after
-		// dashCooldownDuration.
-		while (cdCompletion < 100f) {
+		// Ends once full, at dashCooldownDuration, so a later dash's routine is the only one
+		// writing the fill.
+		while (cdCompletion < dashCooldownDuration) {
 			cdCompletion += Time.deltaTime;
 			dashCooldown.fillAmount = cdCompletion / dashCooldownDuration;
 			yield return null;

@@ -28,8 +28,7 @@ public class LightningTrailScript : MonoBehaviour
 		Vector3 nextTarget = transform.position;
 		int nextIndex = 1;
 		lineRenderer.SetPosition (0, transform.position);
-		// Rebuilds the whole bolt every frame, stepping until a point lands within 0.5 units of
-		// the target.
+		// Rebuilds the whole bolt every frame, stepping until a point lands on the target.
 		while( target != null && Vector3.Distance( target.transform.position, nextTarget ) > 0.5f )
 		{
 			//Set the vertex count to make a new point
@@ -39,9 +38,10 @@ public class LightningTrailScript : MonoBehaviour
 			Vector3 directionVector = target.transform.position - nextTarget;
 			directionVector.Normalize();
 			directionVector = Randomize(directionVector, inaccuracy);
-			// With arcLength 2 and arcVariation 2 each step is between 2 and 4 units.
-			directionVector *= Random.Range( arcLength*arcVariation, arcLength );
-			directionVector += nextTarget;
+			// With arcLength 2 and arcVariation 2 each step is between 2 and 4 units; a target within
+			// the step is taken as the last point.
+			float step = Random.Range( arcLength*arcVariation, arcLength );
+			directionVector = Vector3.Distance( target.transform.position, nextTarget ) > step ? directionVector * step + nextTarget : target.transform.position;
 			lineRenderer.SetPosition( nextIndex, directionVector );
 			++nextIndex;
 			nextTarget = directionVector;

@@ -45,9 +45,8 @@ public class MushroomPickupScript : MonoBehaviour { //collectable item that is f
             yield return null;
         }
 
-        // Same deadline as the first loop, which has already passed, so this loop does not run and
-        // the value snaps to 0.2.
-        while (drugTimer + 1.0f > Time.time) {
+        // For one more second the value eases toward 0.2, then it is set there.
+        while (drugTimer + 2.0f > Time.time) {
             Camera.main.GetComponent<VignetteAndChromaticAberration>().chromaticAberration = Mathf.Lerp(Camera.main.GetComponent<VignetteAndChromaticAberration>().chromaticAberration, 0.2f, 0.05f);
             yield return null;
         }

@@ -179,9 +179,11 @@ public class PlayerController : MonoBehaviour
 
 	public IEnumerator OnFlyingState(Vector3 force) {
 		GetComponent<Rigidbody>().AddForce(force);
-		// Waits until the two-unit downward ray hits something, so the player stays in FlyingState
-		// while airborne.
-		while (!IsGrounded()) {			
+		// Waits for the physics step that applies the force, then until the two-unit downward ray
+		// hits something and the body no longer rises, so the player stays in FlyingState while
+		// airborne.
+		yield return null;
+		while (!IsGrounded() || GetComponent<Rigidbody>().velocity.y > 0f) {			
 			yield return null;
 		}
 		if (!isClone) {
@@ -331,7 +333,9 @@ public class PlayerController : MonoBehaviour
 			BeginRecording();
 		}
 		
-		if (Input.GetKeyUp(KeyCode.LeftShift)) {
+		// Read as held rather than released, so a release during a dodge, dash or grab, where this
+		// is not polled, still ends the recording.
+		if (recording && !leftTriggerIsDown && !Input.GetKey(KeyCode.LeftShift)) {
 			this.recordingText.enabled = false;
 			EndRecording();
 		}

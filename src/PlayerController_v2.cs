@@ -29,6 +29,7 @@ public class PlayerController_v2 : MonoBehaviour
 	public GameObject powerUpParticle;
 	public GameObject axeObject;
 	public Material axePowerUpMaterial;
+	private Coroutine powerUpRoutine;
 
 	[Header("Equipment Slots")]
 	public Transform handSlot;
@@ -393,8 +394,11 @@ public class PlayerController_v2 : MonoBehaviour
         animator.Play("Flying");
         GameManager.instance.mainCamera.SetState(CameraController.CameraState.Thrown);
         // The flying state never leaves itself. It plays the landing animation on ground contact,
-        // but currentState stays FlyingState until some other caller changes it.
-        while (!IsGrounded())
+        // but currentState stays FlyingState until some other caller changes it. A launch from
+        // the ground waits for the physics step that applies the force and counts as flying while
+        // the body still rises.
+        yield return null;
+        while (!IsGrounded() || GetComponent<Rigidbody>().velocity.y > 0f)
         {
             RotateToFaceVelocity();
             yield return null;
@@ -430,12 +434,13 @@ public class PlayerController_v2 : MonoBehaviour
             GetComponent<Rigidbody>().velocity = newVelocity;
 
             RaycastHit hitInfo;
-            // The player is snapped to whatever the downward ray hits, plus 1.5 units. If the ray
-            // hits nothing, hitInfo.point is the zero vector and the player is moved near the
-            // world origin.
-            Physics.Raycast(transform.position, Vector3.down, out hitInfo);
-            transform.position = hitInfo.point;
-            transform.Translate(Vector3.up * 1.5f);
+            // The player is snapped to whatever the downward ray hits, plus 1.5 units. Over a gap,
+            // where the ray hits nothing, the player keeps its height.
+            if (Physics.Raycast(transform.position, Vector3.down, out hitInfo))
+            {
+                transform.position = hitInfo.point;
+                transform.Translate(Vector3.up * 1.5f);
+            }
             yield return null;
         }
 		//get off of it
@@ -788,17 +793,19 @@ public class PlayerController_v2 : MonoBehaviour
             }
         }
 
-        // i starts at 1 so ready clones are spread evenly on a circle of radius 3. For example,
-        // with 4 ready clones the angles are 90, 180, 270 and 360 degrees. If some clones are not
-        // ready, the indices skip and the spacing is uneven.
+        // Ready clones are counted from 1 so they are spread evenly on a circle of radius 3. For
+        // example, with 4 ready clones the angles are 90, 180, 270 and 360 degrees, whichever
+        // clones in the list are not ready.
+        int numPlaced = 0;
         for (int i = 1; i <= CloneManager.instance.clones.Count; i++)
         {
             if (CloneManager.instance.clones[i-1].CanSummon())
             {
+                numPlaced++;
                 Vector3 pos = new Vector3();
-                pos.x = Mathf.Cos((2 * Mathf.PI / numReady) * i) * 3f + transform.position.x;
+                pos.x = Mathf.Cos((2 * Mathf.PI / numReady) * numPlaced) * 3f + transform.position.x;
                 pos.y = transform.position.y;
-                pos.z = Mathf.Sin((2 * Mathf.PI / numReady) * i) * 3f + transform.position.z;
+                pos.z = Mathf.Sin((2 * Mathf.PI / numReady) * numPlaced) * 3f + transform.position.z;
                 NavMeshHit hit;
                 // A clone is moved only if a NavMesh point lies within 10 units of its circle
                 // spot, so it lands on walkable ground.
@@ -865,7 +872,10 @@ public class PlayerController_v2 : MonoBehaviour
 	}
 
 	public void PowerUp(){
-		comboSystem.StartCoroutine (PowerUpCoroutine ());
+		// A power-up still running, its fade included, is not started again, so the materials and
+		// vignette it saved stay the ones to go back to.
+		if (powerUpRoutine == null)
+			powerUpRoutine = comboSystem.StartCoroutine (PowerUpCoroutine ());
 	}
 
 	public IEnumerator PowerUpCoroutine(){
@@ -913,6 +923,7 @@ public class PlayerController_v2 : MonoBehaviour
 		}
 
 		vignette.intensity = baseVignette;
+		powerUpRoutine = null;
 
 		yield return null;
 

@@ -11,13 +11,12 @@ public class TrashManager : MonoBehaviour {
 
 	void Awake () {
 		instance = this;
+		// Created in Awake, so Trash that starts before this manager still finds the list.
+		levelTrash = new List<Trash> ();
 	}
 
 	// Use this for initialization
 	void Start () {
-		// Created in Start, so AddTrash calls made from other objects' Awake would hit a null
-		// list.
-		levelTrash = new List<Trash> ();
 	}
 		
 	public void AddTrash (Trash trash) {

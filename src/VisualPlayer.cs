@@ -17,18 +17,28 @@ public class VisualPlayer : MonoBehaviour
 
     public VisualPlayable Playable;
 
+    private bool _MoveToEnd;
+
     public void Start()
     {
         if (this.State == PlayMode.PlayBackwards)
         {
-            // float.MaxValue clamps to the end, so backward play starts from the last frame.
-            Playable.MoveTo(float.MaxValue);
+            // The playable may build its clip in a Start that runs after this one, so the first
+            // Refresh makes the move to the end.
+            this._MoveToEnd = true;
         }
     }
 
     public void Refresh(float time)
     {
         Tween.PlayableInfo info;
+
+        if (this._MoveToEnd)
+        {
+            // float.MaxValue clamps to the end, so backward play starts from the last frame.
+            this._MoveToEnd = false;
+            Playable.MoveTo(float.MaxValue);
+        }
 
         switch (this.State)
         {

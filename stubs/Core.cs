@@ -26,7 +26,7 @@ namespace UnityEngine
 	{
 		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		internal static readonly HashSet<string> buttons = new HashSet<string>(), buttonsDown = new HashSet<string>(), buttonsUp = new HashSet<string>();
-		internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+		internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
 
 		public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
 
@@ -35,6 +35,8 @@ namespace UnityEngine
 		public static bool GetButtonDown(string buttonName) { return buttonsDown.Contains(buttonName); }
 
 		public static bool GetButtonUp(string buttonName) { return buttonsUp.Contains(buttonName); }
+
+		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 
@@ -52,6 +54,7 @@ namespace UnityEngine
 		{
 			axes.Clear();
 			buttons.Clear();
+			keys.Clear();
 			EndFrame();
 		}
 	}

@@ -64,11 +64,13 @@ namespace UnityEngine
 
 		public static void Press(KeyCode key)
 		{
+			Input.keys.Add(key);
 			Input.keysDown.Add(key);
 		}
 
 		public static void Release(KeyCode key)
 		{
+			Input.keys.Remove(key);
 			Input.keysUp.Add(key);
 		}
 

@@ -105,7 +105,7 @@ public class EffectsTests
 		LineRenderer line = bolt.GetComponent<LineRenderer>();
 		Assert.True(line.positionCount > 3);
 		Assert.Equal(new Vector3(0f, 15f, 0f), line.GetPosition(0));
-		Assert.True(Vector3.Distance(line.GetPosition(line.positionCount - 1), target.transform.position) <= 0.5f);
+		Assert.Equal(target.transform.position, line.GetPosition(line.positionCount - 1));
 		Vector3 drift = firefly.transform.position;
 		Assert.True(Mathf.Abs(drift.x - 1f) <= 1f && drift.y > 2f && drift.y < 3f && drift.z == 3f);
 		Host.Run(0.25f);
@@ -278,6 +278,21 @@ public class EffectsTests
 		Host.SetAxis("RightTrigger", 1f);
 		Host.Frame();
 		Assert.Single(Clones());
+		// LeftShift let go during a dodge still ends the recording, so R plays it back.
+		Host.Press(KeyCode.LeftShift);
+		Host.Frame();
+		Tap("Dodge");
+		Host.Release(KeyCode.LeftShift);
+		Host.Run(1.1f);
+		int clones = Clones().Length;
+		Tap(KeyCode.R);
+		Assert.Equal(clones + 1, Clones().Length);
+		// Launched from the ground, the player flies until it is down again.
+		player.SetStateToFlying(new Vector3(0f, 500f, 0f));
+		Host.Frame();
+		Assert.Equal("FlyingState", CurrentState(player));
+		Host.Run(3f);
+		Assert.Equal("IdleState", CurrentState(player));
 	}
 
 	[Fact]

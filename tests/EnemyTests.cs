@@ -46,13 +46,13 @@ public class EnemyTests
 		Assert.True(playerAudio.isPlaying);
 		Host.Run(0.2f);
 		Assert.Equal(Color.white, Tint(near));
-		// A swing takes near and plays its glow; a later pick of far pauses it.
+		// A swing takes near and plays its glow; a later pick of far stops it, glow and all.
 		level.player.LightAttack();
 		Assert.True(near.targetGlow.isPlaying);
 		near.transform.position = new Vector3(1f, 1f, 2f);
 		far.transform.position = new Vector3(0f, 1f, 2f);
 		level.player.LightAttack();
-		Assert.True(far.targetGlow.isPlaying && !near.targetGlow.isPlaying);
+		Assert.True(far.targetGlow.isPlaying && !near.targetGlow.IsAlive());
 		Assert.Equal(near.transform.position, near.GetReferencePoint());
 		near.playerReferencePoint = near.emissionPoint.transform;
 		Assert.Equal(near.emissionPoint.transform.position, near.GetReferencePoint());
@@ -184,6 +184,11 @@ public class EnemyTests
 		Assert.True(beetle.transform.position.z < 13f);
 		Host.Run(2f);
 		Assert.True(pit == null);
+
+		// A player on a rise above it is shot all the same.
+		Level.Ground(new Vector3(0f, 1f, 0f), new Vector3(4f, 4f, 4f));
+		level.player.transform.position = new Vector3(0f, 4f, 0f);
+		Until(() => Object.FindObjectOfType<EnemyProjectileScript>() != null);
 	}
 
 	[Fact]
@@ -280,7 +285,6 @@ public class EnemyTests
 		EnemyMosquitoScript mosquito = Level.Enemy<EnemyMosquitoScript>("Mosquito", at);
 		mosquito.deadPrefab = Level.DeadPrefab("DeadMosquito");
 		mosquito.fireParticle = Level.Particle("Fire").gameObject;
-		mosquito.hitOffset = 0.1f;
 		Clips(mosquito, Level.Anim("idle", 1f, true), Level.Anim("run", 0.5f, true), Level.Anim("Hurt", 0.3f, false));
 		return mosquito;
 	}
@@ -296,6 +300,10 @@ public class EnemyTests
 		EnemyMosquitoScript runner = Mosquito(new Vector3(0f, 1f, 12f));
 		EnemyMosquitoScript prey = Mosquito(new Vector3(-8f, 1f, 12f));
 		prey.mosquitoGoal = far;
+		// An agent that halts short of the goal still counts as there.
+		EnemyMosquitoScript halting = Mosquito(new Vector3(8f, 1f, 12f));
+		halting.mosquitoGoal = far;
+		halting.GetComponent<NavMeshAgent>().stoppingDistance = 1f;
 		Host.Run(0.5f);
 		Assert.Same(near, runner.mosquitoGoal);
 		Assert.Same(far, prey.mosquitoGoal);
@@ -321,8 +329,9 @@ public class EnemyTests
 		Assert.Same(runner.transform, Named<ParticleSystem>("Fire(Clone)").transform.parent);
 		Until(() => runner == null, 0.5f);
 		Assert.Null(Named<ParticleSystem>("Fire(Clone)").transform.parent);
+		Until(() => halting == null);
 		Assert.Empty(EnemyManager.instance.levelEnemies);
-		Assert.Equal(2, level.stats.mosquitosKilled);
+		Assert.Equal(3, level.stats.mosquitosKilled);
 	}
 
 	static ParticleSystem[] Set(GameObject owner, string name) { return new[] { Level.Child(owner, name, Vector3.zero).AddComponent<ParticleSystem>() }; }
@@ -620,6 +629,14 @@ public class EnemyTests
 		Host.Frame();
 		Assert.True(Is(clone, "Dodge") && body.velocity.z > 5f && Mathf.Abs(body.velocity.x) < 0.01f);
 		Until(() => agent.enabled && body.isKinematic, 0.5f);
+		// Launched in a dodge, it flies until it is down again.
+		CloneManager.instance.Dodge();
+		Until(() => !agent.enabled, 0.6f);
+		clone.SetStateToFlying(new Vector3(0f, 500f, 0f));
+		Host.Run(0.3f);
+		Assert.True(!agent.enabled && clone.transform.position.y > 2f);
+		Until(() => agent.enabled, 3f);
+		Assert.Equal(1f, clone.transform.position.y);
 
 		// A dodge or a summon in the cooldown after a chain of three: the clone attacks again.
 		FallenLogScript log = Level.Enemy<FallenLogScript>("Log", new Vector3(4f, 1f, 0f));
@@ -641,14 +658,20 @@ public class EnemyTests
 		Assert.True(agent.enabled && body.isKinematic && clone.transform.position.y == 1f);
 		Until(() => log.health < 940, 2f);
 		log.TakeDamage(log.health);
+		Host.Run(0.3f);
 
-		// Held 1.5 below the holder with its collider off, until the holder is gone.
+		// Held 1.5 below the holder with its collider off, until the holder is gone, though an
+		// enemy is in reach and a dodge was called just before.
 		GameObject claw = new GameObject("Claw");
 		claw.transform.position = new Vector3(2f, 5f, 2f);
+		CloneManager.instance.Dodge();
 		clone.SetStateToGrabbed(claw);
-		Host.Run(0.2f);
+		FallenLogScript near = Level.Enemy<FallenLogScript>("Log", new Vector3(2f, 1f, 3f));
+		near.health = 1000;
+		Host.Run(0.6f);
 		Assert.False(clone.GetComponent<Collider>().enabled);
 		Assert.True(Vector3.Distance(new Vector3(2f, 3.5f, 2f), clone.transform.position) < 0.1f);
+		Object.Destroy(near.gameObject);
 		Object.Destroy(claw);
 		Host.Run(0.1f);
 		Assert.True(clone.GetComponent<Collider>().enabled);

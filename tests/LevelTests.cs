@@ -48,6 +48,10 @@ public class LevelTests
 		CloneController clone = Clone(new Vector3(3f, 1f, 3f));
 		Host.Run(0.1f);
 		Assert.False(checkpoint.checkPointPanel.activeSelf);
+		// A clone that gets there first does not take the checkpoint.
+		clone.transform.position = new Vector3(0f, 1f, 10f);
+		Host.Frame();
+		Assert.Null(level.player.currentCheckpoint);
 		Place(level, 0f, 10f);
 		Assert.Same(checkpoint, level.player.currentCheckpoint);
 		Assert.True(checkpoint.checkPointPanel.activeSelf);
@@ -102,6 +106,15 @@ public class LevelTests
 		Assert.NotNull(Object.FindObjectOfType<Trash>());
 		Host.Run(2.6f);
 		Assert.Null(Object.FindObjectOfType<Trash>());
+
+		// Trash that starts before its manager is registered all the same.
+		Host.Reset();
+		Material early = TrashPiece(0f);
+		new GameObject("TrashManager").AddComponent<TrashManager>();
+		Host.Frame();
+		TrashManager.instance.ClearAllTrash();
+		Host.Run(0.5f);
+		Assert.True(early.GetColor("_Tint").a <= 0.01f);
 	}
 
 	static EnemyBaseScript Grunt(string name)
@@ -391,7 +404,7 @@ public class LevelTests
 		Assert.Contains(Object.FindObjectsOfType<ParticleSystem>(), p => p.name == "MushroomParticle(Clone)");
 		Host.Run(0.2f);
 		Assert.True(effect.chromaticAberration > 50f);
-		Host.Run(0.9f);
+		Host.Run(1.9f);
 		Assert.Equal(0.2f, effect.chromaticAberration);
 		Assert.True(first == null);
 		Assert.False(level.stats.collectedTutorialMushrooms);
@@ -419,6 +432,7 @@ public class LevelTests
 	public void L7_UnlockTriggers()
 	{
 		Level level = Start();
+		Deer(DeerScript.DeerLocation.DeadDeer, -20f, -20f);
 		Box<BamberjackUnlockScript>("Bamberjack", 0f, 10f);
 		MurderBeeUnlockScript murderBee = Box<MurderBeeUnlockScript>("MurderBee", 20f, 10f);
 		murderBee.murderBee = new GameObject("Bee");
@@ -673,11 +687,9 @@ public class LevelTests
 
 		Place(level, 0f, 30f);
 		Assert.True(attack.lightAttackPanel.activeSelf);
-		Host.Run(2f);
-		Assert.False(attack.lightAttackPanel.activeSelf || attack.heavyAttackPanel.activeSelf);
-		Host.Run(1f);
-		Assert.True(attack.heavyAttackPanel.activeSelf);
-		Host.Run(2f);
+		Host.Run(3f);
+		Assert.True(!attack.lightAttackPanel.activeSelf && attack.heavyAttackPanel.activeSelf);
+		Host.Run(3f);
 		Assert.False(attack.heavyAttackPanel.activeSelf);
 	}
 
@@ -692,10 +704,10 @@ public class LevelTests
 		Place(level, 0f, 30f);
 		Host.Run(0.5f);
 		Place(level, 0f, 40f);
+		Assert.False(attack.lightAttackPanel.activeSelf);
 		Place(level, 0f, 30f);
 		Host.Run(5f);
-		Assert.True(attack.lightAttackPanel.activeSelf);
-		Assert.False(attack.heavyAttackPanel.activeSelf);
+		Assert.False(attack.lightAttackPanel.activeSelf || attack.heavyAttackPanel.activeSelf);
 	}
 
 	static TutorialBaseScript Tutorial(System.Type type, out Image[] buttons)

@@ -110,12 +110,21 @@ public class MenuTests
 	public void U2_Pause()
 	{
 		Host.Reset();
+		Level.Managers(out StatsManager stats, out _);
 		PauseMenu pause = Pause(out EquipmentScreen equipment, out ControlsScreen controls);
 		GameScreen game = Level.GameScreenBanner();
 		Host.AddScene("MainMenuScene_UI", () => { });
 		Cursor.lockState = CursorLockMode.Locked;
 		Host.Frame();
 		Assert.False(pause.gameObject.activeSelf || equipment.gameObject.activeSelf || controls.gameObject.activeSelf);
+		// A banner up when the game pauses goes once the game has run on for bannerDuration.
+		stats.hamHand.Unlock();
+		Tap("Start");
+		Host.Run(5f);
+		Tap("Start");
+		Assert.True(game.achievementBanner.activeSelf);
+		Host.Run(3f);
+		Assert.False(game.achievementBanner.activeSelf);
 		foreach (string resume in new[] { "Start", "Cancel", null })
 		{
 			Tap("Start");

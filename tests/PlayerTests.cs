@@ -217,7 +217,11 @@ public class PlayerTests
 	{
 		Start();
 		CloneController clone = Clone(new Vector3(-4f, 1f, -4f));
+		// A held clone between two ready ones: the ready two still take opposite places.
+		CloneController held = Clone(new Vector3(4f, 1f, -4f));
+		CloneController third = Clone(new Vector3(0f, 1f, -6f));
 		Host.Run(0.1f);
+		held.SetStateToGrabbed(new GameObject("Holder"));
 		CameraMotionBlur blur = Camera.main.GetComponent<CameraMotionBlur>();
 		Host.SetAxis("RightTrigger", 1f);
 		Host.Frame();
@@ -234,6 +238,7 @@ public class PlayerTests
 		Vector3 offset = clone.transform.position - level.player.transform.position;
 		offset.y = 0f;
 		Assert.Equal(3f, offset.magnitude, 3);
+		Assert.Equal(6f, Vector3.Distance(clone.transform.position, third.transform.position), 3);
 		Assert.Equal("Transition", CurrentState(level.cameraController));
 		Host.Run(1f);
 		Assert.Equal("Base", CurrentState(level.cameraController));
@@ -256,6 +261,14 @@ public class PlayerTests
 		Host.SetAxis("RightTrigger", 1f);
 		Host.Frame();
 		Assert.True(blur.enabled);
+		// Past the edge of the ground, where the ray down finds nothing, the dash keeps its height.
+		Host.SetAxis("RightTrigger", 0f);
+		Host.Run(level.player.dashCooldown);
+		level.player.transform.position = new Vector3(0f, 1f, 97f);
+		level.player.transform.rotation = Quaternion.identity;
+		Host.SetAxis("RightTrigger", 1f);
+		for (int i = 0; i < 60 && (i == 0 || blur.enabled); i++) Host.Frame();
+		Assert.True(level.player.transform.position.z > 100f);
 	}
 
 	[Fact]
@@ -372,6 +385,14 @@ public class PlayerTests
 		Assert.False(particle.isPlaying);
 		Assert.Equal(baseVignette, vignette.intensity);
 		level.player.SetStateToIdle();
+		// P again while powered up: the axe and the vignette still go back as they were.
+		Tap(KeyCode.P);
+		Assert.StartsWith("AxePowerUp", axe.materials[1].name);
+		Host.Run(1f);
+		Tap(KeyCode.P);
+		Host.Run(level.player.powerUpTimer + 1f);
+		Assert.StartsWith("AxeHandle", axe.materials[1].name);
+		Assert.Equal(baseVignette, vignette.intensity);
 		bee.transform.position = new Vector3(0f, 1f, 2f);
 		int health = bee.health;
 		Tap("LightAttack");
@@ -412,6 +433,13 @@ public class PlayerTests
 		Host.SetAxis("Vertical", 1f);
 		Host.Frame();
 		Assert.Equal("Run", State());
+		// Launched from the ground, it flies until it comes down again.
+		Host.SetAxis("Vertical", 0f);
+		level.player.SetStateToFlying(new Vector3(0f, 500f, 0f));
+		Host.Frame();
+		Assert.Equal("Flying", State());
+		for (int i = 0; i < 300 && State() == "Flying"; i++) Host.Frame();
+		Assert.Equal("Landing", State());
 	}
 
 	[Fact]

@@ -129,6 +129,8 @@ public class TweenTests
 		fromTo.Set(0f, 4f, 2f, out info);
 		Info(info, 4f, true, 0f);
 		Assert.Equal(1f, fromTo.Value, 4);
+		fromTo.Set(0f, 8f, 2f); // same time, new ends
+		Assert.Equal(2f, fromTo.Value, 4);
 
 		BlankClip blank = new BlankClip(2f);
 		blank.Step(1f, out info);
@@ -325,6 +327,11 @@ public class TweenTests
 		Near(new Vector3(10f, 0f, -1f), aligned.LeftHandle);
 		aligned.LeftHandle = new Vector3(10f, 0f, 8f);
 		Near(new Vector3(10f, 0f, -3f), aligned.RightHandle);
+		BezierControlPoint vector = new BezierControlPoint { Position = new Vector3(10f, 0f, 0f), LeftHandle = new Vector3(9f, 0f, 0f), RightHandle = new Vector3(12f, 0f, 0f), HandleType = BezierHandleType.Vector };
+		vector.LeftHandle = new Vector3(10.6f, 0.8f, 0f);
+		Near(new Vector3(11.2f, -1.6f, 0f), vector.RightHandle);
+		vector.RightHandle = new Vector3(10f, 3f, 0f);
+		Near(new Vector3(10f, -1f, 0f), vector.LeftHandle);
 	}
 
 	// --- B. visual components in a scene ---
@@ -493,6 +500,15 @@ public class TweenTests
 		player.Replay();
 		Host.Run(0.5f);
 		Assert.Equal(0.5f, light.intensity, 4); // 60 frames a second keep real time
+
+		// A backward player that starts before its clip still starts from the end.
+		Host.Reset();
+		light = new GameObject("Light").AddComponent<Light>();
+		player = new GameObject("Player").AddComponent<VisualPlayer>();
+		player.State = VisualPlayer.PlayMode.PlayBackwards;
+		player.Playable = LightClip(light, 2f);
+		Host.Frame(0.5f);
+		Assert.Equal(1.5f, light.intensity, 4);
 	}
 
 	// Repeat wraps (several times in one step if need be), Yoyo bounces, None holds the end.

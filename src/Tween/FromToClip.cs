@@ -285,11 +285,9 @@ namespace Tween
 		/// <param name="time">Time.</param>
 		public void Set (TInput from, TInput to, float time)
 		{
-			this._From = from;
-			this._To = to;
-			
-			// Sets the ends first so the move interpolates the new values; Value is not recomputed
-			// if progress ends up unchanged.
+			// Sets the ends first, recomputing Value, so it follows the new values even if the move
+			// leaves progress unchanged.
+			this.Set (from, to);
 			this.MoveTo (time);
 		}
 
@@ -301,8 +299,7 @@ namespace Tween
 		/// <param name="time">Time.</param>
 		public void Set (TInput from, TInput to, float time, out PlayableInfo info)
 		{
-			this._From = from;
-			this._To = to;
+			this.Set (from, to);
 
 			this.MoveTo (time, out info);
 		}

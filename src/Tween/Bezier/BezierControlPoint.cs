@@ -44,7 +44,7 @@ namespace Tween.Bezier
 					this._RightHandle = this._Position - (this._RightHandle - this._Position).magnitude * (value - this._Position).normalized;
 					break;
 				case BezierHandleType.Vector:
-					this._RightHandle = this._RightHandle.magnitude * Vector3.Reflect (value.normalized, Vector3.up);
+					this._RightHandle = this._Position + (this._RightHandle - this._Position).magnitude * Vector3.Reflect ((value - this._Position).normalized, Vector3.up);
 					break;
 				case BezierHandleType.Auto:
 					// Auto mirrors the handle through the point, e.g. position (0,0,0) and left
@@ -95,7 +95,7 @@ namespace Tween.Bezier
 					Debug.Log (this._LeftHandle);
 					break;
 				case BezierHandleType.Vector:
-					this._LeftHandle = this._LeftHandle.magnitude * Vector3.Reflect (value.normalized, Vector3.up);
+					this._LeftHandle = this._Position + (this._LeftHandle - this._Position).magnitude * Vector3.Reflect ((value - this._Position).normalized, Vector3.up);
 					break;
 				case BezierHandleType.Auto:
 					this._LeftHandle = this._Position - (value - this._Position);
