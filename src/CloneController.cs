@@ -57,7 +57,7 @@ public class CloneController : PlayerController_v2 {
         CloneManager.instance.AddClone(this);
 
         // for laughs, add lightning
-        LightningTrailScript lt = Instantiate(GameManager.instance.lightningTrail, transform.position + Vector3.up * 15f, transform.rotation) as LightningTrailScript;
+        LightningTrailScript lt = Instantiate(GameManager.instance.lightningTrail, transform.position + Vector3.up * 15f, transform.rotation);
         lt.SetTarget(this.gameObject);
         GetComponent<AudioSource>().clip = AudioManager.instance.cloneSounds[Random.Range(0, AudioManager.instance.cloneSounds.Length)];
         if (GetComponent<AudioSource>().isActiveAndEnabled)
@@ -465,7 +465,7 @@ public class CloneController : PlayerController_v2 {
 
     private void SpawnRagdoll()
     {
-        GameObject ragdoll = Instantiate(GameManager.instance.ragdoll, transform.position, transform.rotation) as GameObject;
+        GameObject ragdoll = Instantiate(GameManager.instance.ragdoll, transform.position, transform.rotation);
 
         // copy 
         SkinnedMeshRenderer[] skinnedRendererPlayer = GetComponentsInChildren<SkinnedMeshRenderer>();

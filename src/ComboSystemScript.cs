@@ -122,7 +122,7 @@ public class ComboSystemScript : MonoBehaviour {
                         StartCoroutine(AudioManager.instance.PlayWhistlePunkClip());
                         lastAnimation = "Throw";
                         if (player != null) player.RotateTowardTarget();
-                        GameObject throwHelper = Instantiate(GameManager.instance.throwHelper, transform.position, transform.rotation) as GameObject;
+                        GameObject throwHelper = Instantiate(GameManager.instance.throwHelper, transform.position, transform.rotation);
                         // The spawned helper is parented to the attacker so that it moves with it
                         // until it is released.
                         throwHelper.GetComponentInParent<Transform>().parent = transform;
@@ -163,7 +163,7 @@ public class ComboSystemScript : MonoBehaviour {
                     animator.Play("RadialAttack");
                     // The radial helper appears 0.75 units behind the attacker and is turned 180
                     // degrees.
-                    GameObject helperObject = Instantiate(GameManager.instance.radialHelper, transform.position - (transform.forward * 0.75f), transform.rotation) as GameObject;
+                    GameObject helperObject = Instantiate(GameManager.instance.radialHelper, transform.position - (transform.forward * 0.75f), transform.rotation);
                     helperObject.transform.Rotate(0f, 180f, 0f);
 
                     helperObject.GetComponentInParent<Transform>().parent = transform;
@@ -182,11 +182,11 @@ public class ComboSystemScript : MonoBehaviour {
                         animator.Play("ExecuteAttack");
                         // Two execute helpers, 1.5 units forward and 1.5 to each side, are turned
                         // 30 degrees inward toward the centre line.
-                        GameObject right = Instantiate(GameManager.instance.executeHelper, transform.position + (transform.right * 1.5f) + (transform.forward * 1.5f), transform.rotation) as GameObject;
+                        GameObject right = Instantiate(GameManager.instance.executeHelper, transform.position + (transform.right * 1.5f) + (transform.forward * 1.5f), transform.rotation);
                         right.gameObject.transform.Rotate(0f, -30f, 0f);
                         right.GetComponentInParent<Transform>().parent = transform;
 
-                        GameObject left = Instantiate(GameManager.instance.executeHelper, transform.position - (transform.right * 1.5f) + (transform.forward * 1.5f), transform.rotation) as GameObject;
+                        GameObject left = Instantiate(GameManager.instance.executeHelper, transform.position - (transform.right * 1.5f) + (transform.forward * 1.5f), transform.rotation);
                         left.gameObject.transform.Rotate(0f, 30f, 0f);
                         left.GetComponentInParent<Transform>().parent = transform;
 
@@ -406,7 +406,7 @@ public class ComboSystemScript : MonoBehaviour {
 
     public void StartTrailRender()
     {
-        GameObject trail = Instantiate(axeTrail, trailRendererParent.transform.position, transform.rotation) as GameObject;
+        GameObject trail = Instantiate(axeTrail, trailRendererParent.transform.position, transform.rotation);
         trail.transform.SetParent(trailRendererParent);
     }
 

@@ -121,7 +121,7 @@ public class DeerScript : MonoBehaviour
 		GameManager.instance.player.SetStateToCutscene ();
 		yield return new WaitForSeconds (1);
 		if (lightningBugModel != null) {
-			LightningTrailScript lightning = Instantiate (lightningTrail, lightningBugModel.transform.position, transform.rotation) as LightningTrailScript;
+			LightningTrailScript lightning = Instantiate (lightningTrail, lightningBugModel.transform.position, transform.rotation);
 			lightning.SetTarget (gameObject);
 			deerAudio.clip = lightningBugAttackClip;
 			deerAudio.loop = false;
@@ -168,7 +168,7 @@ public class DeerScript : MonoBehaviour
 			transform.LookAt (spiderEnemy.transform.position);
 			yield return null;
 		}
-		GameObject temp = Instantiate (deerCorpse, transform.position, transform.rotation) as GameObject;
+		GameObject temp = Instantiate (deerCorpse, transform.position, transform.rotation);
 		// Pushes the corpse away from the spider: 1000 horizontal plus 600 up, doubled to about
 		// 2000 and 1200.
 		Vector3 force = (transform.position - spiderEnemy.transform.position).normalized * 1000;

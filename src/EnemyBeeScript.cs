@@ -187,7 +187,7 @@ public class EnemyBeeScript : EnemyBaseScript
     IEnumerator OnDeadState()
     {
         EnemyManager.instance.RemoveEnemy(this);
-        GameObject dead = Instantiate(deadPrefab, transform.position, deadPrefab.transform.rotation) as GameObject;
+        GameObject dead = Instantiate(deadPrefab, transform.position, deadPrefab.transform.rotation);
         // Throws the corpse away from the player with a force of 1200.
         dead.GetComponent<Rigidbody>().AddForce((transform.position - GameManager.instance.player.transform.position).normalized * 1200f);
         // The slot is freed before Destroy, so another bee can use it.

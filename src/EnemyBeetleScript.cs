@@ -191,7 +191,7 @@ public class EnemyBeetleScript : EnemyBaseScript
         }
 
         // attack player
-        EnemyProjectileScript newProj = Instantiate(projectilePrefab, cannon.position, transform.rotation) as EnemyProjectileScript;
+        EnemyProjectileScript newProj = Instantiate(projectilePrefab, cannon.position, transform.rotation);
         // The projectile aims at where the player stands at the moment of firing.
         newProj.SetTarget(player.transform.position);
         
@@ -235,7 +235,7 @@ public class EnemyBeetleScript : EnemyBaseScript
     IEnumerator OnDeathState()
     {
         EnemyManager.instance.RemoveEnemy(this);
-        GameObject dead = Instantiate(deadPrefab, transform.position, transform.rotation) as GameObject;
+        GameObject dead = Instantiate(deadPrefab, transform.position, transform.rotation);
         // The corpse is pushed away from the player with a force of 300.
         dead.GetComponent<Rigidbody>().AddForce((transform.position - GameManager.instance.player.transform.position).normalized * 300f);
 

@@ -43,14 +43,14 @@ public class EnemyHiveScript : EnemyBaseScript
         foreach (EnemyMiniBeeScript bug in childBugs)
         {
             EnemyManager.instance.RemoveEnemy(bug);
-            GameObject dead = Instantiate(bug.deadPrefab, bug.transform.position, bug.transform.rotation) as GameObject;
+            GameObject dead = Instantiate(bug.deadPrefab, bug.transform.position, bug.transform.rotation);
             // Rotates each corpse 10 degrees around the hive on the world Z axis.
             dead.transform.RotateAround(transform.position, Vector3.forward, 10f);
             Destroy(bug.gameObject);
         }
 
         EnemyManager.instance.RemoveEnemy(this);
-        GameObject mainDead = Instantiate(deadPrefab, transform.position, transform.rotation) as GameObject;
+        GameObject mainDead = Instantiate(deadPrefab, transform.position, transform.rotation);
         mainDead.GetComponentInChildren<Animator>().SetTrigger("Dead");
         Destroy(gameObject);
     }
@@ -125,7 +125,7 @@ public class EnemyHiveScript : EnemyBaseScript
             {
                 break;
             }
-            EnemyMiniBeeScript bugClone = Instantiate(bugPrefab, transform.position, transform.rotation) as EnemyMiniBeeScript;
+            EnemyMiniBeeScript bugClone = Instantiate(bugPrefab, transform.position, transform.rotation);
             // Parenting under the hive is what bugCount and DestroyHive depend on.
             bugClone.transform.parent = transform;
             bugClone.TurnOffColliders();

@@ -249,7 +249,7 @@ public class EnemyMiniBeeScript : EnemyBaseScript
 		// attackAcceptanceRange of its point.
 		while(attackTarget != null && targetPoint != null && Vector3.Distance(transform.position, targetPoint.transform.position) <= attackAcceptanceRange)
 		{
-			LightningTrailScript newTrail = Instantiate(lightningTrail, transform.position, transform.rotation) as LightningTrailScript;
+			LightningTrailScript newTrail = Instantiate(lightningTrail, transform.position, transform.rotation);
 			enemyAudio.clip = attackClip;
 			enemyAudio.loop = false;
 			if(!enemyAudio.isPlaying)
@@ -268,7 +268,7 @@ public class EnemyMiniBeeScript : EnemyBaseScript
 	IEnumerator OnDeadState()
 	{
 		EnemyManager.instance.RemoveEnemy(this);
-		GameObject temp = Instantiate(deadPrefab, transform.position, deadPrefab.transform.rotation) as GameObject;
+		GameObject temp = Instantiate(deadPrefab, transform.position, deadPrefab.transform.rotation);
 		temp.GetComponent<Rigidbody>().AddForce((transform.position - GameManager.instance.player.transform.position).normalized * 1000.0f);
 		// The target point is released before Destroy so it does not stay held by a dead bug.
 		ReleaseTargetPoint();

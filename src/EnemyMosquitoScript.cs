@@ -34,7 +34,7 @@ public class EnemyMosquitoScript : EnemyBaseScript
 		// Needs at least one escape point in the scene, or closest stays null.
 		if(mosquitoGoal == null)
 		{
-			EnemyMosquitoEscapePoint[] escapePoints = FindObjectsOfType(typeof(EnemyMosquitoEscapePoint)) as EnemyMosquitoEscapePoint[];
+			EnemyMosquitoEscapePoint[] escapePoints = FindObjectsOfType<EnemyMosquitoEscapePoint>();
 			EnemyMosquitoEscapePoint closest = null;
 			for(int i = 0; i < escapePoints.Length; i++)
 			{
@@ -150,7 +150,7 @@ public class EnemyMosquitoScript : EnemyBaseScript
 
 		// Physics is turned on so the upward force can launch the body.
 		GetComponent<Rigidbody>().isKinematic = false;
-		GameObject particle = Instantiate(fireParticle, transform.position, transform.rotation) as GameObject;
+		GameObject particle = Instantiate(fireParticle, transform.position, transform.rotation);
 		particle.transform.SetParent(transform);
 
 		GetComponent<Rigidbody>().AddForce(transform.up * 5000.0f);
@@ -168,7 +168,7 @@ public class EnemyMosquitoScript : EnemyBaseScript
 		GameManager.instance.player.PowerUp();
 		EnemyManager.instance.RemoveEnemy(this);
 
-		GameObject temp = Instantiate(deadPrefab, transform.position, transform.rotation) as GameObject;
+		GameObject temp = Instantiate(deadPrefab, transform.position, transform.rotation);
 		temp.GetComponent<Rigidbody>().AddForce((transform.position - GameManager.instance.player.transform.position).normalized * 1000.0f);
 
 		Destroy(gameObject);

@@ -223,7 +223,7 @@ public class EnemyScorpionScript : EnemyBaseScript
 	public IEnumerator OnDeathState()
 	{
 		enemyAudio.Stop();
-		GameObject temp = Instantiate(deadPrefab, transform.position, transform.rotation) as GameObject;
+		GameObject temp = Instantiate(deadPrefab, transform.position, transform.rotation);
 		temp.GetComponentInChildren<Animator>().Play("Death");
 		EnemyManager.instance.RemoveEnemy(this);
 		Destroy(gameObject);

@@ -39,7 +39,7 @@ public class ExecuteHelperAnimatorWrapper : HelperScript
     public void StartTrailRender()
     {
         // Each call adds one trail object under trailRendererParent.
-        GameObject axe = Instantiate(axeTrail, trailRendererParent.transform.position, transform.rotation) as GameObject;
+        GameObject axe = Instantiate(axeTrail, trailRendererParent.transform.position, transform.rotation);
         axe.transform.SetParent(trailRendererParent);
     }
 

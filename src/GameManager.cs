@@ -32,10 +32,10 @@ public class GameManager : MonoBehaviour {
 		Cursor.lockState = CursorLockMode.Locked;
         // FindObjectOfType returns null when no such object exists; only the enemy manager gets a
         // null check.
-        mainCamera = FindObjectOfType(typeof(CameraController)) as CameraController;
-        player = FindObjectOfType(typeof(PlayerController_v2)) as PlayerController_v2;
-        enemyManager = FindObjectOfType(typeof(EnemyManager)) as EnemyManager;
-		cloneManager = FindObjectOfType (typeof(CloneManager)) as CloneManager;
+        mainCamera = FindObjectOfType<CameraController>();
+        player = FindObjectOfType<PlayerController_v2>();
+        enemyManager = FindObjectOfType<EnemyManager>();
+		cloneManager = FindObjectOfType<CloneManager>();
 
 		if (enemyManager == null) {
 			Debug.Log ("enemy manager is not getting set");

@@ -198,7 +198,7 @@ public class PlayerController : MonoBehaviour
 			mainCamera.SetState(CameraController.CameraState.Dash);
 		}
 		GetComponent<Rigidbody>().velocity = Vector3.zero;
-		DashAttackObjectScript dashingObject = Instantiate(dashObject, transform.position, transform.rotation) as DashAttackObjectScript;
+		DashAttackObjectScript dashingObject = Instantiate(dashObject, transform.position, transform.rotation);
 		// Waits briefly before following the dash path, then moves along its points every 0.02
 		// seconds.
 		yield return new WaitForSeconds(0.05f);
@@ -382,7 +382,7 @@ public class PlayerController : MonoBehaviour
 	protected virtual void PlayBack() {
 		if (keyList.Count != 0)
 		{
-			GameObject currentClone = Instantiate(clonePrefab, transform.position, transform.rotation) as GameObject;
+			GameObject currentClone = Instantiate(clonePrefab, transform.position, transform.rotation);
 			currentClone.GetComponent<PlayerController>().SetClone(keyList, CloneAttackList(storeAttackList), (Time.time - lastAttackOffset));
 			currentClone.GetComponent<ComboSystemScript>().SetAttackList(CloneAttackList(storeAttackList));
 			Debug.Log ("Deleting everything in PlayBack");

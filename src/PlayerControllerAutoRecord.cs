@@ -64,7 +64,7 @@ public class PlayerControllerAutoRecord : PlayerController {
 				newList [i].timeDelay -= offset;
 			}
 			// Using C# 'as' functions like 'C style' type casting, but won't throw an error if it fails
-			GameObject newClone = Instantiate (clonePrefab, transform.position, transform.rotation) as GameObject;
+			GameObject newClone = Instantiate (clonePrefab, transform.position, transform.rotation);
 			// Edit the clone to set it's keyList and attack list
 			newClone.GetComponent<PlayerController> ().SetClone (newList, new List<ComboSystemScript.AttackType>(storeAttackList), Time.time - lastAttackOffset);
 			newClone.GetComponent<ComboSystemScript>().SetAttackList(new List<ComboSystemScript.AttackType>(storeAttackList));

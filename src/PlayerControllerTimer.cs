@@ -45,7 +45,7 @@ public class PlayerControllerTimer : PlayerController {
 			// destroyed.
 			if (!oneCloneAtATime || currentClone == null) {
 				// Using C# 'as' functions like 'C style' type casting, but won't throw an error if it fails
-				GameObject newClone = Instantiate (clonePrefab, transform.position, transform.rotation) as GameObject;
+				GameObject newClone = Instantiate (clonePrefab, transform.position, transform.rotation);
 				currentClone = newClone;
 				// Edit the clone to set it's keyList and attack list
 				newClone.GetComponent<PlayerController> ().SetClone (keyList, CloneAttackList(storeAttackList), Time.time - lastAttackOffset);

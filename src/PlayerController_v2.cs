@@ -886,7 +886,7 @@ public class PlayerController_v2 : MonoBehaviour
 		axeObject.GetComponent<MeshRenderer>().materials = new Material[] { axePowerUpMaterial, axePowerUpMaterial };
 
 		//Put on the particle effect
-		GameObject particle = Instantiate(powerUpParticle, axeObject.transform.position, axeObject.transform.rotation) as GameObject;
+		GameObject particle = Instantiate(powerUpParticle, axeObject.transform.position, axeObject.transform.rotation);
 		particle.transform.parent = axeObject.transform;
 
 		//Vignette background
@@ -947,7 +947,7 @@ public class PlayerController_v2 : MonoBehaviour
 			Destroy (toDestroy.gameObject);
 		}
 
-		GameObject newEquipment = Instantiate (newGear.gameObject, equipmentSlot.position, equipmentSlot.rotation) as GameObject;
+		GameObject newEquipment = Instantiate (newGear.gameObject, equipmentSlot.position, equipmentSlot.rotation);
 		newEquipment.transform.SetParent (equipmentSlot);
 
 	}

@@ -36,7 +36,7 @@ public class RadialHelperAnimatorWrapper : HelperScript
 
     public void StartTrailRender()
     {
-        GameObject axe = Instantiate(axeTrail, trailRendererParent.transform.position, transform.rotation) as GameObject;
+        GameObject axe = Instantiate(axeTrail, trailRendererParent.transform.position, transform.rotation);
         axe.transform.SetParent(trailRendererParent);
     }
 

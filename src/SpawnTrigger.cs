@@ -22,7 +22,7 @@ public class SpawnTrigger : MonoBehaviour {
             hasSpawned = true;
 
             foreach(SpawnPoint spawn in spawnPoints) {
-                GameObject tempEnemy = Instantiate(spawn.enemyType, spawn.transform.position, spawn.transform.rotation) as GameObject;
+                GameObject tempEnemy = Instantiate(spawn.enemyType, spawn.transform.position, spawn.transform.rotation);
                 spawnedEnemies.Add(tempEnemy);
             }
         }

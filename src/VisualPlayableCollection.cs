@@ -39,13 +39,13 @@ public abstract class VisualPlayableCollection : VisualPlayable, IPlayableCollec
     #region Functions
 
     public override void Step(float time, out PlayableInfo info)
-        => ((IPlayable)this._PlayableCollection).Step(time, out info);
+        => this._PlayableCollection.Step(time, out info);
 
     public override void Step(float time)
         => this.Step(time, out _);
 
     public override void MoveTo(float time, out PlayableInfo info)
-        => ((IPlayable)this._PlayableCollection).MoveTo(time, out info);
+        => this._PlayableCollection.MoveTo(time, out info);
 
     public override void MoveTo(float time)
         => this.MoveTo(time, out _);
