@@ -219,12 +219,12 @@ public class CameraController : MonoBehaviour {
 
 	public IEnumerator FadeObjectOut () {
 		GameObject fadeObject = alphaAdjust;
-		Renderer[] temp = fadeObject.GetComponentsInChildren<Renderer> ();
+		Renderer[] renderers = fadeObject.GetComponentsInChildren<Renderer> ();
 		// Alpha drops by 0.1 each frame until the view ray hits something else, then the fade back
 		// in starts.
 		while (alphaAdjust == fadeObject) {
-			for (int i = 0; i < temp.Length; i++) {
-				foreach (Material material in temp[i].materials) {
+			for (int i = 0; i < renderers.Length; i++) {
+				foreach (Material material in renderers[i].materials) {
 					if (material.HasProperty ("_Tint")) {
 						Color c = material.GetColor ("_Tint");
 					
@@ -246,14 +246,14 @@ public class CameraController : MonoBehaviour {
 	/// </summary>
 	public IEnumerator FadeObjectIn (GameObject fadeObject) {
 		if (fadeObject != null) {
-			Renderer[] temp = fadeObject.GetComponentsInChildren<Renderer> ();
+			Renderer[] renderers = fadeObject.GetComponentsInChildren<Renderer> ();
 			Color colorMarker = new Color (0, 0, 0, 0);
 			while (colorMarker.a < 1) {
 				// Reset each pass, so with no _Tint left to read the fade ends.
 				colorMarker.a = 1;
-				for (int i = 0; i < temp.Length; i++) {
-					if (temp [i] != null) {
-						foreach (Material material in temp[i].materials) {
+				for (int i = 0; i < renderers.Length; i++) {
+					if (renderers [i] != null) {
+						foreach (Material material in renderers[i].materials) {
 							if (material.HasProperty ("_Tint")) {
 								colorMarker = material.GetColor ("_Tint");
 								material.SetColor ("_Tint", new Color (colorMarker.r, colorMarker.g, colorMarker.b, colorMarker.a + .05f));

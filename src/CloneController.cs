@@ -209,10 +209,10 @@ public class CloneController : PlayerController_v2 {
 
                 // Once the chase has started, the nearest enemy replaces the target with no range
                 // limit. A null result sends the clone back to LookingForTarget on the next frame.
-                EnemyBaseScript temp = EnemyManager.instance.GetNearestEnemy(transform.position);
-                if (temp != attackTarget)
+                EnemyBaseScript nearestEnemy = EnemyManager.instance.GetNearestEnemy(transform.position);
+                if (nearestEnemy != attackTarget)
                 {
-                    attackTarget = temp;
+                    attackTarget = nearestEnemy;
                 }
             }
             else

@@ -33,17 +33,17 @@ public class CloneManager : MonoBehaviour {
 		if (clones.Count <= 0) {
 			return null;
 		} else {
-			CloneController tempClone = null;
+			CloneController nearestClone = null;
 			for (int i = 0; i < clones.Count; i++) {
 				if (clones [i] == null) {
 					clones.RemoveAt (i); 
 					// Steps back so the element that shifted into the removed slot is not skipped.
 					i--;
-				} else if (tempClone == null || Vector3.Distance (position, tempClone.transform.position) > Vector3.Distance (position, clones [i].transform.position)) {
-					tempClone = clones [i];
+				} else if (nearestClone == null || Vector3.Distance (position, nearestClone.transform.position) > Vector3.Distance (position, clones [i].transform.position)) {
+					nearestClone = clones [i];
 				}
 			}
-			return tempClone;
+			return nearestClone;
 		}
 	}
 
@@ -52,8 +52,8 @@ public class CloneManager : MonoBehaviour {
 	}
 
 	public void Dodge () {
-		foreach (CloneController _clone in clones) {
-			_clone.Dodge ();
+		foreach (CloneController clone in clones) {
+			clone.Dodge ();
 		}
 	}
 
@@ -62,12 +62,12 @@ public class CloneManager : MonoBehaviour {
 	/// for a clone already destroyed is only removed.
 	/// </summary>
 	public void ClearAllClones () {
-		CloneController tempClone;
+		CloneController clone;
 		for (int i = 0; i < clones.Count; i++) {
-			tempClone = clones [i];
+			clone = clones [i];
 			clones.RemoveAt (i);
-			if (tempClone != null)
-				Destroy (tempClone.gameObject);
+			if (clone != null)
+				Destroy (clone.gameObject);
 			i--;
 		}
 	}

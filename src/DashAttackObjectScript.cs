@@ -23,9 +23,9 @@ public class DashAttackObjectScript : MonoBehaviour {
     {
         if (objectList.Count > 0)
         {
-            Transform temp = objectList[0];
+            Transform next = objectList[0];
             objectList.RemoveAt(0);
-            return temp;
+            return next;
         }
 
         return null;

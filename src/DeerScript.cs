@@ -168,14 +168,14 @@ public class DeerScript : MonoBehaviour
 			transform.LookAt (spiderEnemy.transform.position);
 			yield return null;
 		}
-		GameObject temp = Instantiate (deerCorpse, transform.position, transform.rotation);
+		GameObject corpse = Instantiate (deerCorpse, transform.position, transform.rotation);
 		// Pushes the corpse away from the spider: 1000 horizontal plus 600 up, doubled to about
 		// 2000 and 1200.
 		Vector3 force = (transform.position - spiderEnemy.transform.position).normalized * 1000;
 		force = (force + Vector3.up * 600);
 		force = force * 2;
-		temp.GetComponent<Rigidbody> ().isKinematic = false;
-		temp.GetComponent<Rigidbody> ().AddForce (force);
+		corpse.GetComponent<Rigidbody> ().isKinematic = false;
+		corpse.GetComponent<Rigidbody> ().AddForce (force);
 		Destroy (gameObject);
 	}
 

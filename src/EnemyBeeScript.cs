@@ -88,12 +88,12 @@ public class EnemyBeeScript : EnemyBaseScript
         while (attackTarget != null && targetPoint == null)
         {
 
-            PlayerController_v2 temp = FindNewTarget();
+            PlayerController_v2 nearestTarget = FindNewTarget();
             // This calls GetInstanceID on the result of FindNewTarget, which falls back to the
             // player, so it is not null while the player exists.
-            if (temp.GetInstanceID() != attackTarget.GetInstanceID())
+            if (nearestTarget.GetInstanceID() != attackTarget.GetInstanceID())
             {
-                attackTarget = temp;
+                attackTarget = nearestTarget;
                 // SetState stops this coroutine, so the code after it does not keep running in a
                 // useful way.
                 SetState(BeeStates.Chasing);
@@ -137,10 +137,10 @@ public class EnemyBeeScript : EnemyBaseScript
                 SetState(BeeStates.Attacking);
             }
 
-            PlayerController_v2 temp = FindNewTarget();
-            if (temp != attackTarget)
+            PlayerController_v2 nearestTarget = FindNewTarget();
+            if (nearestTarget != attackTarget)
             {
-                attackTarget = temp;
+                attackTarget = nearestTarget;
                 ReleaseTargetPoint();
                 SetState(BeeStates.Chasing);
             }

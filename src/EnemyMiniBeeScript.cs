@@ -180,14 +180,14 @@ public class EnemyMiniBeeScript : EnemyBaseScript
 		// 0 so it can reach the point itself.
 		navAgent.stoppingDistance = 5.0f;
 
-		PlayerController_v2 temp;
+		PlayerController_v2 nearestTarget;
 		while(attackTarget != null && targetPoint == null)
 		{
 			// Attempt to find a target point.
-			temp = GameManager.instance.GetNearestPlayerObject(transform.position);
-			if(temp.GetInstanceID() != attackTarget.GetInstanceID()) 
+			nearestTarget = GameManager.instance.GetNearestPlayerObject(transform.position);
+			if(nearestTarget.GetInstanceID() != attackTarget.GetInstanceID()) 
 			{
-				attackTarget = temp;
+				attackTarget = nearestTarget;
 				SetState(LightningBugStates.Chasing);
 				yield return null;
 			}
@@ -227,12 +227,12 @@ public class EnemyMiniBeeScript : EnemyBaseScript
 			}
 
 			// Attempt to find a new target point.
-			temp = GameManager.instance.GetNearestPlayerObject(transform.position);
+			nearestTarget = GameManager.instance.GetNearestPlayerObject(transform.position);
 			// If another player is now closer, the bug lets go of its point and starts the chase
 			// again.
-			if(temp != attackTarget)
+			if(nearestTarget != attackTarget)
 			{
-				attackTarget = temp;
+				attackTarget = nearestTarget;
 				ReleaseTargetPoint();
 				SetState(LightningBugStates.Chasing);
 			}
@@ -268,8 +268,8 @@ public class EnemyMiniBeeScript : EnemyBaseScript
 	IEnumerator OnDeadState()
 	{
 		EnemyManager.instance.RemoveEnemy(this);
-		GameObject temp = Instantiate(deadPrefab, transform.position, deadPrefab.transform.rotation);
-		temp.GetComponent<Rigidbody>().AddForce((transform.position - GameManager.instance.player.transform.position).normalized * 1000.0f);
+		GameObject dead = Instantiate(deadPrefab, transform.position, deadPrefab.transform.rotation);
+		dead.GetComponent<Rigidbody>().AddForce((transform.position - GameManager.instance.player.transform.position).normalized * 1000.0f);
 		// The target point is released before Destroy so it does not stay held by a dead bug.
 		ReleaseTargetPoint();
 		Destroy(gameObject);

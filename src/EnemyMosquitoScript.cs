@@ -168,8 +168,8 @@ public class EnemyMosquitoScript : EnemyBaseScript
 		GameManager.instance.player.PowerUp();
 		EnemyManager.instance.RemoveEnemy(this);
 
-		GameObject temp = Instantiate(deadPrefab, transform.position, transform.rotation);
-		temp.GetComponent<Rigidbody>().AddForce((transform.position - GameManager.instance.player.transform.position).normalized * 1000.0f);
+		GameObject dead = Instantiate(deadPrefab, transform.position, transform.rotation);
+		dead.GetComponent<Rigidbody>().AddForce((transform.position - GameManager.instance.player.transform.position).normalized * 1000.0f);
 
 		Destroy(gameObject);
 		yield return null;

@@ -223,8 +223,8 @@ public class EnemyScorpionScript : EnemyBaseScript
 	public IEnumerator OnDeathState()
 	{
 		enemyAudio.Stop();
-		GameObject temp = Instantiate(deadPrefab, transform.position, transform.rotation);
-		temp.GetComponentInChildren<Animator>().Play("Death");
+		GameObject dead = Instantiate(deadPrefab, transform.position, transform.rotation);
+		dead.GetComponentInChildren<Animator>().Play("Death");
 		EnemyManager.instance.RemoveEnemy(this);
 		Destroy(gameObject);
 		yield return null;

@@ -216,14 +216,14 @@ public class EnemySpiderScript : EnemyBaseScript
         float attackTimer = Time.time + attackTime;
         float newVelocity = 0.0f;
         Vector3 measure = this.transform.position;
-        Vector3 temp;
+        Vector3 velocity;
         while (Time.time < attackTimer)
         {
             
-            temp = transform.forward * newVelocity;
+            velocity = transform.forward * newVelocity;
             // Keeps the body's own vertical speed so gravity still acts during the lunge.
-            temp.y = GetComponent<Rigidbody>().velocity.y;
-            GetComponent<Rigidbody>().velocity = temp;
+            velocity.y = GetComponent<Rigidbody>().velocity.y;
+            GetComponent<Rigidbody>().velocity = velocity;
             newVelocity += Time.deltaTime * attackSpeed * attackAccel;
             yield return null;
         }
@@ -232,9 +232,9 @@ public class EnemySpiderScript : EnemyBaseScript
         // speed-up.
         while( newVelocity > 0 )
         {
-            temp = transform.forward * newVelocity;
-            temp.y = GetComponent<Rigidbody>().velocity.y;
-            GetComponent<Rigidbody>().velocity = temp;
+            velocity = transform.forward * newVelocity;
+            velocity.y = GetComponent<Rigidbody>().velocity.y;
+            GetComponent<Rigidbody>().velocity = velocity;
             newVelocity -= Time.deltaTime * attackSpeed * attackAccel;
             yield return null;
         }

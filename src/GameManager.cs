@@ -68,9 +68,9 @@ public class GameManager : MonoBehaviour {
 	/// The player wins ties and is the answer when there are no clones.
 	/// </summary>
 	public PlayerController_v2 GetNearestPlayerObject (Vector3 position) {
-		CloneController tempClone = cloneManager.GetNearestClone (position);
-		if (tempClone != null && Vector3.Distance (tempClone.transform.position, position) < Vector3.Distance (player.transform.position, position)) {
-			return tempClone;
+		CloneController nearestClone = cloneManager.GetNearestClone (position);
+		if (nearestClone != null && Vector3.Distance (nearestClone.transform.position, position) < Vector3.Distance (player.transform.position, position)) {
+			return nearestClone;
 		} else {
 			return player;
 		}

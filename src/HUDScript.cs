@@ -100,9 +100,9 @@ public class HUDScript : MonoBehaviour {
 
 		// Each frame keeps 90% of the alpha, so it drops from 1 to below .1 in about 22 frames.
 		while (cullIndicator.color.a > 0.1f) {
-			Color temp = cullIndicator.color;
-			temp.a = Mathf.Lerp(cullIndicator.color.a, 0, .1f);
-			cullIndicator.color = temp;
+			Color color = cullIndicator.color;
+			color.a = Mathf.Lerp(cullIndicator.color.a, 0, .1f);
+			cullIndicator.color = color;
 			yield return null;
 		}
 

@@ -22,8 +22,8 @@ public class SpawnTrigger : MonoBehaviour {
             hasSpawned = true;
 
             foreach(SpawnPoint spawn in spawnPoints) {
-                GameObject tempEnemy = Instantiate(spawn.enemyType, spawn.transform.position, spawn.transform.rotation);
-                spawnedEnemies.Add(tempEnemy);
+                GameObject enemy = Instantiate(spawn.enemyType, spawn.transform.position, spawn.transform.rotation);
+                spawnedEnemies.Add(enemy);
             }
         }
     }

@@ -14,14 +14,14 @@ public class Trash : MonoBehaviour
 	public IEnumerator FadeTrash()
 	{
 		float fadeTimer = Time.time;
-		Renderer[] temp = GetComponentsInChildren<Renderer> ();
+		Renderer[] renderers = GetComponentsInChildren<Renderer> ();
 		// Alpha drops 0.1 per frame, so the fade is done in about ten frames; the object is still
 		// kept for three seconds.
 		while( fadeTimer + 3 > Time.time )
 		{
-			for (int i = 0; i < temp.Length; ++i)
+			for (int i = 0; i < renderers.Length; ++i)
 			{
-				foreach (Material mat in temp[i].materials)
+				foreach (Material mat in renderers[i].materials)
 				{
 					if (mat.HasProperty ("_Tint"))
 					{

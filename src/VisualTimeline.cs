@@ -64,10 +64,10 @@ public abstract class VisualTimeline<T> : MonoBehaviour
 		// index 3, and a length of 3.
 		for (int i = VisualKeyframes.Length - 1; i > 0; --i)
 		{
-			VisualKeyframe<T> VisualKeyframe = VisualKeyframes[i];
-			if (VisualKeyframe.Time == VisualKeyframes[i - 1].Time)
+			VisualKeyframe<T> visualKeyframe = VisualKeyframes[i];
+			if (visualKeyframe.Time == VisualKeyframes[i - 1].Time)
 			{
-				VisualKeyframes[i - 1] = VisualKeyframe;
+				VisualKeyframes[i - 1] = visualKeyframe;
 				Array.Copy(VisualKeyframes, i + 1, VisualKeyframes, i, VisualKeyframes.Length - i - 1);
 				VisualKeyframes[VisualKeyframes.Length - 1] = null;
 				--VisualKeyframesLength; 
@@ -75,10 +75,10 @@ public abstract class VisualTimeline<T> : MonoBehaviour
 		}
 		// The first keyframe is always moved to time zero, so the timeline starts at 0 whatever
 		// time the first child had.
-		VisualKeyframe<T> VisualZeroKeyframe = VisualKeyframes[0];
-		if (VisualZeroKeyframe.Time != 0.0f)
+		VisualKeyframe<T> firstKeyframe = VisualKeyframes[0];
+		if (firstKeyframe.Time != 0.0f)
 		{
-			VisualZeroKeyframe.Time = 0.0f;
+			firstKeyframe.Time = 0.0f;
 		}
 
 		// Only the first VisualKeyframesLength entries are used; the nulled slots after them are

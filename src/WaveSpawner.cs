@@ -64,9 +64,9 @@ public class WaveSpawner : MonoBehaviour {
         // or the index throws.
         for(int i = 0; i < wave.Length; i++) { //loop through all enemies in wave, and spawn them
             if(spawnPoints[i] != null && wave[i] != null) { //check to make sure we have a spawn point
-                EnemyBaseScript temp = Instantiate(wave[i], spawnPoints[i].transform.position, wave[i].transform.rotation); //spawn an enemy at the given point
+                EnemyBaseScript enemy = Instantiate(wave[i], spawnPoints[i].transform.position, wave[i].transform.rotation); //spawn an enemy at the given point
                 // 300 makes spawned enemies aggressive right away.
-                temp.detectionRange = 300; //enemies are aggro after first wave
+                enemy.detectionRange = 300; //enemies are aggro after first wave
                 // Only waits after a real spawn, so null slots cost no delay; a wave of 5 takes
                 // about 10 seconds.
                 yield return new WaitForSeconds(spawnDelay); //wait amount of seconds before spawning next enemy
@@ -118,8 +118,8 @@ public class WaveSpawner : MonoBehaviour {
     private void SpawnMisquito() {
         // Random.Range with ints excludes the top value, so any spawn point can be chosen; an
         // empty array throws.
-        EnemyMosquitoScript temp = Instantiate(mosquitoPrefab, spawnPoints[Random.Range(0, spawnPoints.Length)].position, mosquitoPrefab.transform.rotation);
-        temp.detectionRange = 300;
+        EnemyMosquitoScript mosquito = Instantiate(mosquitoPrefab, spawnPoints[Random.Range(0, spawnPoints.Length)].position, mosquitoPrefab.transform.rotation);
+        mosquito.detectionRange = 300;
     }
 
     //adding all the waves to the list
