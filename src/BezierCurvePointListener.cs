@@ -7,26 +7,26 @@ using UnityEngine;
 public class BezierCurvePointListener : VisualListener<BezierCurvePoint>
 {
     public Transform Transform;
-    public Test Mode;
+    public CopyMode Mode;
 
     public override void Refresh(BezierCurvePoint value)
     {
         switch (this.Mode)
         {
-            case Test.Position: 
+            case CopyMode.Position: 
                 this.Transform.position = value.Position;
                 break;
-            case Test.Rotation:
+            case CopyMode.Rotation:
                 this.Transform.rotation = value.Rotation;
                 break;
-            case Test.Both:
+            case CopyMode.Both:
                 this.Transform.position = value.Position;
                 this.Transform.rotation = value.Rotation;
                 break;
         }
     }
 
-    public enum Test
+    public enum CopyMode
     {
         Position,
         Rotation,

@@ -15,14 +15,14 @@ public class TransitionScreen : MonoBehaviour
         DontDestroyOnLoad(this);
         operation = Application.LoadLevelAsync("Main_level 3"); 
         loadImage.fillAmount = 0;
-        StartCoroutine(Coroutine());
+        StartCoroutine(FillLoadImage());
 	}
     void Update()
     {
         print(operation.progress);
     }
 	
-    IEnumerator Coroutine()
+    IEnumerator FillLoadImage()
     {
         while (operation.isDone == false)
         {

@@ -107,7 +107,7 @@ public class WaveSpawner : MonoBehaviour {
             StartCoroutine(SpawnWave(allWaves[allWaves.Count - 1], spawnPoints)); //spawn the last wave,
             // With the default 4, an extra mosquito comes on infinite waves 4, 8, 12 and so on.
             if (counter % mosquitoEveryNthWave == 0) {
-                SpawnMisquito(); //every 4th wave we spawn an extra mosquito off screen
+                SpawnMosquito(); //every 4th wave we spawn an extra mosquito off screen
             }
             TrashManager.instance.ClearAllTrash(); //clear all trash every wave
             yield return null;
@@ -115,7 +115,7 @@ public class WaveSpawner : MonoBehaviour {
     }
 
     //spawns a mosquito off screen every 4th wave
-    private void SpawnMisquito() {
+    private void SpawnMosquito() {
         // Random.Range with ints excludes the top value, so any spawn point can be chosen; an
         // empty array throws.
         EnemyMosquitoScript mosquito = Instantiate(mosquitoPrefab, spawnPoints[Random.Range(0, spawnPoints.Length)].position, mosquitoPrefab.transform.rotation);

@@ -454,12 +454,12 @@ public class TweenTests
 		Transform rider = new GameObject("Rider").transform;
 		BezierCurvePointListener riderListener = path.AddComponent<BezierCurvePointListener>();
 		riderListener.Transform = rider;
-		riderListener.Mode = BezierCurvePointListener.Test.Both;
+		riderListener.Mode = BezierCurvePointListener.CopyMode.Both;
 		Player(bezier, VisualPlayer.LoopMode.None);
 		Host.Frame(2f - Mathf.Sqrt(2f)); // eased progress 0.5
 		Near(new Vector3(2f, 0f, 2f), rider.position);
 		Near(Quaternion.LookRotation(new Vector3(0.8f, 0f, 0.6f)), rider.rotation);
-		riderListener.Mode = BezierCurvePointListener.Test.Position;
+		riderListener.Mode = BezierCurvePointListener.CopyMode.Position;
 		rider.rotation = Quaternion.identity;
 		Host.Frame(Mathf.Sqrt(2f)); // the end
 		Near(new Vector3(4f, 0f, 4f), rider.position);

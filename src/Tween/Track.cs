@@ -112,7 +112,7 @@ namespace Tween
         /// remaining offset, and later children reset to 0. Example: lengths 2 and 3 with time 3.5
         /// puts the first at 2 and the second at 1.5.
         /// </summary>
-        private void PartTwo(Utils.Tuple<IPlayable, float>[] animations, float time)
+        private void MoveChildrenTo(Utils.Tuple<IPlayable, float>[] animations, float time)
         {
             int i = 0;
             IPlayable child = null;
@@ -158,7 +158,7 @@ namespace Tween
             time += _Progress * sum;
             UpdateProgress(time, sum, out info);
 
-            PartTwo(animations, time);
+            MoveChildrenTo(animations, time);
         }
 
         public void Step(float time)
@@ -175,7 +175,7 @@ namespace Tween
             Utils.Tuple<IPlayable, float>[] animations;
 
             UpdateProgress(time, this.GetChildrenDurations(out animations), out info);
-            PartTwo(animations, time);
+            MoveChildrenTo(animations, time);
         }
 
         public void MoveTo(float time)
