@@ -247,7 +247,7 @@ public class CameraController : MonoBehaviour {
 	public IEnumerator FadeObjectIn (GameObject fadeObject) {
 		if (fadeObject != null) {
 			Renderer[] renderers = fadeObject.GetComponentsInChildren<Renderer> ();
-			Color colorMarker = new Color (0, 0, 0, 0);
+			Color colorMarker = Color.clear;
 			while (colorMarker.a < 1) {
 				// Reset each pass, so with no _Tint left to read the fade ends.
 				colorMarker.a = 1;

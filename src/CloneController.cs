@@ -369,7 +369,7 @@ public class CloneController : PlayerController_v2 {
 
         if (motion != Vector3.zero)
         {
-            transform.rotation = Quaternion.LookRotation(motion, new Vector3(0, 1, 0));
+            transform.rotation = Quaternion.LookRotation(motion, Vector3.up);
         }
         GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
     }
@@ -381,7 +381,7 @@ public class CloneController : PlayerController_v2 {
 
         if (motion != Vector3.zero)
         {
-            transform.rotation = Quaternion.LookRotation(motion, new Vector3(0, 1, 0));
+            transform.rotation = Quaternion.LookRotation(motion, Vector3.up);
         }
         GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
     }
@@ -445,7 +445,7 @@ public class CloneController : PlayerController_v2 {
 
         if (motionDirection != Vector3.zero)
         {
-            transform.rotation = Quaternion.LookRotation(motionDirection, new Vector3(0, 1, 0));
+            transform.rotation = Quaternion.LookRotation(motionDirection, Vector3.up);
         }
         GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
         SetState(CloneStates.Dodging);

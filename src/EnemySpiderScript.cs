@@ -173,7 +173,7 @@ public class EnemySpiderScript : EnemyBaseScript
             Vector3 direction = player.transform.position - transform.position;
             direction.y = 0;
 
-            Quaternion targetRotation = Quaternion.LookRotation(direction, new Vector3(0, 1, 0));
+            Quaternion targetRotation = Quaternion.LookRotation(direction, Vector3.up);
             transform.rotation = Quaternion.Lerp(transform.rotation, targetRotation, turnLerp);
 
             yield return null;

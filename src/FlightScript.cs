@@ -37,7 +37,7 @@ public class FlightScript : MonoBehaviour
 		Vector3 direction = target.position - transform.position;
 		// Flat heading so the bird turns only around the vertical axis.
 		direction.y = 0;
-		Quaternion targetRotation = Quaternion.LookRotation(direction, new Vector3(0, 1, 0));	
+		Quaternion targetRotation = Quaternion.LookRotation(direction, Vector3.up);	
 		while (birdTimer + 4f > Time.time)
 		{
 			//Rotate the bird

@@ -19,7 +19,7 @@ public class PlayerAnimatorWrapper : MonoBehaviour {
 		
 		// Overwrites any inspector value, so the footstep particle always spawns one unit below
 		// the player's position.
-		particleOffset = new Vector3(0f, 1f, 0f);
+		particleOffset = Vector3.up;
 	}
 	
 	void SetStateToIdle() {

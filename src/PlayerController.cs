@@ -309,7 +309,7 @@ public class PlayerController : MonoBehaviour
 			direction = attackTarget.transform.position - transform.position;
 			// Flattened so the player only turns around the vertical axis.
 			direction.y = 0;
-			transform.rotation = Quaternion.LookRotation(direction, new Vector3 (0f, 1f, 0f));
+			transform.rotation = Quaternion.LookRotation(direction, Vector3.up);
 			GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
 		}
 	}
@@ -396,7 +396,7 @@ public class PlayerController : MonoBehaviour
 		Vector3 moveDirection = GetComponent<Rigidbody>().velocity.normalized;
 		moveDirection.y = 0;
 		if (moveDirection != Vector3.zero) {
-			transform.rotation = Quaternion.LookRotation(moveDirection, new Vector3 (0f, 1f, 0f));
+			transform.rotation = Quaternion.LookRotation(moveDirection, Vector3.up);
 		}
 		GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
 	}

@@ -736,7 +736,7 @@ public class PlayerController_v2 : MonoBehaviour
         		// Flattening y keeps the player upright when the enemy's reference point is above
         		// or below.
         		lookTo.y = 0f;
-        		transform.rotation = Quaternion.LookRotation(lookTo, new Vector3(0f, 1f, 0f));
+        		transform.rotation = Quaternion.LookRotation(lookTo, Vector3.up);
 				GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
 			}
         }
@@ -748,7 +748,7 @@ public class PlayerController_v2 : MonoBehaviour
         lookTo.y = 0f;
         if (lookTo != Vector3.zero)
         {
-            transform.rotation = Quaternion.LookRotation(lookTo, new Vector3(0f, 1f, 0f));
+            transform.rotation = Quaternion.LookRotation(lookTo, Vector3.up);
         }
         GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
     }
@@ -809,7 +809,7 @@ public class PlayerController_v2 : MonoBehaviour
                 NavMeshHit hit;
                 // A clone is moved only if a NavMesh point lies within 10 units of its circle
                 // spot, so it lands on walkable ground.
-                if (NavMesh.SamplePosition(pos, out hit, 10f, -1))
+                if (NavMesh.SamplePosition(pos, out hit, 10f, NavMesh.AllAreas))
                 {
                     CloneManager.instance.clones[i - 1].SetStateToSummoning();
                     pos = hit.position;

@@ -75,7 +75,7 @@ public class ProjectileObjectScript : MonoBehaviour {
 		NavMeshHit navHit;
 		// A clone appears only if something was hit and a NavMesh point lies within 10 units; -1
 		// accepts every area mask.
-		if (willSpawn && NavMesh.SamplePosition (transform.position, out navHit, 10, -1)) {
+		if (willSpawn && NavMesh.SamplePosition (transform.position, out navHit, 10, NavMesh.AllAreas)) {
 			Instantiate (GameManager.instance.cloneThrow, navHit.position + transform.up*1.5f, transform.rotation);
 		}
 		// The projectile is destroyed whether or not a clone was spawned.
