@@ -215,7 +215,6 @@ public class EnemySpiderScript : EnemyBaseScript
         attackTime = Mathf.Sqrt(2 * attackDistance / attackAccel);
         float attackTimer = Time.time + attackTime;
         float newVelocity = 0.0f;
-        Vector3 measure = this.transform.position;
         Vector3 velocity;
         while (Time.time < attackTimer)
         {

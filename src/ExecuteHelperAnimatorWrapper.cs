@@ -28,9 +28,9 @@ public class ExecuteHelperAnimatorWrapper : HelperScript
         NavMeshHit navMeshHit;
         // A clone appears only after SetWillSpawn was called and a NavMesh point lies within 10
         // units. It is placed 1.5 units along this object's up vector.
-        if (willSpawn && NavMesh.SamplePosition(transform.position + new Vector3(0, 0, 0), out navMeshHit, 10f, NavMesh.AllAreas))
+        if (willSpawn && NavMesh.SamplePosition(transform.position, out navMeshHit, 10f, NavMesh.AllAreas))
         {
-            GameObject newObj = Instantiate(GameManager.instance.cloneExecute, navMeshHit.position + transform.up * 1.5f, transform.rotation);
+            Instantiate(GameManager.instance.cloneExecute, navMeshHit.position + transform.up * 1.5f, transform.rotation);
         }
         // Destroys the parent, so this component must sit on a child object.
         Destroy(transform.parent.gameObject);

@@ -331,8 +331,7 @@ public class PlayerController_v2 : MonoBehaviour
 				Vector3 stickDirection = GetStickDirection ();
 
 				if (stickDirection != Vector3.zero) {
-					var look = stickDirection;
-					targetRotation = look;
+					targetRotation = stickDirection;
 					transform.rotation = Quaternion.LookRotation (Vector3.RotateTowards (transform.forward, targetRotation, (Time.deltaTime * 1.5f), 0.0f));
 				}
 			}

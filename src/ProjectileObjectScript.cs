@@ -19,9 +19,6 @@ public class ProjectileObjectScript : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		Vector3 mod = transform.position;
-		mod.Set (transform.position.x, transform.position.y + 1, transform.position.z);
-
 		curveDelta = 0;
 		// One impulse at spawn; after this the flight is left to the physics engine.
 		GetComponent<Rigidbody>().AddForce(transform.forward*2000);

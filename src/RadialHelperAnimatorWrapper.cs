@@ -26,9 +26,9 @@ public class RadialHelperAnimatorWrapper : HelperScript
     {
         NavMeshHit navMeshHit;
         // Unlike the execute wrapper, this offset is 1.5 units along world up.
-        if (willSpawn && NavMesh.SamplePosition(transform.position + new Vector3(0, 0, 0), out navMeshHit, 10f, NavMesh.AllAreas))
+        if (willSpawn && NavMesh.SamplePosition(transform.position, out navMeshHit, 10f, NavMesh.AllAreas))
         {
-            GameObject newObj = Instantiate(GameManager.instance.cloneRadial, navMeshHit.position + Vector3.up * 1.5f, transform.rotation);
+            Instantiate(GameManager.instance.cloneRadial, navMeshHit.position + Vector3.up * 1.5f, transform.rotation);
         }
         // Destroys the parent, so this component must sit on a child object.
         Destroy(transform.parent.gameObject);
