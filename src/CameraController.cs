@@ -118,7 +118,7 @@ public class CameraController : MonoBehaviour {
 			transform.position = Vector3.Lerp (transform.position, target.transform.position + offset, lerpSpeed);
 			yield return null;
 		}
-		yield return null;;
+		yield return null;
 	}
 
 	public IEnumerator OnPickedUpState () {
@@ -127,7 +127,7 @@ public class CameraController : MonoBehaviour {
 			transform.position = Vector3.Lerp (transform.position, target.transform.position + offset, lerpSpeed);
 			yield return null;
 		}
-		yield return null;;
+		yield return null;
 	}
 
 	public IEnumerator OnThrownState () {
@@ -145,7 +145,7 @@ public class CameraController : MonoBehaviour {
 			transform.position = Vector3.Lerp (transform.position, target.transform.position + offset, lerpSpeed);
 			yield return null;
 		}
-		yield return null;;
+		yield return null;
 	}
 
 	public IEnumerator OnDodgeState () {
@@ -166,7 +166,7 @@ public class CameraController : MonoBehaviour {
 			tempLerp += 0.005f;
 			yield return null;
 		}
-		yield return null;;
+		yield return null;
 	}
 
 	public IEnumerator OnRailsState () {
@@ -186,7 +186,7 @@ public class CameraController : MonoBehaviour {
 			transform.rotation = Quaternion.Lerp (oldRot, newRot, 0.02f);
 			yield return null;
 		}
-		yield return null;;
+		yield return null;
 	}
 
 	public IEnumerator Shake (float duration, float magnitude) {
@@ -237,7 +237,7 @@ public class CameraController : MonoBehaviour {
 			yield return null;
 		}
 		StartCoroutine (FadeObjectIn (fadeObject));
-		yield return null;;
+		yield return null;
 	}
 		
 	/// <summary>
